@@ -1,6 +1,4 @@
 using UnityEngine;
-using LeChuckAPI;
-using LeChuckAPI.Api;
 using UnityEngine.Events;
 using DG.Tweening;
 using System.Collections;

@@ -1,10 +1,7 @@
 using System;
 using com.lantavik.tools;
 using DG.Tweening;
-using Periferic;
 using Sirenix.OdinInspector;
-using Sirenix.Utilities;
-using Unity.Tasks;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

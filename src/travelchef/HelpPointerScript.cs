@@ -1,8 +1,6 @@
 using System.Collections;
 using DG.Tweening;
-using Periferic;
 using Sirenix.OdinInspector;
-using Unity.Tasks;
 using UnityEngine;
 using UnityEngine.Serialization;
 using Object = UnityEngine.Object;

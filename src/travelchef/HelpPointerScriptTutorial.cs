@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
-using Periferic;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.Serialization;

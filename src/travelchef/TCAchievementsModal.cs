@@ -2,7 +2,6 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using com.lantavik.gamemgmt;
-using com.lantavik.audio;
 using Firebase.Analytics;
 
 namespace com.lantavik.travelchef

@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.lantavik.audio;
 using DG.Tweening;
 using com.lantavik.ui;
 using UnityEngine.Events;

@@ -3,7 +3,6 @@ using UnityEngine.SceneManagement;
 using com.lantavik.tools;
 using com.lantavik.gamemgmt;
 using UnityEngine.Events;
-using com.lantavik.moregames;
 
 namespace com.lantavik.travelchef
 {

@@ -1,12 +1,11 @@
 using UnityEngine;
 using com.lantavik.gamemgmt;
-using com.lantavik.moregames;
 using com.lantavik.tools;
 using UnityEngine.Events;
 
 namespace com.lantavik.travelchef
 {
-public class TravelChefGameManagerTools : GameManager
+public class TravelChefGameManagerTools : MonoBehaviour
 {
 	public TravelChefGameManager gameManager
 	{

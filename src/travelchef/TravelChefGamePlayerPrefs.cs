@@ -1,5 +1,4 @@
 using System;
-using LeChuckAPI.Api;
 using com.lantavik.gamemgmt;
 using Firebase.Analytics;
 using UnityEngine;

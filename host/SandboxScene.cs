@@ -1,0 +1,8 @@
+// Scene "Sandbox": the stand-alone scripts.
+namespace ExampleHost
+{
+	public static class SandboxScene
+	{
+		public static void Build() { }
+	}
+}

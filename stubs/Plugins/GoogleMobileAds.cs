@@ -1,0 +1,131 @@
+// Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api, AdMob): a plain ad service. Ads load on the next frame
+// (OnAdLoaded, or OnAdFailedToLoad when AdStandIn.FailLoads is set: env ADS_FAIL containing "admob"), and showing raises
+// OnAdOpening, OnAdRewarded (rewarded video) and OnAdClosed on the next frame. Nothing is rendered. Only what src/ calls.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace GoogleMobileAds.Api
+{
+    // Test/host-facing settings of the stand-in (not part of the SDK).
+    public static class AdStandIn
+    {
+        public static bool FailLoads = (Environment.GetEnvironmentVariable("ADS_FAIL") ?? "").ToLowerInvariant().Contains("admob");
+        public static string FailError = "No fill";
+    }
+
+    // Raises the SDK events on the next frame, from a hidden object.
+    internal class AdLoop : MonoBehaviour
+    {
+        static AdLoop instance;
+        static List<Action> queue = new List<Action>();
+
+        internal static void Next(Action a)
+        {
+            if (instance == null)
+            {
+                queue.Clear();
+                var go = new GameObject("[GoogleMobileAds]");
+                DontDestroyOnLoad(go);
+                instance = go.AddComponent<AdLoop>();
+            }
+            queue.Add(a);
+        }
+
+        void Update()
+        {
+            var now = queue;
+            queue = new List<Action>();
+            foreach (var a in now)
+            {
+                try { a(); } catch (Exception e) { Debug.LogException(e); }
+            }
+        }
+    }
+
+    public static class MobileAds
+    {
+        public static string AppId { get; private set; }
+        public static void Initialize(string appId) { AppId = appId; Debug.Log("MobileAds: initialized " + appId); }
+        public static void SetiOSAppPauseOnBackground(bool pause) { }
+    }
+
+    public class AdRequest
+    {
+        public class Builder
+        {
+            public AdRequest Build() { return new AdRequest(); }
+        }
+    }
+
+    public class AdFailedToLoadEventArgs : EventArgs
+    {
+        public string Message { get; set; }
+    }
+
+    public class Reward : EventArgs
+    {
+        public string Type { get; set; }
+        public double Amount { get; set; }
+    }
+
+    public abstract class AdBase
+    {
+        public event EventHandler<EventArgs> OnAdLoaded, OnAdOpening, OnAdClosed;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        protected string adUnitId;
+        protected bool loaded, destroyed;
+
+        public bool IsLoaded() { return loaded && !destroyed; }
+
+        protected void Later(Action a) { AdLoop.Next(() => { if (!destroyed) a(); }); }
+
+        protected void Load(string unitId)
+        {
+            adUnitId = unitId;
+            loaded = false;
+            Debug.Log("MobileAds: loading " + GetType().Name + " " + unitId);
+            Later(() =>
+            {
+                if (AdStandIn.FailLoads) OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = AdStandIn.FailError });
+                else { loaded = true; OnAdLoaded?.Invoke(this, EventArgs.Empty); }
+            });
+        }
+
+        // A loaded ad is shown once: opening, then what the ad kind adds, then closed.
+        public void Show()
+        {
+            if (!IsLoaded()) return;
+            loaded = false;
+            Debug.Log("MobileAds: showing " + GetType().Name + " " + adUnitId);
+            Later(() =>
+            {
+                OnAdOpening?.Invoke(this, EventArgs.Empty);
+                Shown();
+                OnAdClosed?.Invoke(this, EventArgs.Empty);
+            });
+        }
+
+        protected virtual void Shown() { }
+    }
+
+    public class InterstitialAd : AdBase
+    {
+        public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
+        public void LoadAd(AdRequest request) { Load(adUnitId); }
+        public void Destroy() { destroyed = true; loaded = false; }
+    }
+
+    // One shared instance, so handlers added to it stay attached across loads (as the SDK's).
+    public class RewardBasedVideoAd : AdBase
+    {
+        public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
+        public event EventHandler<Reward> OnAdRewarded;
+
+        RewardBasedVideoAd() { }
+
+        public void LoadAd(AdRequest request, string adUnitId) { Load(adUnitId); }
+
+        protected override void Shown() { OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 }); }
+    }
+}

@@ -1,0 +1,77 @@
+// Stand-in for the Unity engine (UnityEngine): Application, RuntimePlatform, Screen, Handheld. Values are host settings; OpenURL/Quit/Vibrate are recorded.
+using System;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
+        LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17,
+    }
+
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        public static event LogCallback logMessageReceived;
+
+        // Engine.Reset: the game-set and recorded values go back to a fresh process's; host settings stay.
+        static Application() { Engine.Resetting += () => { lastOpenedUrl = null; quitRequested = false; targetFrameRate = -1; }; }
+
+        // Host settings.
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
+        public static bool isEditor { get; set; } = false;
+        public static bool isPlaying { get; set; } = true;
+        public static string version { get; set; } = "1.0";
+        public static int targetFrameRate { get; set; } = -1;
+
+        // Read by the host/tests.
+        public static string lastOpenedUrl;
+        public static bool quitRequested;
+
+        public static void OpenURL(string url)
+        {
+            lastOpenedUrl = url;
+            Debug.Log("OpenURL: " + url);
+        }
+
+        public static void Quit()
+        {
+            quitRequested = true;
+            Debug.Log("Application.Quit");
+        }
+
+        internal static void RaiseLog(string condition, string stackTrace, LogType type)
+        {
+            var handlers = logMessageReceived;
+            if (handlers == null) return;
+            foreach (LogCallback h in handlers.GetInvocationList())
+            {
+                try { h(condition, stackTrace, type); }
+                catch (Exception e) { Console.Out.WriteLine("[Exception] in logMessageReceived handler: " + e); }
+            }
+        }
+    }
+
+    public static class Screen
+    {
+        // Host settings (portrait phone).
+        public static int width { get; set; } = 1080;
+        public static int height { get; set; } = 1920;
+        public static float dpi { get; set; } = 420f;
+    }
+
+    public static class Handheld
+    {
+        // Read by the host/tests.
+        public static int vibrateCount;
+
+        static Handheld() { Engine.Resetting += () => vibrateCount = 0; }
+
+        public static void Vibrate()
+        {
+            vibrateCount++;
+            Debug.Log("Handheld.Vibrate");
+        }
+    }
+}

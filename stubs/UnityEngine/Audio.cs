@@ -1,0 +1,87 @@
+// Stand-in for the Unity engine (UnityEngine): AudioClip, AudioSource, AudioListener. No sound is made; clips, volumes and
+// play state are kept, and a source stops by itself when a non-looping clip has played its length (in unscaled time,
+// as audio ignores Time.timeScale). Only what src/ and the host call.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class AudioClip : Object
+	{
+		AudioClip() { }
+		public int samples { get; private set; }
+		public int channels { get; private set; }
+		public int frequency { get; private set; }
+		public float length { get { return frequency > 0 ? (float)samples / frequency : 0f; } }
+
+		/// e.g. AudioClip.Create("click", 22050, 1, 44100, false) is a 0.5 s clip.
+		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+		{
+			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+		}
+	}
+
+	public class AudioSource : Behaviour, IEngineAnimate
+	{
+		public AudioClip clip;
+		public float pitch = 1f;
+		public bool loop, mute;
+		public bool playOnAwake = true;
+		float vol = 1f;
+		[NonSerialized] bool playing, paused, awoken;
+		[NonSerialized] float position;
+		[NonSerialized] List<float> oneShots;
+
+		public float volume { get { return vol; } set { vol = Math.Clamp(value, 0f, 1f); } }
+		public bool isPlaying { get { return (playing && !paused) || (oneShots != null && oneShots.Count > 0); } }
+		public float time
+		{
+			get { return position; }
+			set { position = Math.Clamp(value, 0f, clip != null ? clip.length : 0f); }
+		}
+
+		public void Play()
+		{
+			awoken = true;
+			if (clip == null) return;
+			playing = true; paused = false; position = 0;
+		}
+		public void Stop() { playing = false; paused = false; position = 0; oneShots?.Clear(); }
+		public void Pause() { if (playing) paused = true; }
+		public void UnPause() { paused = false; }
+		public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
+		{
+			if (clip == null || clip.length <= 0) return;
+			(oneShots ??= new List<float>()).Add(clip.length);
+		}
+
+		void IEngineAnimate.EngineAnimate()
+		{
+			if (!awoken) { awoken = true; if (playOnAwake && clip != null) Play(); }
+			if (AudioListener.pause) return;
+			float dt = Time.unscaledDeltaTime * Math.Abs(pitch);
+			if (playing && !paused && clip != null)
+			{
+				position += dt;
+				float len = clip.length;
+				if (position >= len)
+				{
+					if (loop && len > 0) position %= len;
+					else { playing = false; position = 0; }
+				}
+			}
+			if (oneShots != null)
+			{
+				for (int i = 0; i < oneShots.Count; i++) oneShots[i] -= dt;
+				oneShots.RemoveAll(x => x <= 0);
+			}
+		}
+	}
+
+	public class AudioListener : Behaviour
+	{
+		public static float volume = 1f;
+		public static bool pause;
+		static AudioListener() { Engine.Resetting += () => { volume = 1f; pause = false; }; }
+	}
+}

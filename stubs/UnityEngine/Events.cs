@@ -1,0 +1,70 @@
+// Stand-in for the Unity engine (UnityEngine.Events): UnityAction delegates and UnityEvent, with the inspector's
+// persistent calls (a target object and a method name) that the host wires and Instantiate re-targets.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
+	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+
+	[Serializable]
+	public abstract class UnityEventBase
+	{
+		[Serializable]
+		internal class PersistentCall
+		{
+			public Object target;
+			public string methodName;
+			public object argument;
+			public bool hasArgument;
+		}
+
+		internal List<PersistentCall> persistentCalls = new List<PersistentCall>();
+		[NonSerialized] internal List<Delegate> listeners = new List<Delegate>();
+
+		/// <summary>What the inspector stores: a call of target.methodName([argument]) that Instantiate re-targets into the clone.</summary>
+		public void AddPersistentListener(Object target, string methodName)
+		{
+			persistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
+		}
+		public void AddPersistentListener(Object target, string methodName, object argument)
+		{
+			persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument, hasArgument = true });
+		}
+		public int GetPersistentEventCount() { return persistentCalls.Count; }
+		public void RemoveAllListeners() { listeners.Clear(); }
+
+		protected void InvokeAll(object[] args)
+		{
+			foreach (PersistentCall call in persistentCalls.ToArray())
+			{
+				if (call.target == null) continue;
+				object[] callArgs = call.hasArgument ? new[] { call.argument } : args;
+				MethodInfo m = Engine.FindMethod(call.target.GetType(), call.methodName, callArgs.Length) ?? Engine.FindMethod(call.target.GetType(), call.methodName, 0);
+				if (m == null) { Debug.LogError("UnityEvent: no method " + call.methodName + " on " + call.target); continue; }
+				Engine.Call(call.target, m, m.GetParameters().Length == 0 ? null : callArgs);
+			}
+			foreach (Delegate d in listeners.ToArray()) d.DynamicInvoke(args);
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent : UnityEventBase
+	{
+		public void AddListener(UnityAction call) { listeners.Add(call); }
+		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
+		public void Invoke() { InvokeAll(Array.Empty<object>()); }
+	}
+
+	[Serializable]
+	public class UnityEvent<T0> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
+		public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
+		public void Invoke(T0 arg0) { InvokeAll(new object[] { arg0 }); }
+	}
+}

@@ -1,0 +1,164 @@
+// Stand-in for the Unity engine (UnityEngine): Input (keys, mouse, touches), KeyCode, Touch, TouchPhase. Only what src/ calls.
+// No device here: the host sets the input between frames (PressKey/SetKey/SetMouse/SetTouches); it shows from the next frame on,
+// and the edges (GetKeyDown/Up, GetMouseButtonDown/Up, touch phases) last exactly one frame.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
+        RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306,
+        Mouse0 = 323, Mouse1 = 324, Mouse2 = 325,
+    }
+
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public float deltaTime { get; set; }
+        public int tapCount { get; set; }
+        public TouchPhase phase { get; set; }
+
+        public Touch(int fingerId, Vector2 position, TouchPhase phase) : this()
+        {
+            this.fingerId = fingerId; this.position = position; this.phase = phase; tapCount = 1;
+        }
+    }
+
+    public static class Input
+    {
+        static readonly Dictionary<string, KeyCode> names = new Dictionary<string, KeyCode>
+        {
+            { "backspace", KeyCode.Backspace }, { "tab", KeyCode.Tab }, { "return", KeyCode.Return }, { "escape", KeyCode.Escape },
+            { "space", KeyCode.Space }, { "up", KeyCode.UpArrow }, { "down", KeyCode.DownArrow }, { "right", KeyCode.RightArrow },
+            { "left", KeyCode.LeftArrow }, { "right shift", KeyCode.RightShift }, { "left shift", KeyCode.LeftShift },
+            { "right ctrl", KeyCode.RightControl }, { "left ctrl", KeyCode.LeftControl },
+            { "mouse 0", KeyCode.Mouse0 }, { "mouse 1", KeyCode.Mouse1 }, { "mouse 2", KeyCode.Mouse2 },
+        };
+
+        // host side (what the next frame will see)
+        static readonly HashSet<KeyCode> hostHeld = new HashSet<KeyCode>(), pressQueue = new HashSet<KeyCode>(), pressedLast = new HashSet<KeyCode>();
+        static readonly bool[] hostButtons = new bool[3];
+        static Vector3 hostMouse;
+        static Touch[] hostTouches;
+        // this frame
+        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly bool[] buttons = new bool[3], buttonsDown = new bool[3], buttonsUp = new bool[3];
+        static Touch[] current = new Touch[0];
+
+        static Input()
+        {
+            Engine.FrameStarting += BeginFrame;
+            Engine.FrameEnded += EndFrame;
+            Engine.Resetting += Clear;
+        }
+
+        public static Vector3 mousePosition { get; private set; }
+        public static int touchCount => current.Length;
+        public static Touch[] touches => (Touch[])current.Clone();
+        public static Touch GetTouch(int index) => current[index];
+
+        public static bool GetKey(KeyCode key) => IsMouse(key) ? GetMouseButton(key - KeyCode.Mouse0) : held.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => IsMouse(key) ? GetMouseButtonDown(key - KeyCode.Mouse0) : down.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => IsMouse(key) ? GetMouseButtonUp(key - KeyCode.Mouse0) : up.Contains(key);
+        public static bool GetKey(string name) => GetKey(KeyFromName(name));
+        public static bool GetKeyDown(string name) => GetKeyDown(KeyFromName(name));
+        public static bool GetKeyUp(string name) => GetKeyUp(KeyFromName(name));
+
+        public static bool GetMouseButton(int button) => Button(buttons, button);
+        public static bool GetMouseButtonDown(int button) => Button(buttonsDown, button);
+        public static bool GetMouseButtonUp(int button) => Button(buttonsUp, button);
+
+        // ---- host API ----
+        /// <summary>A key press: down in the next frame, up in the frame after.</summary>
+        public static void PressKey(KeyCode key) { pressQueue.Add(key); }
+        /// <summary>Holds or releases a key from the next frame on.</summary>
+        public static void SetKey(KeyCode key, bool isDown) { if (isDown) hostHeld.Add(key); else hostHeld.Remove(key); }
+        /// <summary>Mouse position (screen pixels) and the left button, from the next frame on.</summary>
+        public static void SetMouse(Vector3 screenPosition, bool button0Down) { hostMouse = screenPosition; hostButtons[0] = button0Down; }
+        public static void SetMouseButton(int button, bool isDown) { hostButtons[button] = isDown; }
+        /// <summary>The touches of the next frame. Later frames keep the unfinished ones as Stationary and drop Ended/Canceled ones.
+        /// A Moved touch given without deltaPosition gets it from the finger's last position.</summary>
+        public static void SetTouches(params Touch[] touches) { hostTouches = touches ?? new Touch[0]; }
+        public static KeyCode KeyFromName(string name)
+        {
+            if (name != null && names.TryGetValue(name.ToLowerInvariant(), out KeyCode key)) return key;
+            throw new ArgumentException("Input Key named: " + name + " is unknown");
+        }
+
+        static bool IsMouse(KeyCode key) => key >= KeyCode.Mouse0 && key <= KeyCode.Mouse2;
+        static bool Button(bool[] state, int button) => button >= 0 && button < state.Length && state[button];
+
+        static void BeginFrame()
+        {
+            var previous = new HashSet<KeyCode>(held);
+            held.Clear();
+            held.UnionWith(hostHeld);
+            foreach (KeyCode key in new List<KeyCode>(pressQueue))
+            {
+                if (pressedLast.Contains(key)) continue; // released this frame, pressed again in the next
+                held.Add(key);
+                pressQueue.Remove(key);
+            }
+            pressedLast.Clear();
+            foreach (KeyCode key in held) if (!hostHeld.Contains(key)) pressedLast.Add(key);
+            down.Clear(); up.Clear();
+            foreach (KeyCode key in held) if (!previous.Contains(key)) down.Add(key);
+            foreach (KeyCode key in previous) if (!held.Contains(key)) up.Add(key);
+
+            mousePosition = hostMouse;
+            for (int b = 0; b < buttons.Length; b++)
+            {
+                buttonsDown[b] = hostButtons[b] && !buttons[b];
+                buttonsUp[b] = !hostButtons[b] && buttons[b];
+                buttons[b] = hostButtons[b];
+            }
+
+            var next = new List<Touch>();
+            if (hostTouches != null)
+            {
+                foreach (Touch t in hostTouches)
+                {
+                    Touch touch = t;
+                    if (touch.phase == TouchPhase.Moved && touch.deltaPosition == Vector2.zero)
+                        foreach (Touch old in current)
+                            if (old.fingerId == touch.fingerId) touch.deltaPosition = touch.position - old.position;
+                    if (touch.deltaTime == 0) touch.deltaTime = Time.unscaledDeltaTime;
+                    next.Add(touch);
+                }
+                hostTouches = null;
+            }
+            else
+            {
+                foreach (Touch t in current)
+                {
+                    if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) continue;
+                    Touch touch = t;
+                    touch.phase = TouchPhase.Stationary;
+                    touch.deltaPosition = Vector2.zero;
+                    next.Add(touch);
+                }
+            }
+            current = next.ToArray();
+        }
+
+        static void EndFrame()
+        {
+            down.Clear(); up.Clear();
+            Array.Clear(buttonsDown); Array.Clear(buttonsUp);
+        }
+
+        static void Clear()
+        {
+            hostHeld.Clear(); pressQueue.Clear(); pressedLast.Clear(); held.Clear(); down.Clear(); up.Clear();
+            Array.Clear(hostButtons); Array.Clear(buttons); Array.Clear(buttonsDown); Array.Clear(buttonsUp);
+            hostMouse = Vector3.zero; mousePosition = Vector3.zero; hostTouches = null; current = new Touch[0];
+        }
+    }
+}

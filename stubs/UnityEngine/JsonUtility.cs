@@ -1,0 +1,133 @@
+// Stand-in for the Unity engine (UnityEngine): JsonUtility, handed on to System.Text.Json with Unity's field rules:
+// public (or [SerializeField]) instance fields, no properties, nested [Serializable] classes/structs, List<T> and arrays;
+// null strings are written as "", null lists/arrays as [], null nested objects as default instances; delegates and Object references are skipped.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Text.Encodings.Web;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using System.Text.Json.Serialization.Metadata;
+
+namespace UnityEngine
+{
+    public static class JsonUtility
+    {
+        static readonly JsonSerializerOptions compact = MakeOptions(false), pretty = MakeOptions(true);
+
+        static JsonSerializerOptions MakeOptions(bool indented)
+        {
+            var o = new JsonSerializerOptions
+            {
+                WriteIndented = indented,
+                IndentSize = 4,
+                Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
+                NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals,
+                TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { ApplyUnityFieldRules } },
+            };
+            o.Converters.Add(new NonNullString());
+            return o;
+        }
+
+        public static string ToJson(object obj) => ToJson(obj, false);
+        public static string ToJson(object obj, bool prettyPrint)
+        {
+            if (obj == null) return "";
+            return JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? pretty : compact);
+        }
+
+        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
+        public static object FromJson(string json, Type type)
+        {
+            if (string.IsNullOrEmpty(json)) return type.IsValueType ? Activator.CreateInstance(type) : null;
+            if (typeof(Object).IsAssignableFrom(type))
+                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
+            return JsonSerializer.Deserialize(json, type, compact);
+        }
+
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        {
+            if (string.IsNullOrEmpty(json) || objectToOverwrite == null) return;
+            using var doc = JsonDocument.Parse(json);
+            foreach (var prop in doc.RootElement.EnumerateObject())
+            {
+                FieldInfo f = FindField(objectToOverwrite.GetType(), prop.Name);
+                if (f != null) f.SetValue(objectToOverwrite, prop.Value.Deserialize(f.FieldType, compact));
+            }
+        }
+
+        static FieldInfo FindField(Type t, string name)
+        {
+            foreach (var f in SerializedFields(t)) if (f.Name == name) return f;
+            return null;
+        }
+
+        static readonly Dictionary<Type, List<FieldInfo>> fieldCache = new Dictionary<Type, List<FieldInfo>>();
+
+        // Base class fields first, as Unity writes them; engine base classes of Object types contribute nothing.
+        static List<FieldInfo> SerializedFields(Type type)
+        {
+            lock (fieldCache)
+            {
+                if (fieldCache.TryGetValue(type, out var cached)) return cached;
+                var chain = new List<Type>();
+                for (Type t = type; t != null && t != typeof(object) && t != typeof(ValueType); t = t.BaseType) chain.Insert(0, t);
+                var list = new List<FieldInfo>();
+                bool isObject = typeof(Object).IsAssignableFrom(type);
+                foreach (Type t in chain)
+                {
+                    if (isObject && t.Assembly == typeof(Object).Assembly) continue;
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (f.IsInitOnly || f.IsNotSerialized || f.IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute))) continue;
+                        if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
+                        if (IsSerializableType(f.FieldType, true)) list.Add(f);
+                    }
+                }
+                fieldCache[type] = list;
+                return list;
+            }
+        }
+
+        static bool IsSerializableType(Type t, bool allowCollection)
+        {
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal)) return true;
+            if (t.IsArray) return allowCollection && t.GetArrayRank() == 1 && IsSerializableType(t.GetElementType(), false);
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return allowCollection && IsSerializableType(t.GetGenericArguments()[0], false);
+            if (t.IsGenericType || t.IsAbstract || t.IsInterface || t.IsPointer) return false;
+            if (typeof(Delegate).IsAssignableFrom(t) || typeof(Object).IsAssignableFrom(t)) return false;
+            return t.IsDefined(typeof(SerializableAttribute), false);
+        }
+
+        static void ApplyUnityFieldRules(JsonTypeInfo info)
+        {
+            if (info.Kind != JsonTypeInfoKind.Object) return;
+            Type type = info.Type;
+            info.Properties.Clear();
+            info.CreateObject = () => Activator.CreateInstance(type, true);
+            foreach (FieldInfo f in SerializedFields(type))
+            {
+                FieldInfo field = f;
+                JsonPropertyInfo p = info.CreateJsonPropertyInfo(field.FieldType, field.Name);
+                p.Get = o => field.GetValue(o) ?? DefaultFor(field.FieldType);
+                p.Set = (o, v) => field.SetValue(o, v);
+                info.Properties.Add(p);
+            }
+        }
+
+        static object DefaultFor(Type t)
+        {
+            if (t == typeof(string)) return "";
+            if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+            return Activator.CreateInstance(t, true);
+        }
+
+        sealed class NonNullString : JsonConverter<string>
+        {
+            public override bool HandleNull => true;
+            public override string Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options) =>
+                reader.TokenType == JsonTokenType.Null ? "" : reader.GetString();
+            public override void Write(Utf8JsonWriter writer, string value, JsonSerializerOptions options) => writer.WriteStringValue(value ?? "");
+        }
+    }
+}

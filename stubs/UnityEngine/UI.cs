@@ -1,0 +1,85 @@
+// Stand-in for the Unity engine (UnityEngine.UI and UnityEngine.CanvasGroup): Graphic, Image, Text, Selectable, Button,
+// VerticalLayoutGroup. Values are kept; there is no layout or drawing. The host clicks a button with Button.Press().
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine
+{
+	public sealed class CanvasGroup : Behaviour
+	{
+		float groupAlpha = 1f;
+		public float alpha { get { return groupAlpha; } set { groupAlpha = Mathf.Clamp01(value); } }
+		public bool interactable = true;
+		public bool blocksRaycasts = true;
+	}
+}
+
+namespace UnityEngine.UI
+{
+	public abstract class Graphic : MonoBehaviour
+	{
+		public Color color = Color.white;
+	}
+
+	public abstract class MaskableGraphic : Graphic { }
+
+	public class Image : MaskableGraphic
+	{
+		float fill = 1f;
+		public Sprite sprite;
+		public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
+	}
+
+	public class Text : MaskableGraphic
+	{
+		public string text = "";
+	}
+
+	public class Selectable : MonoBehaviour
+	{
+		public bool interactable = true;
+
+		// Unity's rule: the component is active and enabled, interactable, and no enclosing CanvasGroup turns interaction off.
+		public bool IsInteractable()
+		{
+			if (!interactable || !isActiveAndEnabled) return false;
+			for (Transform t = transform; t != null; t = t.parent)
+			{
+				CanvasGroup g = t.GetComponent<CanvasGroup>();
+				if (g != null && g.enabled && !g.interactable) return false;
+			}
+			return true;
+		}
+
+		// A pointer reaches it only when no enclosing CanvasGroup stops raycasts.
+		internal bool ReceivesPointer()
+		{
+			for (Transform t = transform; t != null; t = t.parent)
+			{
+				CanvasGroup g = t.GetComponent<CanvasGroup>();
+				if (g != null && g.enabled && !g.blocksRaycasts) return false;
+			}
+			return true;
+		}
+	}
+
+	public class Button : Selectable
+	{
+		[Serializable] public class ButtonClickedEvent : UnityEvent { }
+
+		ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+		public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+
+		// Host: a player's tap on the button. Invokes onClick when Unity would let the tap through; returns whether it did.
+		public bool Press()
+		{
+			if (!IsInteractable() || !ReceivesPointer()) return false;
+			m_OnClick.Invoke();
+			return true;
+		}
+	}
+
+	public abstract class LayoutGroup : MonoBehaviour { }
+	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup { }
+	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+}
