@@ -230,12 +230,12 @@ namespace com.lantavik.travelchef
             
             // Bottom Bar
             bottomBar.SetWorldColor(levelConfig.world.selectionBGColor);
-            consecutiveLostGames = this.gameManager.GetPlayerPrefs().GetPlayerConsecutiveLostForLevel(this.levelConfig.levelNumber, this.levelConfig.GetWorldNumber());
+            consecutiveLostGames = this.gameManager.GetPlayerPrefs().GetPlayerConsecutiveLostForLevel(this.levelConfig.GetWorldNumber(), this.levelConfig.levelNumber);
             bottomBar.EnableSupplyBox(this.canUseBooster, this.consecutiveLostGames);
 
-            int totalPlays = gameManager.GetPlayerPrefs().GetTotalPlaysForLevel(this.levelConfig.levelNumber, this.levelConfig.GetWorldNumber());
+            int totalPlays = gameManager.GetPlayerPrefs().GetTotalPlaysForLevel(this.levelConfig.GetWorldNumber(), this.levelConfig.levelNumber);
             // Counted at scene start, before any outcome, so every reload counts as another play.
-            gameManager.GetPlayerPrefs().SetTotalPlaysForLevel(this.levelConfig.levelNumber, this.levelConfig.GetWorldNumber(), totalPlays+1);
+            gameManager.GetPlayerPrefs().SetTotalPlaysForLevel(this.levelConfig.GetWorldNumber(), this.levelConfig.levelNumber, totalPlays+1);
             
             RestartGame();
             ShowPlayButton(false);
@@ -525,7 +525,7 @@ namespace com.lantavik.travelchef
             // Without supply boxes nothing changes and callbackOK is not called.
             if (gameManager.GetPlayerPrefs().PlayerTotalSupplyBoxes > 0) {
                 gameManager.GetPlayerPrefs().PlayerTotalSupplyBoxes--;
-                gameManager.GetPlayerPrefs().IncrementTotalUsedCluesForLevel(this.levelConfig.levelNumber, this.levelConfig.GetWorldNumber());
+                gameManager.GetPlayerPrefs().IncrementTotalUsedCluesForLevel(this.levelConfig.GetWorldNumber(), this.levelConfig.levelNumber);
                 this.gameplayBoot.helpPointerScriptTutorial.ShowTutorial();
                 this.usedClue = true;
 
@@ -1054,13 +1054,13 @@ namespace com.lantavik.travelchef
                 }
                 
                 // Reset defeat streak
-                this.gameManager.GetPlayerPrefs().SetPlayerConsecutiveLostForLevel(this.levelConfig.levelNumber, this.levelConfig.GetWorldNumber(), 0);
+                this.gameManager.GetPlayerPrefs().SetPlayerConsecutiveLostForLevel(this.levelConfig.GetWorldNumber(), this.levelConfig.levelNumber, 0);
 
                 // user won the level (add to wonFirstAttempt counter)
                 if (!this.gameplayBoot.helpPointerScriptTutorial.showTutorial) {
                     // totalPlays was incremented in Start, so 1 means this is the first play of
                     // the level.
-                    int totalPlays = this.gameManager.GetPlayerPrefs().GetTotalPlaysForLevel(this.levelConfig.levelNumber, this.levelConfig.GetWorldNumber());
+                    int totalPlays = this.gameManager.GetPlayerPrefs().GetTotalPlaysForLevel(this.levelConfig.GetWorldNumber(), this.levelConfig.levelNumber);
                     if (totalPlays == 1) this.gameManager.GetPlayerPrefs().playWonFirstAttempt++;
                 }
 
@@ -1077,7 +1077,7 @@ namespace com.lantavik.travelchef
             else
             {
                 // Increment lost streak
-                this.gameManager.GetPlayerPrefs().SetPlayerConsecutiveLostForLevel(this.levelConfig.levelNumber, this.levelConfig.GetWorldNumber(), this.consecutiveLostGames+1);
+                this.gameManager.GetPlayerPrefs().SetPlayerConsecutiveLostForLevel(this.levelConfig.GetWorldNumber(), this.levelConfig.levelNumber, this.consecutiveLostGames+1);
 
                 // Game over
                 endGameModal.OpenModal(0);

@@ -68,7 +68,7 @@ namespace com.lantavik.travelchef
 
             // Any child carrying an Animator is treated as the previous animal. DestroyImmediate
             // removes it before the new one is added.
-            foreach (Animator item in animalContent.GetComponentsInChildren<Animator>())
+            foreach (Animator item in animalContent.GetComponentsInChildren<Animator>(true))
             {
                 GameObject.DestroyImmediate(item.gameObject);
             }

@@ -46,7 +46,9 @@ namespace Facebook.Unity
     public static class FB
     {
         public static string AppId { get; set; } = "YOUR_FB_APP_ID";
-        public static bool IsInitialized { get; private set; }
+        // Init makes the SDK's object, as the SDK does; a fresh app start (Engine.Reset) drops it, so Init is needed again.
+        static GameObject sdkObject;
+        public static bool IsInitialized { get { return sdkObject != null; } }
         public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 
         // App events logged so far: name, value to sum, parameters.
@@ -55,7 +57,11 @@ namespace Facebook.Unity
 
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
         {
-            IsInitialized = true;
+            if (sdkObject == null)
+            {
+                sdkObject = new GameObject("UnityFacebookSDKPlugin");
+                UnityEngine.Object.DontDestroyOnLoad(sdkObject);
+            }
             Debug.Log("FB: initialized (app id " + AppId + ")");
             if (onInitComplete != null) onInitComplete();
         }

@@ -20,7 +20,10 @@ namespace GoogleMobileAds.Api
         static AdLoop instance;
         static List<Action> queue = new List<Action>();
 
-        internal static void Next(Action a)
+        static int generation;
+
+        // The loop's object goes with a fresh app start (Engine.Reset); each new one is a new generation.
+        internal static int Ensure()
         {
             if (instance == null)
             {
@@ -28,7 +31,14 @@ namespace GoogleMobileAds.Api
                 var go = new GameObject("[GoogleMobileAds]");
                 DontDestroyOnLoad(go);
                 instance = go.AddComponent<AdLoop>();
+                generation++;
             }
+            return generation;
+        }
+
+        internal static void Next(Action a)
+        {
+            Ensure();
             queue.Add(a);
         }
 
@@ -116,10 +126,21 @@ namespace GoogleMobileAds.Api
         public void Destroy() { destroyed = true; loaded = false; }
     }
 
-    // One shared instance, so handlers added to it stay attached across loads (as the SDK's).
+    // One shared instance, so handlers added to it stay attached across loads (as the SDK's); a fresh app start gets a new one.
     public class RewardBasedVideoAd : AdBase
     {
-        public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
+        static RewardBasedVideoAd instance;
+        static int generation;
+
+        public static RewardBasedVideoAd Instance
+        {
+            get
+            {
+                int g = AdLoop.Ensure();
+                if (instance == null || generation != g) { instance = new RewardBasedVideoAd(); generation = g; }
+                return instance;
+            }
+        }
         public event EventHandler<Reward> OnAdRewarded;
 
         RewardBasedVideoAd() { }

@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine): AudioClip, AudioSource, AudioListener. No sound is made; clips, volumes and
-// play state are kept, and a source stops by itself when a non-looping clip has played its length (in unscaled time,
-// as audio ignores Time.timeScale). Only what src/ and the host call.
+// Stand-in for the Unity engine (UnityEngine): AudioClip, AudioSource, AudioListener. No sound is made: what would be heard
+// is logged ("Audio: play|one-shot|stop CLIP"); clips, volumes and play state are kept, and a source stops by itself when a
+// non-looping clip has played its length (in unscaled time, as audio ignores Time.timeScale). Only what src/ and the host call.
 using System;
 using System.Collections.Generic;
 
@@ -45,14 +45,20 @@ namespace UnityEngine
 			awoken = true;
 			if (clip == null) return;
 			playing = true; paused = false; position = 0;
+			Debug.Log("Audio: play " + clip.name + " (volume " + vol.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + ")");
 		}
-		public void Stop() { playing = false; paused = false; position = 0; oneShots?.Clear(); }
+		public void Stop()
+		{
+			if (isPlaying) Debug.Log("Audio: stop " + clip?.name);
+			playing = false; paused = false; position = 0; oneShots?.Clear();
+		}
 		public void Pause() { if (playing) paused = true; }
 		public void UnPause() { paused = false; }
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
 		{
 			if (clip == null || clip.length <= 0) return;
 			(oneShots ??= new List<float>()).Add(clip.length);
+			Debug.Log("Audio: one-shot " + clip.name);
 		}
 
 		void IEngineAnimate.EngineAnimate()
