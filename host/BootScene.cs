@@ -51,7 +51,7 @@ namespace ExampleHost
 				l.percentText = B.Text("PercentText", content.transform, "0%");
 			});
 
-			gm.gamePlayerPrefs = B.Add<TravelChefGamePlayerPrefs>(B.Obj("GamePlayerPrefs", root.transform));
+			gm.gamePlayerPrefs = B.Add<TravelChefGamePlayerPrefs>(B.Obj("GamePlayerPrefs", root.transform), p => p.debugPlayerPrefs = true);
 			gm.semaphoreManager = B.Add<SemaphoreManager>(B.Obj("SemaphoreManager", root.transform), s => s.debugMode = true);
 			gm.config = B.Add<TravelChefGameConfig>(B.Obj("Config", root.transform), Config.Fill);
 

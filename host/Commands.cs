@@ -23,7 +23,8 @@ namespace ExampleHost
   frames N                run N frames
   key NAME                press and release a key (escape, space, return…)
   click PATH              tap the Button on PATH
-  call PATH Component.Method [ARG]   call what a button's inspector event would (ARG: text, number, bool or PATH)
+  call PATH Component.Method [ARG…]  call what a button's inspector event would (ARG: text, number, bool or PATH)
+  get PATH Component.member          print a field or property
   draw x,y x,y …          drag the mouse through world points (down at the first, up at the last), a frame each
   swipe|touch x,y x,y …   a touch through screen points (began, moved…, ended), a frame each
   trigger A B enter|exit  raise OnTriggerEnter2D/Exit2D between the colliders of A and B
@@ -54,7 +55,8 @@ namespace ExampleHost
 						if (!button.Press()) Print("not pressed: " + a[1] + " is not interactable");
 						break;
 					}
-				case "call": Call(Find(Arg(a, 1)), Arg(a, 2), a.Count > 3 ? string.Join(" ", a.Skip(3)) : null); break;
+				case "call": Call(Find(Arg(a, 1)), Arg(a, 2), a.Skip(3).ToList()); break;
+				case "get": Get(Find(Arg(a, 1)), Arg(a, 2)); break;
 				case "draw": Draw(a.Skip(1).Select(Point).ToList()); break;
 				case "swipe": case "touch": Touches(a.Skip(1).Select(Point).ToList()); break;
 				case "trigger":
@@ -194,25 +196,63 @@ namespace ExampleHost
 		static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
 		// ---------------- call ----------------
-		static void Call(GameObject go, string target, string arg)
+		static Component FindComponent(GameObject go, string target, out string member)
 		{
 			int dot = target.LastIndexOf('.');
-			if (dot <= 0) throw new ArgumentException("call needs Component.Method, not '" + target + "'");
-			string type = target.Substring(0, dot), method = target.Substring(dot + 1);
-			var component = go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == type || c.GetType().FullName == type)
+			if (dot <= 0) throw new ArgumentException("needs Component.Member, not '" + target + "'");
+			string type = target.Substring(0, dot);
+			member = target.Substring(dot + 1);
+			return go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == type || c.GetType().FullName == type)
 				?? throw new ArgumentException("no " + type + " on " + go.name);
-			MethodInfo m = null;
-			for (Type t = component.GetType(); t != null && m == null; t = t.BaseType)
-				m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-					.FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
-			if (m == null) throw new ArgumentException("no method " + method + "(" + (arg == null ? "" : "arg") + ") on " + type);
-			object[] args = arg == null ? null : new[] { Convert(arg, m.GetParameters()[0].ParameterType) };
-			try { m.Invoke(component, args); }
+		}
+
+		/// <summary>Calls the method whose parameters fit the arguments (trailing optional ones take their defaults);
+		/// a single string parameter takes all the words. Prints what it returns.</summary>
+		static void Call(GameObject go, string target, List<string> args)
+		{
+			var component = FindComponent(go, target, out string method);
+			var methods = new List<MethodInfo>();
+			for (Type t = component.GetType(); t != null; t = t.BaseType)
+				methods.AddRange(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(x => x.Name == method));
+			bool Fits(MethodInfo x, int n) { var ps = x.GetParameters(); return n <= ps.Length && ps.Skip(n).All(p => p.IsOptional); }
+			MethodInfo m = methods.FirstOrDefault(x => x.GetParameters().Length == args.Count) ?? methods.FirstOrDefault(x => Fits(x, args.Count));
+			if (m == null && args.Count > 1 && (m = methods.FirstOrDefault(x => Fits(x, 1) && x.GetParameters()[0].ParameterType == typeof(string))) != null)
+				args = new List<string> { string.Join(" ", args) };
+			if (m == null) throw new ArgumentException("no method " + method + " taking " + args.Count + " argument(s) on " + component.GetType().Name);
+			var ps = m.GetParameters();
+			object[] values = ps.Select((p, i) => i < args.Count ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+			try
+			{
+				object result = m.Invoke(component, values);
+				if (m.ReturnType != typeof(void)) Print("= " + Show(result));
+			}
 			catch (TargetInvocationException e)
 			{
 				Engine.exceptions.Add(e.InnerException);
 				Debug.LogException(e.InnerException);
 			}
+		}
+
+		/// <summary>Prints a field or property of a component, as the inspector shows it.</summary>
+		static void Get(GameObject go, string target)
+		{
+			var component = FindComponent(go, target, out string name);
+			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+			for (Type t = component.GetType(); t != null; t = t.BaseType)
+			{
+				var f = t.GetField(name, flags | BindingFlags.DeclaredOnly);
+				if (f != null) { Print(target + " = " + Show(f.GetValue(component))); return; }
+				var p = t.GetProperty(name, flags | BindingFlags.DeclaredOnly);
+				if (p != null) { Print(target + " = " + Show(p.GetValue(component))); return; }
+			}
+			throw new ArgumentException("no field or property " + name + " on " + component.GetType().Name);
+		}
+
+		static string Show(object value)
+		{
+			if (value is System.Collections.IEnumerable list && !(value is string))
+				return "[" + string.Join(", ", list.Cast<object>().Select(Show)) + "]";
+			return value is IFormattable f ? f.ToString(null, CultureInfo.InvariantCulture) : value?.ToString() ?? "null";
 		}
 
 		static object Convert(string s, Type type)

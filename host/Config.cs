@@ -72,6 +72,7 @@ namespace ExampleHost
 			world.id = id; world.number = number; world.numberString = number.ToString("00"); world.worldName = name;
 			world.requiredStars = requiredStars;
 			world.selectionBGColor = color; world.gameplayInkColor = Color.black; world.gameplayMagnifierColor = Color.gray;
+			world.selectionStarsOnColor = Color.yellow; world.selectionStarsOffColor = Color.white; world.selectionStarsLockedColor = Color.gray;
 			world.selectionFlagImage = Sprite.Placeholder(id + "-flag"); world.selectionUnlockedImage = Sprite.Placeholder(id + "-unlocked");
 			world.selectionLockedImage = Sprite.Placeholder(id + "-locked"); world.selectionLogoImage = Sprite.Placeholder(id + "-logo");
 			world.selectionStarContainerImage = Sprite.Placeholder(id + "-bowl"); world.selectionStarContainerLockedImage = Sprite.Placeholder(id + "-bowl-locked");

@@ -61,7 +61,7 @@ namespace ExampleHost
 
 			TCEndGameModal endGame = EndGameModal(ui);
 			TCUseSupplyBoxModal useBox = UseSupplyBoxModal(ui);
-			topBar.cheatModal = CheatModal(ui);
+			topBar.cheatModal = ModalsScene.Cheat(ui);
 			// The supply box button pauses drawing and opens the clue modal; closing it resumes drawing.
 			bottomBar.supplyBoxButton.onClick.AddPersistentListener(playTools, "PauseDrawing");
 			bottomBar.supplyBoxButton.onClick.AddPersistentListener(useBox.GetComponent<GenericModal>(), "DoModalOpen");
@@ -167,6 +167,8 @@ namespace ExampleHost
 			go.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
 			var consumer = go.GetComponent<TCGameRoleConsumer>();
 			consumer.mouthPosition = B.Obj("Mouth", go.transform).transform;
+			consumer.eatSounds = new[] { ServicesSetup.Eat };
+			consumer.killSounds = new[] { ServicesSetup.Kill };
 			consumer.mouthPosition.localPosition = new Vector3(0, 0.4f, 0);
 			if (animated)
 			{
@@ -240,6 +242,7 @@ namespace ExampleHost
 			topBar.fillBarImage = B.Image("InkFill", go.transform);
 			topBar.worldFlagImage = B.Image("Flag", go.transform);
 			topBar.starLostAnimation = StarTween("StarLost", go.transform);
+			topBar.starLostSound = ServicesSetup.StarLost;
 			topBar.star1BlockRect = (RectTransform)B.UI("Star1Block", go.transform).transform;
 			topBar.star2BlockRect = (RectTransform)B.UI("Star2Block", go.transform).transform;
 			topBar.star3BlockRect = (RectTransform)B.UI("Star3Block", go.transform).transform;
@@ -325,19 +328,6 @@ namespace ExampleHost
 			use.noClueContent = B.UI("NoClueContent", c);
 			use.noVideoText = B.Text("NoVideo", c).gameObject;
 			return use;
-		}
-
-		static TCCheatGameModal CheatModal(Transform ui)
-		{
-			GenericModal modal = ModalBuilders.Modal("CheatModal", ui, "cheat");
-			var cheat = modal.gameObject.AddComponent<TCCheatGameModal>();
-			Transform c = modal.rectContainer;
-			cheat.framerateCounter = B.Text("Fps", c);
-			B.Button("ShowTutorialButton", c, cheat, "DoShowTutorial");
-			B.Button("TraceTutorialButton", c, cheat, "DoTraceTutorial");
-			B.Button("Framerate30Button", c, cheat, "SetTargetFramerate", 30);
-			B.Button("SimulationScale2Button", c, cheat, "SetSimulationScale", 2f);
-			return cheat;
 		}
 	}
 }

@@ -114,7 +114,7 @@ public class LevelTests
 
 		Host.Do("click CheatButton");
 		Host.Do("wait 1");
-		Host.Do("click TraceTutorialButton");
+		Host.Do("click TraceTutorial");
 		Host.Do("wait 2");
 		Assert.Equal(2, Gpm.drawerManager.totalLinesUsed);
 		Assert.True(Gpm.isPlayingSimulation);

@@ -45,7 +45,6 @@ public class WorldModalTests
 	{
 		Open(Scenes.World);
 		var world = Config.Worlds()[0];
-		world.selectionStarsOnColor = Color.yellow;
 		Prefs.SetPlayerStarsForWorldLevel(1, 1, 3);
 		Prefs.SetPlayerStarsForWorldLevel(1, 2, 2);
 		Prefs.SetPlayerCurrentLevelForWorld(3, 1);
@@ -112,7 +111,6 @@ public class WorldModalTests
 	{
 		Open(Scenes.World, ("currentWorldIdx", 1), ("playerNewAnimals", 2));
 		Prefs.SetAnimalStatus("dog", true);
-		Config.Animals()[0].animalObjectPrefab.AddComponent<Animator>();
 		Host.Do("click OpenBestiary");
 		Host.Do("wait 3");
 		var book = UnityEngine.Object.FindObjectOfType<TCBestiary>();
@@ -372,11 +370,11 @@ public class WorldModalTests
 		Host.Do("wait 1");
 		Assert.True(modal.isOpen);
 		Assert.EndsWith("Pause True", Host.Log.Last(l => l.Contains("DrawerManager") && l.Contains("Pause")));
-		Host.Do("click Framerate30Button");
-		Host.Do("click SimulationScale2Button");
+		Host.Do("click Fps30");
+		Host.Do("click SimSlow");
 		Assert.Equal(30, Application.targetFrameRate);
-		Assert.Equal(2f, GamePlayManager.instance.simulationTimeScale);
-		Host.Do("click ShowTutorialButton");
+		Assert.Equal(0.5f, GamePlayManager.instance.simulationTimeScale);
+		Host.Do("click ShowTutorial");
 		Host.Do("wait 1");
 		Assert.False(modal.isOpen);
 		Assert.EndsWith("Pause False", Host.Log.Last(l => l.Contains("DrawerManager") && l.Contains("Pause")));
