@@ -25,6 +25,7 @@ namespace ExampleHost
   click PATH              tap the Button on PATH
   call PATH Component.Method [ARG…]  call what a button's inspector event would (ARG: text, number, bool or PATH)
   get PATH Component.member          print a field or property
+  set PATH Component.member VALUE    set it, as in the inspector
   draw x,y x,y …          drag the mouse through world points (down at the first, up at the last), a frame each
   swipe|touch x,y x,y …   a touch through screen points (began, moved…, ended), a frame each
   trigger A B enter|exit  raise OnTriggerEnter2D/Exit2D between the colliders of A and B
@@ -56,7 +57,8 @@ namespace ExampleHost
 						break;
 					}
 				case "call": Call(Find(Arg(a, 1)), Arg(a, 2), a.Skip(3).ToList()); break;
-				case "get": Get(Find(Arg(a, 1)), Arg(a, 2)); break;
+				case "get": Get(Find(Arg(a, 1)), Arg(a, 2), null); break;
+				case "set": Get(Find(Arg(a, 1)), Arg(a, 2), string.Join(" ", a.Skip(3))); break;
 				case "draw": Draw(a.Skip(1).Select(Point).ToList()); break;
 				case "swipe": case "touch": Touches(a.Skip(1).Select(Point).ToList()); break;
 				case "trigger":
@@ -233,17 +235,20 @@ namespace ExampleHost
 			}
 		}
 
-		/// <summary>Prints a field or property of a component, as the inspector shows it.</summary>
-		static void Get(GameObject go, string target)
+		/// <summary>Prints a field or property of a component, after setting it to value (as in the inspector) when one is given.</summary>
+		static void Get(GameObject go, string target, string value)
 		{
 			var component = FindComponent(go, target, out string name);
-			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 			for (Type t = component.GetType(); t != null; t = t.BaseType)
 			{
-				var f = t.GetField(name, flags | BindingFlags.DeclaredOnly);
-				if (f != null) { Print(target + " = " + Show(f.GetValue(component))); return; }
-				var p = t.GetProperty(name, flags | BindingFlags.DeclaredOnly);
-				if (p != null) { Print(target + " = " + Show(p.GetValue(component))); return; }
+				var f = t.GetField(name, flags);
+				var p = t.GetProperty(name, flags);
+				if (f == null && p == null) continue;
+				if (value != null && f != null) f.SetValue(component, Convert(value, f.FieldType));
+				else if (value != null) p.SetValue(component, Convert(value, p.PropertyType));
+				Print(target + " = " + Show(f != null ? f.GetValue(component) : p.GetValue(component)));
+				return;
 			}
 			throw new ArgumentException("no field or property " + name + " on " + component.GetType().Name);
 		}

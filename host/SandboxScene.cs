@@ -124,16 +124,6 @@ namespace ExampleHost
 
 		public void Pause(bool paused) { Time.timeScale = paused ? 0 : 1; }
 
-		// "OBJECT Component.field value", as set in the inspector.
-		public void Set(string line)
-		{
-			string[] p = line.Split(' ');
-			int dot = p[1].IndexOf('.');
-			Component c = GameObject.Find(p[0]).GetComponents<Component>().First(x => x.GetType().Name == p[1].Substring(0, dot));
-			FieldInfo f = c.GetType().GetField(p[1].Substring(dot + 1));
-			f.SetValue(c, System.Convert.ChangeType(p[2], f.FieldType, CultureInfo.InvariantCulture));
-		}
-
 		public void Report()
 		{
 			Transform cam = GameObject.Find("Main Camera").transform, ball = GameObject.Find("Ball").transform, pickup = GameObject.Find("Pickup").transform;

@@ -114,14 +114,14 @@ public class SandboxTests
 		Host.Do("call Sandbox SandboxProbe.Pause true");
 		Host.Do("swipe 100,100 130,100 160,100");
 		Host.Do("call Sandbox SandboxProbe.Pause false");
-		Host.Do("call Sandbox SandboxProbe.Set Swipe SwipeHelper.active false");
+		Host.Do("set Swipe SwipeHelper.active false");
 		Host.Do("swipe 100,100 130,100 160,100");
-		Host.Do("call Sandbox SandboxProbe.Set Swipe SwipeHelper.active true");
+		Host.Do("set Swipe SwipeHelper.active true");
 		Assert.Equal(new[] { "Right" }, Logged("Swipe event: "));
 
 		// without mustEndTouch a drag fires as it goes, then waits out the cooldown (0.25 s: 8 frames) before the next
-		Host.Do("call Sandbox SandboxProbe.Set Swipe SwipeHelper.mustEndTouch false");
-		Host.Do("call Sandbox SandboxProbe.Set Swipe SwipeHelper.cooldownTime 0.25");
+		Host.Do("set Swipe SwipeHelper.mustEndTouch false");
+		Host.Do("set Swipe SwipeHelper.cooldownTime 0.25");
 		Host.Log.Clear();
 		Host.Do("swipe " + string.Join(" ", Enumerable.Range(0, 13).Select(i => (100 + 60 * i) + ",100")));
 		Assert.Equal(new[] { "x:120 y:0", "x:540 y:0" }, Logged("Touch end "));
