@@ -35,8 +35,8 @@ namespace ExampleHost
 			var root = B.Obj("GameManager");
 			var gm = B.Add<TravelChefGameManager>(root, g => { g.debugMode = true; g.checkConnectionUrl = CheckConnectionUrl(); });
 
-			// Loader: its animator on the same object, a camera with a listener for the frames with no main camera, the cover.
-			var loaderObject = B.Obj("Loader", root.transform);
+			// Loader: its animator and LoaderTools relay on the same object, a camera with a listener for the frames with no main camera, the cover.
+			var loaderObject = B.Obj("Loader", root.transform, typeof(LoaderTools));
 			B.Animator(loaderObject, LoaderController(), unscaled: true);
 			var loaderCamera = B.Obj("LoaderCamera", loaderObject.transform, typeof(Camera), typeof(AudioListener)).GetComponent<Camera>();
 			var content = B.UI("Content", loaderObject.transform);

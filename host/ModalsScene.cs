@@ -1,7 +1,7 @@
 // Scene "TC2ModalsScene": TravelChefModalsManager and the modals the game opens by name (uid): settings, achievements,
 // bestiary (with its view-animal modal, opened from an animal's photo, linked so the book hides behind it), rateMe,
 // videoViewed, getSupplyBox, useSupplyBox, cheat. The builders of the single modals are shared with the boot scene
-// (BootModals) and the level scenes (Cheat).
+// (BootModals) and the level scenes (Cheat). TravelChefModalsManagerTools on the manager relays inspector calls.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -26,7 +26,7 @@ namespace ExampleHost
 				Settings(canvas), Achievements(canvas), bestiary, RateMe(canvas).GetComponent<GenericModal>(), VideoViewed(canvas).modal,
 				SupplyBox(canvas, "GetSupplyBox", "getSupplyBox", false), SupplyBox(canvas, "UseSupplyBox", "useSupplyBox", true), Cheat(canvas).GetComponent<GenericModal>(),
 			};
-			B.Add<TravelChefModalsManager>(B.Obj("ModalsManager"), m => { m.debugMode = true; m.modals = modals; });
+			B.Add<TravelChefModalsManager>(B.Obj("ModalsManager", null, typeof(TravelChefModalsManagerTools)), m => { m.debugMode = true; m.modals = modals; });
 		}
 
 		// ---------------- modals shared with other scenes ----------------

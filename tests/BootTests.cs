@@ -126,8 +126,7 @@ public class BootTests
 		gm.onGMSceneLoaded += s => events.Add("load " + s.name + (Loaded().Count(n => n == Scenes.World || n == Scenes.Play) == 1 ? "" : " (both loaded)"));
 		gm.onGMSceneUnloaded += s => events.Add("unload " + s.name);
 		var loader = gm.loaderManager;
-		var tools = new GameObject("tools").AddComponent<LoaderTools>();
-		UnityEngine.Object.DontDestroyOnLoad(tools);
+		var tools = loader.GetComponent<LoaderTools>();
 
 		string output = Host.Do("call GameManager/Loader LoaderManager.OpenScene TC5World") + Host.Do("wait 1.5");
 		Assert.Contains("[loader] TC5World 56%", output);

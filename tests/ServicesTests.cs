@@ -59,7 +59,7 @@ public class ServicesTests
 	/// <summary>Frames until the game's connectivity check has answered (the request runs on a real socket).</summary>
 	static bool WaitConnected()
 	{
-		for (int i = 0; i < 500 && !gm.isNetworkConnected; i++) { Engine.Step(); Thread.Sleep(2); }
+		for (int i = 0; i < 2000 && !gm.isNetworkConnected; i++) { Engine.Step(); Thread.Sleep(2); }
 		return gm.isNetworkConnected;
 	}
 

@@ -294,6 +294,9 @@ public class WorldModalTests
 		Host.Do("click OpenAchievements");
 		Host.Do("wait 1");
 		Assert.True(TravelChefModalsManager.instance.GetModal("achievements").isOpen);
+		Host.Do("call ModalsManager TravelChefModalsManagerTools.Close");
+		Host.Do("wait 1");
+		Assert.False(Loaded(Scenes.Modals));
 		Assert.Empty(Engine.exceptions);
 	}
 

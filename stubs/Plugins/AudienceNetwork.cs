@@ -91,12 +91,11 @@ namespace AudienceNetwork
 
     public class AdView : AdBase
     {
-        public readonly AdSize size;
         public bool shown;
         public Action AdViewDidLoad, AdViewWillLogImpression, AdViewDidClick;
         public Action<string> AdViewDidFailWithError;
 
-        public AdView(string placementId, AdSize size) : base(placementId) { this.size = size; }
+        public AdView(string placementId, AdSize size) : base(placementId) { }
 
         protected override void Loaded() { AdViewDidLoad?.Invoke(); }
         protected override void Failed(string error) { AdViewDidFailWithError?.Invoke(error); }

@@ -1,7 +1,6 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity) and the bases of its example menus (Facebook.Unity.Example):
 // a plain sign-in/billing service. Init succeeds, nobody is logged in (AccessToken.CurrentAccessToken is null), app events
 // are recorded (FB.LoggedAppEvents), there is no app link, and FB.Canvas.Pay answers unpaid. Only what src/ calls.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -16,12 +15,11 @@ namespace Facebook.Unity
     {
         string Error { get; }
         bool Cancelled { get; }
-        string RawResult { get; }
     }
 
-    public interface IAppLinkResult : IResult { string Url { get; } }
+    public interface IAppLinkResult : IResult { }
     public interface IPayResult : IResult { }
-    public interface IAccessTokenRefreshResult : IResult { AccessToken AccessToken { get; } }
+    public interface IAccessTokenRefreshResult : IResult { }
 
     // The one result type the stand-in hands out, for every call.
     public class ResultContainer : IAppLinkResult, IPayResult, IAccessTokenRefreshResult
@@ -29,8 +27,6 @@ namespace Facebook.Unity
         public string Error { get; set; }
         public bool Cancelled { get; set; }
         public string RawResult { get; set; }
-        public string Url { get; set; }
-        public AccessToken AccessToken { get; set; }
         public override string ToString()
         {
             return "Error: " + (Error ?? "") + ", Cancelled: " + Cancelled + ", RawResult: " + (RawResult ?? "");
@@ -40,12 +36,12 @@ namespace Facebook.Unity
     public class AccessToken
     {
         // Null while not logged in, which is always here: the stand-in has no sign-in.
-        public static AccessToken CurrentAccessToken { get; private set; }
+        public static AccessToken CurrentAccessToken { get; }
     }
 
     public static class FB
     {
-        public static string AppId { get; set; } = "YOUR_FB_APP_ID";
+        public static string AppId { get; } = "YOUR_FB_APP_ID";
         // Init makes the SDK's object, as the SDK does; a fresh app start (Engine.Reset) drops it, so Init is needed again.
         static GameObject sdkObject;
         public static bool IsInitialized { get { return sdkObject != null; } }
@@ -81,7 +77,7 @@ namespace Facebook.Unity
         public static void GetAppLink(FacebookDelegate<IAppLinkResult> callback)
         {
             // The app was not opened from a link.
-            Answer(callback, new ResultContainer { Url = string.Empty, RawResult = "{\"url\":\"\"}" });
+            Answer(callback, new ResultContainer { RawResult = "{\"url\":\"\"}" });
         }
 
         static void Answer<T>(FacebookDelegate<T> callback, T result) where T : IResult
@@ -98,7 +94,7 @@ namespace Facebook.Unity
 
             public static void FetchDeferredAppLinkData(FacebookDelegate<IAppLinkResult> callback = null)
             {
-                Answer(callback, new ResultContainer { Url = string.Empty, RawResult = "{\"url\":\"\"}" });
+                Answer(callback, new ResultContainer { RawResult = "{\"url\":\"\"}" });
             }
         }
 

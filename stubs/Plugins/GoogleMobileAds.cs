@@ -55,8 +55,7 @@ namespace GoogleMobileAds.Api
 
     public static class MobileAds
     {
-        public static string AppId { get; private set; }
-        public static void Initialize(string appId) { AppId = appId; Debug.Log("MobileAds: initialized " + appId); }
+        public static void Initialize(string appId) { Debug.Log("MobileAds: initialized " + appId); }
         public static void SetiOSAppPauseOnBackground(bool pause) { }
     }
 
@@ -73,11 +72,7 @@ namespace GoogleMobileAds.Api
         public string Message { get; set; }
     }
 
-    public class Reward : EventArgs
-    {
-        public string Type { get; set; }
-        public double Amount { get; set; }
-    }
+    public class Reward : EventArgs { }
 
     public abstract class AdBase
     {
@@ -147,6 +142,6 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request, string adUnitId) { Load(adUnitId); }
 
-        protected override void Shown() { OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 }); }
+        protected override void Shown() { OnAdRewarded?.Invoke(this, new Reward()); }
     }
 }

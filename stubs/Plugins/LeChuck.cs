@@ -5,12 +5,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class LeChuckAPIResponse
-{
-    public bool ok;
-    public string method;
-    public string error;
-}
+public class LeChuckAPIResponse { }
 
 public class InterlevelAd
 {
@@ -49,7 +44,7 @@ public class LeChuckAPI
         {
             Stats.Add((stat, value, flag));
             Debug.Log("LeChuck stat: " + stat + " = " + value);
-            var response = new LeChuckAPIResponse { ok = true, method = "putStat" };
+            var response = new LeChuckAPIResponse();
             if (callback != null) callback(response);
             return response;
         }
@@ -62,7 +57,7 @@ public class LeChuckAPI
                 callback(new InterlevelAd { adEvent = "start" });
                 callback(new InterlevelAd { adEvent = FailAds ? "endKo" : "endOk" });
             }
-            return new LeChuckAPIResponse { ok = true, method = "showInterlevelAd" };
+            return new LeChuckAPIResponse();
         }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for Odin Inspector (Sirenix.OdinInspector): the editor attributes src/ puts on its members. They only carry
-// their settings; nothing draws an inspector here. Only what src/ uses.
+// Stand-in for Odin Inspector (Sirenix.OdinInspector): the editor attributes src/ puts on its members. Nothing draws an
+// inspector here, so they keep only the settings src/ names (Order, NumberOfItemsPerPage, Expanded). Only what src/ uses.
 using System;
 
 namespace Sirenix.OdinInspector
@@ -11,44 +11,32 @@ namespace Sirenix.OdinInspector
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true, Inherited = true)]
     public class TabGroupAttribute : Attribute
     {
-        public string TabName;
-        public bool UseFixedHeight;
         public float Order { get; set; }
-        public TabGroupAttribute(string tab, bool useFixedHeight = false, float order = 0) { TabName = tab; UseFixedHeight = useFixedHeight; Order = order; }
+        public TabGroupAttribute(string tab, bool useFixedHeight = false, float order = 0) { Order = order; }
     }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true, Inherited = true)]
     public class BoxGroupAttribute : Attribute
     {
-        public string GroupName;
-        public BoxGroupAttribute(string group = "_DefaultBoxGroup") { GroupName = group; }
+        public BoxGroupAttribute(string group = "_DefaultBoxGroup") { }
     }
 
     [AttributeUsage(AttributeTargets.All, Inherited = true)]
     public class TitleAttribute : Attribute
     {
-        public string Title, Subtitle;
-        public TitleAlignments TitleAlignment;
-        public bool HorizontalLine, Bold;
-        public TitleAttribute(string title, string subtitle = null, TitleAlignments titleAlignment = TitleAlignments.Left, bool horizontalLine = true, bool bold = true)
-        {
-            Title = title; Subtitle = subtitle; TitleAlignment = titleAlignment; HorizontalLine = horizontalLine; Bold = bold;
-        }
+        public TitleAttribute(string title, string subtitle = null, TitleAlignments titleAlignment = TitleAlignments.Left, bool horizontalLine = true, bool bold = true) { }
     }
 
     [AttributeUsage(AttributeTargets.Method, Inherited = true)]
     public class ButtonAttribute : Attribute
     {
-        public ButtonSizes ButtonSize;
-        public ButtonAttribute() { }
-        public ButtonAttribute(ButtonSizes size) { ButtonSize = size; }
+        public ButtonAttribute(ButtonSizes size) { }
     }
 
     [AttributeUsage(AttributeTargets.All, Inherited = true)]
     public class PropertyOrderAttribute : Attribute
     {
-        public float Order;
-        public PropertyOrderAttribute(float order) { Order = order; }
+        public PropertyOrderAttribute(float order) { }
     }
 
     [AttributeUsage(AttributeTargets.All, Inherited = true)]
@@ -61,15 +49,13 @@ namespace Sirenix.OdinInspector
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true, Inherited = true)]
     public class OnValueChangedAttribute : Attribute
     {
-        public string MethodName;
-        public OnValueChangedAttribute(string methodName) { MethodName = methodName; }
+        public OnValueChangedAttribute(string methodName) { }
     }
 
     [AttributeUsage(AttributeTargets.All, Inherited = true)]
     public class OnInspectorGUIAttribute : Attribute
     {
-        public string MethodName;
-        public OnInspectorGUIAttribute(string methodName) { MethodName = methodName; }
+        public OnInspectorGUIAttribute(string methodName) { }
     }
 
     [AttributeUsage(AttributeTargets.All, Inherited = true)]

@@ -27,7 +27,6 @@ namespace UnityEngine
 		public AnimationClip(string name, float length, bool loop = false) { this.name = name; this.length = length; isLooping = loop; }
 		public float length { get; private set; }
 		public bool isLooping { get; private set; }
-		public AnimationEvent[] events { get { return eventList.ToArray(); } }
 		public void AddEvent(AnimationEvent e) { eventList.Insert(eventList.FindLastIndex(x => x.time <= e.time) + 1, e); }
 		internal List<AnimationEvent> EventList { get { return eventList; } }
 	}
@@ -38,20 +37,19 @@ namespace UnityEngine
 	public class RuntimeAnimatorController : Object
 	{
 		public enum ParamType { Float, Int, Bool, Trigger }
-		public enum ConditionMode { If, IfNot, Greater, Less, Equals, NotEqual }
+		public enum ConditionMode { If, IfNot }
 		public class ParameterDef { public string name; public ParamType type; public float defaultValue; }
-		public class ConditionDef { public string parameter; public ConditionMode mode; public float threshold; }
+		public class ConditionDef { public string parameter; public ConditionMode mode; }
 		public class TransitionDef { public string to; public bool hasExitTime; public float exitTime = 1f; public List<ConditionDef> conditions = new List<ConditionDef>(); }
 		public class StateDef { public string name; public AnimationClip clip; public List<TransitionDef> transitions = new List<TransitionDef>(); }
-		public class LayerDef { public string name; public string defaultState; public List<StateDef> states = new List<StateDef>(); public List<TransitionDef> anyState = new List<TransitionDef>(); }
+		public class LayerDef { public string defaultState; public List<StateDef> states = new List<StateDef>(); public List<TransitionDef> anyState = new List<TransitionDef>(); }
 
 		public List<LayerDef> layers = new List<LayerDef>();
 		public List<ParameterDef> parameters = new List<ParameterDef>();
 		TransitionDef lastTransition;
 
-		public RuntimeAnimatorController(string name) { this.name = name; layers.Add(new LayerDef { name = "Base Layer" }); }
+		public RuntimeAnimatorController(string name) { this.name = name; layers.Add(new LayerDef()); }
 
-		public AnimationClip[] animationClips { get { return layers.SelectMany(l => l.states).Select(s => s.clip).Distinct().ToArray(); } }
 		public ParameterDef FindParameter(string name) { return parameters.Find(p => p.name == name); }
 
 		LayerDef CurLayer { get { return layers[layers.Count - 1]; } }
@@ -66,7 +64,7 @@ namespace UnityEngine
 		}
 
 		// ---- layers, states, events ----
-		public RuntimeAnimatorController Layer(string layerName) { layers.Add(new LayerDef { name = layerName }); lastTransition = null; return this; }
+		public RuntimeAnimatorController Layer(string layerName) { layers.Add(new LayerDef()); lastTransition = null; return this; }
 		public RuntimeAnimatorController State(string stateName, float length, bool loop = false)
 		{
 			CurLayer.states.Add(new StateDef { name = stateName, clip = new AnimationClip(stateName, length, loop) });
@@ -74,11 +72,8 @@ namespace UnityEngine
 			lastTransition = null;
 			return this;
 		}
-		public RuntimeAnimatorController Default() { CurLayer.defaultState = CurState.name; return this; }
 		public RuntimeAnimatorController Event(float time, string functionName) { return AddEvent(new AnimationEvent { time = time, functionName = functionName }); }
 		public RuntimeAnimatorController Event(float time, string functionName, string parameter) { return AddEvent(new AnimationEvent { time = time, functionName = functionName, stringParameter = parameter }); }
-		public RuntimeAnimatorController Event(float time, string functionName, int parameter) { return AddEvent(new AnimationEvent { time = time, functionName = functionName, intParameter = parameter }); }
-		public RuntimeAnimatorController Event(float time, string functionName, float parameter) { return AddEvent(new AnimationEvent { time = time, functionName = functionName, floatParameter = parameter }); }
 		RuntimeAnimatorController AddEvent(AnimationEvent e) { CurState.clip.AddEvent(e); return this; }
 
 		// ---- transitions (conditions below apply to the last one) ----
@@ -90,24 +85,19 @@ namespace UnityEngine
 		public RuntimeAnimatorController Any(string state) { return AddTransition(CurLayer.anyState, new TransitionDef { to = state }); }
 		RuntimeAnimatorController AddTransition(List<TransitionDef> list, TransitionDef t) { list.Add(t); lastTransition = t; return this; }
 
-		public RuntimeAnimatorController When(string parameter, bool value) { return AddCondition(parameter, ParamType.Bool, value ? ConditionMode.If : ConditionMode.IfNot, 0); }
-		public RuntimeAnimatorController When(string parameter, int value) { return AddCondition(parameter, ParamType.Int, ConditionMode.Equals, value); }
-		public RuntimeAnimatorController WhenNot(string parameter, int value) { return AddCondition(parameter, ParamType.Int, ConditionMode.NotEqual, value); }
-		public RuntimeAnimatorController WhenGreater(string parameter, float value) { return AddCondition(parameter, ParamType.Float, ConditionMode.Greater, value); }
-		public RuntimeAnimatorController WhenLess(string parameter, float value) { return AddCondition(parameter, ParamType.Float, ConditionMode.Less, value); }
+		public RuntimeAnimatorController When(string parameter, bool value) { return AddCondition(parameter, ParamType.Bool, value ? ConditionMode.If : ConditionMode.IfNot); }
 		/// The trigger is consumed when the transition is taken.
-		public RuntimeAnimatorController WhenTrigger(string parameter) { return AddCondition(parameter, ParamType.Trigger, ConditionMode.If, 0); }
-		RuntimeAnimatorController AddCondition(string parameter, ParamType type, ConditionMode mode, float threshold)
+		public RuntimeAnimatorController WhenTrigger(string parameter) { return AddCondition(parameter, ParamType.Trigger, ConditionMode.If); }
+		RuntimeAnimatorController AddCondition(string parameter, ParamType type, ConditionMode mode)
 		{
 			if (lastTransition == null) throw new InvalidOperationException("RuntimeAnimatorController '" + name + "': add a transition (To/OnEnd/Any) before a condition");
-			lastTransition.conditions.Add(new ConditionDef { parameter = parameter, mode = mode, threshold = threshold });
+			lastTransition.conditions.Add(new ConditionDef { parameter = parameter, mode = mode });
 			return Declare(parameter, type, 0);
 		}
 
 		// ---- parameters not named by any condition (or with a non-zero default) ----
 		public RuntimeAnimatorController Param(string parameter, bool defaultValue) { return Declare(parameter, ParamType.Bool, defaultValue ? 1 : 0, true); }
 		public RuntimeAnimatorController Param(string parameter, int defaultValue) { return Declare(parameter, ParamType.Int, defaultValue, true); }
-		public RuntimeAnimatorController Param(string parameter, float defaultValue) { return Declare(parameter, ParamType.Float, defaultValue, true); }
 		public RuntimeAnimatorController TriggerParam(string parameter) { return Declare(parameter, ParamType.Trigger, 0, true); }
 		RuntimeAnimatorController Declare(string parameter, ParamType type, float value, bool explicitly = false)
 		{
@@ -120,23 +110,15 @@ namespace UnityEngine
 
 	public struct AnimatorStateInfo
 	{
-		readonly string layerName, stateName;
-		internal AnimatorStateInfo(string layerName, string stateName, float length, float normalizedTime, bool loop)
-		{
-			this.layerName = layerName; this.stateName = stateName; this.length = length; this.normalizedTime = normalizedTime; this.loop = loop;
-		}
-		public float length { get; }
+		internal AnimatorStateInfo(float normalizedTime) { this.normalizedTime = normalizedTime; }
 		/// Integer part = completed loops; > 1 once a non-looping clip has ended.
 		public float normalizedTime { get; }
-		public bool loop { get; }
-		public bool IsName(string name) { return stateName != null && (name == stateName || name == layerName + "." + stateName); }
 	}
 
 	public struct AnimatorClipInfo
 	{
-		internal AnimatorClipInfo(AnimationClip clip) { this.clip = clip; weight = 1; }
+		internal AnimatorClipInfo(AnimationClip clip) { this.clip = clip; }
 		public AnimationClip clip { get; }
-		public float weight { get; }
 	}
 
 	public class Animator : Behaviour, IEngineAnimate
@@ -181,9 +163,7 @@ namespace UnityEngine
 		float Get(string parameter) { return Known(parameter) && values.TryGetValue(parameter, out float v) ? v : 0; }
 		public void SetBool(string name, bool value) { Set(name, value ? 1 : 0); }
 		public void SetInteger(string name, int value) { Set(name, value); }
-		public void SetFloat(string name, float value) { Set(name, value); }
 		public void SetTrigger(string name) { Set(name, 1); }
-		public void ResetTrigger(string name) { Set(name, 0); }
 		public bool GetBool(string name) { return Get(name) != 0; }
 		public int GetInteger(string name) { return (int)Get(name); }
 		public float GetFloat(string name) { return Get(name); }
@@ -211,7 +191,7 @@ namespace UnityEngine
 			if (r?.state == null) return default(AnimatorStateInfo);
 			float len = r.state.clip.length;
 			float norm = r.loops + (len > 0 ? r.time / len : 1f);
-			return new AnimatorStateInfo(r.layer.name, r.state.name, len, norm, r.state.clip.isLooping);
+			return new AnimatorStateInfo(norm);
 		}
 		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
 		{
@@ -277,17 +257,7 @@ namespace UnityEngine
 			foreach (var c in t.conditions)
 			{
 				values.TryGetValue(c.parameter, out float v);
-				bool ok;
-				switch (c.mode)
-				{
-					case RuntimeAnimatorController.ConditionMode.If: ok = v != 0; break;
-					case RuntimeAnimatorController.ConditionMode.IfNot: ok = v == 0; break;
-					case RuntimeAnimatorController.ConditionMode.Greater: ok = v > c.threshold; break;
-					case RuntimeAnimatorController.ConditionMode.Less: ok = v < c.threshold; break;
-					case RuntimeAnimatorController.ConditionMode.Equals: ok = v == c.threshold; break;
-					default: ok = v != c.threshold; break;
-				}
-				if (!ok) return false;
+				if ((v != 0) != (c.mode == RuntimeAnimatorController.ConditionMode.If)) return false;
 			}
 			return true;
 		}

@@ -15,14 +15,14 @@ namespace UnityEngine
 
         public static event LogCallback logMessageReceived;
 
-        // Engine.Reset: the game-set and recorded values go back to a fresh process's; host settings stay.
+        // Engine.Reset: the game-set and recorded values go back to a fresh process's.
         static Application() { Engine.Resetting += () => { lastOpenedUrl = null; quitRequested = false; targetFrameRate = -1; }; }
 
-        // Host settings.
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-        public static bool isEditor { get; set; } = false;
-        public static bool isPlaying { get; set; } = true;
-        public static string version { get; set; } = "1.0";
+        // The player's fixed values (an Android phone).
+        public static RuntimePlatform platform { get; } = RuntimePlatform.Android;
+        public static bool isEditor { get; } = false;
+        public static bool isPlaying { get; } = true;
+        public static string version { get; } = "1.0";
         public static int targetFrameRate { get; set; } = -1;
 
         // Read by the host/tests.
@@ -55,10 +55,9 @@ namespace UnityEngine
 
     public static class Screen
     {
-        // Host settings (portrait phone).
-        public static int width { get; set; } = 1080;
-        public static int height { get; set; } = 1920;
-        public static float dpi { get; set; } = 420f;
+        // A portrait phone.
+        public static int width { get; } = 1080;
+        public static int height { get; } = 1920;
     }
 
     public static class Handheld

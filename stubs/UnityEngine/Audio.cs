@@ -10,14 +10,13 @@ namespace UnityEngine
 	{
 		AudioClip() { }
 		public int samples { get; private set; }
-		public int channels { get; private set; }
 		public int frequency { get; private set; }
 		public float length { get { return frequency > 0 ? (float)samples / frequency : 0f; } }
 
 		/// e.g. AudioClip.Create("click", 22050, 1, 44100, false) is a 0.5 s clip.
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
-			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+			return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
 		}
 	}
 
@@ -25,35 +24,28 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float pitch = 1f;
-		public bool loop, mute;
+		public bool loop;
 		public bool playOnAwake = true;
 		float vol = 1f;
-		[NonSerialized] bool playing, paused, awoken;
+		[NonSerialized] bool playing, awoken;
 		[NonSerialized] float position;
 		[NonSerialized] List<float> oneShots;
 
 		public float volume { get { return vol; } set { vol = Math.Clamp(value, 0f, 1f); } }
-		public bool isPlaying { get { return (playing && !paused) || (oneShots != null && oneShots.Count > 0); } }
-		public float time
-		{
-			get { return position; }
-			set { position = Math.Clamp(value, 0f, clip != null ? clip.length : 0f); }
-		}
+		public bool isPlaying { get { return playing || (oneShots != null && oneShots.Count > 0); } }
 
 		public void Play()
 		{
 			awoken = true;
 			if (clip == null) return;
-			playing = true; paused = false; position = 0;
+			playing = true; position = 0;
 			Debug.Log("Audio: play " + clip.name + " (volume " + vol.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + ")");
 		}
 		public void Stop()
 		{
 			if (isPlaying) Debug.Log("Audio: stop " + clip?.name);
-			playing = false; paused = false; position = 0; oneShots?.Clear();
+			playing = false; position = 0; oneShots?.Clear();
 		}
-		public void Pause() { if (playing) paused = true; }
-		public void UnPause() { paused = false; }
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
 		{
 			if (clip == null || clip.length <= 0) return;
@@ -66,7 +58,7 @@ namespace UnityEngine
 			if (!awoken) { awoken = true; if (playOnAwake && clip != null) Play(); }
 			if (AudioListener.pause) return;
 			float dt = Time.unscaledDeltaTime * Math.Abs(pitch);
-			if (playing && !paused && clip != null)
+			if (playing && clip != null)
 			{
 				position += dt;
 				float len = clip.length;

@@ -13,7 +13,7 @@ namespace UnityEngine
 	{
 		const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-		internal static Object Clone(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
+		internal static Object Clone(Object original, Transform parent, Vector3 position, Quaternion rotation)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
@@ -34,15 +34,12 @@ namespace UnityEngine
 			copy.name = source.name + "(Clone)";
 
 			Transform t = copy.transform;
-			Vector3 worldPos = source.transform.position;
-			Quaternion worldRot = source.transform.rotation;
 			if (parent != null)
 			{
 				t.parentTransform = parent;
 				parent.children.Add(t);
 			}
-			if (position.HasValue) { t.position = position.Value; t.rotation = rotation.Value; }
-			else if (parent != null && worldSpace) { t.position = worldPos; t.rotation = worldRot; }
+			t.position = position; t.rotation = rotation;
 			Engine.OnActiveChanged(copy, false);
 			return original is GameObject ? copy : (Object)map[original];
 		}

@@ -118,8 +118,6 @@ namespace UnityEngine
 			FrameEnded?.Invoke();
 		}
 
-		public static void RunFrames(int frames) { for (int i = 0; i < frames; i++) Step(); }
-
 		/// <summary>Runs frames until this many seconds of unscaled time have passed.</summary>
 		public static void Run(float seconds)
 		{

@@ -35,7 +35,6 @@ namespace UnityEngine.Events
 		{
 			persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument, hasArgument = true });
 		}
-		public int GetPersistentEventCount() { return persistentCalls.Count; }
 		public void RemoveAllListeners() { listeners.Clear(); }
 
 		protected void InvokeAll(object[] args)
@@ -58,13 +57,5 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction call) { listeners.Add(call); }
 		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
 		public void Invoke() { InvokeAll(Array.Empty<object>()); }
-	}
-
-	[Serializable]
-	public class UnityEvent<T0> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-		public void Invoke(T0 arg0) { InvokeAll(new object[] { arg0 }); }
 	}
 }

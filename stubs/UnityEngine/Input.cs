@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): Input (keys, mouse, touches), KeyCode, Touch, TouchPhase. Only what src/ calls.
-// No device here: the host sets the input between frames (PressKey/SetKey/SetMouse/SetTouches); it shows from the next frame on,
-// and the edges (GetKeyDown/Up, GetMouseButtonDown/Up, touch phases) last exactly one frame.
+// No device here: the host sets the input between frames (PressKey/SetMouse/SetTouches); it shows from the next frame on,
+// and the edges (GetKeyUp, GetMouseButtonDown/Up, touch phases) last exactly one frame.
 using System;
 using System.Collections.Generic;
 
@@ -22,12 +22,11 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
 
         public Touch(int fingerId, Vector2 position, TouchPhase phase) : this()
         {
-            this.fingerId = fingerId; this.position = position; this.phase = phase; tapCount = 1;
+            this.fingerId = fingerId; this.position = position; this.phase = phase;
         }
     }
 
@@ -43,12 +42,12 @@ namespace UnityEngine
         };
 
         // host side (what the next frame will see)
-        static readonly HashSet<KeyCode> hostHeld = new HashSet<KeyCode>(), pressQueue = new HashSet<KeyCode>(), pressedLast = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> pressQueue = new HashSet<KeyCode>(), pressedLast = new HashSet<KeyCode>();
         static readonly bool[] hostButtons = new bool[3];
         static Vector3 hostMouse;
         static Touch[] hostTouches;
         // this frame
-        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         static readonly bool[] buttons = new bool[3], buttonsDown = new bool[3], buttonsUp = new bool[3];
         static Touch[] current = new Touch[0];
 
@@ -62,13 +61,9 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; private set; }
         public static int touchCount => current.Length;
         public static Touch[] touches => (Touch[])current.Clone();
-        public static Touch GetTouch(int index) => current[index];
 
         public static bool GetKey(KeyCode key) => IsMouse(key) ? GetMouseButton(key - KeyCode.Mouse0) : held.Contains(key);
-        public static bool GetKeyDown(KeyCode key) => IsMouse(key) ? GetMouseButtonDown(key - KeyCode.Mouse0) : down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => IsMouse(key) ? GetMouseButtonUp(key - KeyCode.Mouse0) : up.Contains(key);
-        public static bool GetKey(string name) => GetKey(KeyFromName(name));
-        public static bool GetKeyDown(string name) => GetKeyDown(KeyFromName(name));
         public static bool GetKeyUp(string name) => GetKeyUp(KeyFromName(name));
 
         public static bool GetMouseButton(int button) => Button(buttons, button);
@@ -78,11 +73,8 @@ namespace UnityEngine
         // ---- host API ----
         /// <summary>A key press: down in the next frame, up in the frame after.</summary>
         public static void PressKey(KeyCode key) { pressQueue.Add(key); }
-        /// <summary>Holds or releases a key from the next frame on.</summary>
-        public static void SetKey(KeyCode key, bool isDown) { if (isDown) hostHeld.Add(key); else hostHeld.Remove(key); }
         /// <summary>Mouse position (screen pixels) and the left button, from the next frame on.</summary>
         public static void SetMouse(Vector3 screenPosition, bool button0Down) { hostMouse = screenPosition; hostButtons[0] = button0Down; }
-        public static void SetMouseButton(int button, bool isDown) { hostButtons[button] = isDown; }
         /// <summary>The touches of the next frame. Later frames keep the unfinished ones as Stationary and drop Ended/Canceled ones.
         /// A Moved touch given without deltaPosition gets it from the finger's last position.</summary>
         public static void SetTouches(params Touch[] touches) { hostTouches = touches ?? new Touch[0]; }
@@ -99,7 +91,6 @@ namespace UnityEngine
         {
             var previous = new HashSet<KeyCode>(held);
             held.Clear();
-            held.UnionWith(hostHeld);
             foreach (KeyCode key in new List<KeyCode>(pressQueue))
             {
                 if (pressedLast.Contains(key)) continue; // released this frame, pressed again in the next
@@ -107,9 +98,8 @@ namespace UnityEngine
                 pressQueue.Remove(key);
             }
             pressedLast.Clear();
-            foreach (KeyCode key in held) if (!hostHeld.Contains(key)) pressedLast.Add(key);
-            down.Clear(); up.Clear();
-            foreach (KeyCode key in held) if (!previous.Contains(key)) down.Add(key);
+            pressedLast.UnionWith(held);
+            up.Clear();
             foreach (KeyCode key in previous) if (!held.Contains(key)) up.Add(key);
 
             mousePosition = hostMouse;
@@ -150,13 +140,13 @@ namespace UnityEngine
 
         static void EndFrame()
         {
-            down.Clear(); up.Clear();
+            up.Clear();
             Array.Clear(buttonsDown); Array.Clear(buttonsUp);
         }
 
         static void Clear()
         {
-            hostHeld.Clear(); pressQueue.Clear(); pressedLast.Clear(); held.Clear(); down.Clear(); up.Clear();
+            pressQueue.Clear(); pressedLast.Clear(); held.Clear(); up.Clear();
             Array.Clear(hostButtons); Array.Clear(buttons); Array.Clear(buttonsDown); Array.Clear(buttonsUp);
             hostMouse = Vector3.zero; mousePosition = Vector3.zero; hostTouches = null; current = new Touch[0];
         }

@@ -45,23 +45,6 @@ namespace UnityEngine
             return JsonSerializer.Deserialize(json, type, compact);
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json) || objectToOverwrite == null) return;
-            using var doc = JsonDocument.Parse(json);
-            foreach (var prop in doc.RootElement.EnumerateObject())
-            {
-                FieldInfo f = FindField(objectToOverwrite.GetType(), prop.Name);
-                if (f != null) f.SetValue(objectToOverwrite, prop.Value.Deserialize(f.FieldType, compact));
-            }
-        }
-
-        static FieldInfo FindField(Type t, string name)
-        {
-            foreach (var f in SerializedFields(t)) if (f.Name == name) return f;
-            return null;
-        }
-
         static readonly Dictionary<Type, List<FieldInfo>> fieldCache = new Dictionary<Type, List<FieldInfo>>();
 
         // Base class fields first, as Unity writes them; engine base classes of Object types contribute nothing.

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): 2D physics without simulation — colliders answer point queries in world space,
 // Physics2D.RaycastAll with a zero direction lists the colliders under a point, layers and masks, Rigidbody2D keeps its values,
-// Collision2D/ContactPoint2D for the messages the host raises where physics would. Only what src/ calls.
+// Collision2D for the messages the host raises where physics would. Only what src/ calls.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,19 +20,7 @@ namespace UnityEngine
             names[8] = "GameProducerConsumer"; names[9] = "GameFood"; names[10] = "GameConsumerHelper";
         }
 
-        public int value { get; set; }
-
-        public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int mask) => new LayerMask { value = mask };
-
         public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) mask |= 1 << l; }
-            return mask;
-        }
     }
 
     public abstract class Collider2D : Behaviour
@@ -66,22 +54,9 @@ namespace UnityEngine
 
         // the shape in local space, offset already removed
         internal abstract bool ContainsLocal(Vector2 p);
-        internal abstract Vector2[] Outline();
         internal abstract float LocalArea();
 
         internal float WorldArea() { Vector3 s = transform.lossyScale; return LocalArea() * Math.Abs(s.x * s.y); }
-
-        public Bounds bounds
-        {
-            get
-            {
-                if (!InWorld) return new Bounds(transform.position, Vector3.zero);
-                Vector2[] outline = Outline();
-                var b = new Bounds(transform.TransformPoint(outline[0] + offset), Vector3.zero);
-                foreach (Vector2 p in outline) b.Encapsulate(transform.TransformPoint(p + offset));
-                return b;
-            }
-        }
     }
 
     public class BoxCollider2D : Collider2D
@@ -90,11 +65,6 @@ namespace UnityEngine
 
         internal override bool ContainsLocal(Vector2 p) => Math.Abs(p.x) <= size.x * 0.5f && Math.Abs(p.y) <= size.y * 0.5f;
         internal override float LocalArea() => Math.Abs(size.x * size.y);
-        internal override Vector2[] Outline()
-        {
-            Vector2 h = size * 0.5f;
-            return new[] { new Vector2(-h.x, -h.y), new Vector2(h.x, -h.y), new Vector2(h.x, h.y), new Vector2(-h.x, h.y) };
-        }
     }
 
     public class CircleCollider2D : Collider2D
@@ -112,7 +82,6 @@ namespace UnityEngine
         }
         internal override bool ContainsLocal(Vector2 p) => p.sqrMagnitude <= radius * radius;
         internal override float LocalArea() => (float)Math.PI * radius * radius;
-        internal override Vector2[] Outline() => new[] { new Vector2(-radius, -radius), new Vector2(radius, radius) };
     }
 
     public class PolygonCollider2D : Collider2D
@@ -139,9 +108,6 @@ namespace UnityEngine
                 if (paths.Count > value) paths.RemoveRange(Math.Max(value, 0), paths.Count - Math.Max(value, 0));
             }
         }
-
-        public Vector2[] GetPath(int index) => (Vector2[])paths[index].Clone();
-        public void SetPath(int index, Vector2[] points) => paths[index] = (Vector2[])(points ?? new Vector2[0]).Clone();
 
         // even-odd rule over all paths, so a path inside another is a hole; points on an edge count as inside
         internal override bool ContainsLocal(Vector2 p)
@@ -180,41 +146,25 @@ namespace UnityEngine
             }
             return area;
         }
-
-        internal override Vector2[] Outline()
-        {
-            Vector2[] all = paths.SelectMany(p => p).ToArray();
-            return all.Length > 0 ? all : new[] { Vector2.zero };
-        }
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider { get; set; }
-        public Vector2 point { get; set; }
-        public Vector2 normal { get; set; }
-        public float distance { get; set; }
-        public float fraction { get; set; }
-        public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
-
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public static class Physics2D
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
 
         static Physics2D()
         {
-            Engine.Resetting += () => { ignored.Clear(); gravity = new Vector2(0f, -9.81f); queriesHitTriggers = true; };
+            Engine.Resetting += () => { ignored.Clear(); queriesHitTriggers = true; };
         }
 
-        public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
         public static bool queriesHitTriggers { get; set; } = true;
 
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
@@ -230,15 +180,13 @@ namespace UnityEngine
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             if (direction != Vector2.zero) throw new NotSupportedException("Physics2D.RaycastAll: this stand-in has no simulation; only a zero direction (a point query) is answered.");
-            return OverlapPointAll(origin, layerMask).Select(c => new RaycastHit2D { collider = c, point = origin }).ToArray();
+            return OverlapPointAll(origin, layerMask).Select(c => new RaycastHit2D { collider = c }).ToArray();
         }
 
         public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers) =>
             Engine.AllObjects<Collider2D>()
                 .Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 && (queriesHitTriggers || !c.isTrigger) && c.OverlapPoint(point))
                 .ToArray();
-
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers) => OverlapPointAll(point, layerMask).FirstOrDefault();
 
         // ---- host: raise the messages where the engine's physics would ----
 
@@ -253,12 +201,13 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>OnCollisionEnter2D to both objects, each with a Collision2D seen from its side.</summary>
+        /// <summary>OnCollisionEnter2D to both objects, each with a Collision2D (src/ reads none of its values, so the contact
+        /// point, normal and velocity are not kept).</summary>
         public static bool SimulateCollision(Collider2D a, Collider2D b, Vector2 point, Vector2 normal, Vector2 relativeVelocity)
         {
             if (!Touchable(a, b)) return false;
-            a.SendMessage("OnCollisionEnter2D", new Collision2D(b, a, relativeVelocity, new ContactPoint2D(point, normal, b, a, relativeVelocity)), SendMessageOptions.DontRequireReceiver);
-            b.SendMessage("OnCollisionEnter2D", new Collision2D(a, b, -relativeVelocity, new ContactPoint2D(point, -normal, a, b, -relativeVelocity)), SendMessageOptions.DontRequireReceiver);
+            a.SendMessage("OnCollisionEnter2D", new Collision2D(), SendMessageOptions.DontRequireReceiver);
+            b.SendMessage("OnCollisionEnter2D", new Collision2D(), SendMessageOptions.DontRequireReceiver);
             return true;
         }
 
@@ -271,29 +220,22 @@ namespace UnityEngine
         public Vector2 velocity;
         public float angularVelocity;
         public float gravityScale = 1f;
-        public float drag;
-        public float angularDrag = 0.05f;
         public bool simulated = true;
         public bool useAutoMass;
         public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
         public Vector2 centerOfMass;
-        float explicitMass = 1f;
 
-        /// <summary>With useAutoMass, the sum over this body's colliders of density times (scaled) area.</summary>
+        /// <summary>With useAutoMass, the sum over this body's colliders of density times (scaled) area; else 1.</summary>
         public float mass
         {
             get
             {
-                if (!useAutoMass) return explicitMass;
+                if (!useAutoMass) return 1f;
                 float m = GetComponentsInChildren<Collider2D>(true).Where(c => c.enabled && c.attachedRigidbody == this).Sum(c => c.density * c.WorldArea());
                 return Math.Max(m, 0.0001f);
             }
-            set => explicitMass = Math.Max(value, 0.0001f);
         }
 
-        public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
-        public float rotation { get => transform.eulerAngles.z; set => transform.rotation = Quaternion.Euler(0f, 0f, value); }
         public Vector2 worldCenterOfMass => transform.TransformPoint(centerOfMass);
 
         /// <summary>No simulation: a force changes the velocity at once (Impulse: force/mass; Force: force/mass over one fixed step). Only dynamic, simulated bodies move.</summary>
@@ -305,43 +247,8 @@ namespace UnityEngine
 
         /// <summary>The force in the body's own axes.</summary>
         public void AddRelativeForce(Vector2 relativeForce, ForceMode2D mode = ForceMode2D.Force) => AddForce(transform.rotation * relativeForce, mode);
-
-        public void MovePosition(Vector2 position) => this.position = position;
     }
 
-    public struct ContactPoint2D
-    {
-        public Vector2 point { get; }
-        public Vector2 normal { get; }
-        public Collider2D collider { get; }
-        public Collider2D otherCollider { get; }
-        public Vector2 relativeVelocity { get; }
-        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
-        public Rigidbody2D otherRigidbody => otherCollider != null ? otherCollider.attachedRigidbody : null;
-
-        public ContactPoint2D(Vector2 point, Vector2 normal, Collider2D collider, Collider2D otherCollider, Vector2 relativeVelocity)
-        {
-            this.point = point; this.normal = normal; this.collider = collider; this.otherCollider = otherCollider; this.relativeVelocity = relativeVelocity;
-        }
-    }
-
-    /// <summary>What a receiver of OnCollisionEnter2D gets: collider is the other object's, otherCollider its own.</summary>
-    public class Collision2D
-    {
-        public Collider2D collider { get; }
-        public Collider2D otherCollider { get; }
-        public Vector2 relativeVelocity { get; }
-        public ContactPoint2D[] contacts { get; }
-        public int contactCount => contacts.Length;
-        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
-        public Rigidbody2D otherRigidbody => otherCollider != null ? otherCollider.attachedRigidbody : null;
-        public GameObject gameObject => collider != null ? collider.gameObject : null;
-        public Transform transform => collider != null ? collider.transform : null;
-
-        public Collision2D(Collider2D collider, Collider2D otherCollider, Vector2 relativeVelocity, params ContactPoint2D[] contacts)
-        {
-            this.collider = collider; this.otherCollider = otherCollider; this.relativeVelocity = relativeVelocity;
-            this.contacts = contacts ?? new ContactPoint2D[0];
-        }
-    }
+    /// <summary>What a receiver of OnCollisionEnter2D gets.</summary>
+    public class Collision2D { }
 }

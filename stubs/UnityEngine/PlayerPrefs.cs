@@ -93,13 +93,10 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) => Set(key, value, s => s.ints);
-        public static void SetFloat(string key, float value) => Set(key, value, s => s.floats);
         public static void SetString(string key, string value) => Set(key, value ?? "", s => s.strings);
 
         public static int GetInt(string key) => Get(key, 0, s => s.ints);
         public static int GetInt(string key, int defaultValue) => Get(key, defaultValue, s => s.ints);
-        public static float GetFloat(string key) => Get(key, 0f, s => s.floats);
-        public static float GetFloat(string key, float defaultValue) => Get(key, defaultValue, s => s.floats);
         public static string GetString(string key) => Get(key, "", s => s.strings);
         public static string GetString(string key, string defaultValue) => Get(key, defaultValue, s => s.strings);
 
@@ -132,7 +129,5 @@ namespace UnityEngine
                 Write();
             }
         }
-
-        public static void Save() { lock (gate) { EnsureLoaded(); Write(); } }
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine.SceneManagement
 		internal Scene(Engine.SceneData data) { this.data = data; }
 
 		public string name { get { return data?.name; } }
-		public string path { get { return data != null ? SceneUtility.PathOf(data.name) : null; } }
 		public int buildIndex { get { return data != null ? data.buildIndex : -1; } }
 		public bool isLoaded { get { return data != null && data.loaded; } }
 		public bool IsValid() { return data != null && !data.unloaded && data != Engine.assetScene; }
@@ -27,7 +26,6 @@ namespace UnityEngine.SceneManagement
 	public static class SceneManager
 	{
 		public static int sceneCount { get { return Engine.scenes.Count; } }
-		public static int sceneCountInBuildSettings { get { return Engine.buildList.Count; } }
 
 		public static Scene GetActiveScene() { return new Scene(Engine.activeScene); }
 		public static bool SetActiveScene(Scene scene)
@@ -40,7 +38,6 @@ namespace UnityEngine.SceneManagement
 		public static Scene GetSceneAt(int index) { return new Scene(Engine.scenes[index]); }
 
 		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { Engine.RequestLoad(sceneName, mode, false); }
-		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { LoadScene(Engine.buildList[sceneBuildIndex].name, mode); }
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { return Engine.RequestLoad(sceneName, mode, true); }
 		public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
 		public static AsyncOperation UnloadSceneAsync(Scene scene) { return Engine.RequestUnload(scene.data); }

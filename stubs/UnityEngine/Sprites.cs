@@ -14,7 +14,6 @@ namespace UnityEngine
 
 		Sprite() { }
 
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
 			return new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit,
@@ -54,15 +53,12 @@ namespace UnityEngine
 			if (i < 0) { names.Add(name); i = names.Count - 1; }
 			return i;
 		}
-		public static string IDToName(int id) { return id >= 0 && id < names.Count ? names[id] : ""; }
 	}
 
 	public class Renderer : Component
 	{
 		public bool enabled = true;
 		public int sortingLayerID;
-		public int sortingOrder;
-		public string sortingLayerName { get { return SortingLayer.IDToName(sortingLayerID); } set { sortingLayerID = SortingLayer.NameToID(value); } }
 
 		// World-space box; a renderer with nothing to show is a point at its position.
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
@@ -109,7 +105,6 @@ namespace UnityEngine
 			set { Array.Resize(ref positions, Math.Max(0, value)); }
 		}
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-		public Vector3 GetPosition(int index) { return positions[index]; }
 	}
 
 	// No trail is simulated: nothing reads its points, so Clear has none to drop.

@@ -34,7 +34,6 @@ namespace UnityEngine
                 return data;
             }
         }
-        internal void FreePixels() { data = null; clear = null; }
 
         internal void Fill(Color c) => clear = BitConverter.ToUInt32(new[] { ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a) }, 0);
 
@@ -79,14 +78,6 @@ namespace UnityEngine
             format = textureFormat;
         }
 
-        public Color GetPixel(int x, int y)
-        {
-            x = Math.Clamp(x, 0, width - 1); y = Math.Clamp(y, 0, height - 1);
-            int i = (y * width + x) * 4;
-            byte[] p = pixels;
-            return new Color(p[i] / 255f, p[i + 1] / 255f, p[i + 2] / 255f, format == TextureFormat.RGB24 ? 1f : p[i + 3] / 255f);
-        }
-
         /// <summary>Copies the rect of RenderTexture.active (the screen when none) to (destX, destY) of this texture.</summary>
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
         {
@@ -96,8 +87,6 @@ namespace UnityEngine
             byte[] p = pixels;
             if (format == TextureFormat.RGB24) for (int i = 3; i < p.Length; i += 4) p[i] = 255;
         }
-
-        public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
 
         // byte order of one pixel in the raw data, as indices into RGBA
         int[] Order() => format switch
@@ -214,10 +203,6 @@ namespace UnityEngine
             SetSize(width, height);
             this.depth = depth;
         }
-
-        public bool Create() { _ = pixels; return true; }
-        public bool IsCreated() => true;
-        public void Release() => FreePixels();
 
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0)
         {
