@@ -27,7 +27,7 @@ namespace ExampleHost
 			AnimalScriptableObject animal = config.world.animals[(level - 1) % config.world.animals.Length];
 			FoodScriptableObject food = animal.food[0];
 
-			B.Add<GameManagerAutoloader>(B.Obj("GameManagerAutoloader"), a => a.autoloadScene = Scenes.Boot);
+			MenuScenes.Autoloader();
 			GameObject mainCamera = B.Obj("Main Camera", null, typeof(Camera));
 			mainCamera.tag = "MainCamera";
 			mainCamera.transform.position = new Vector3(0, 0, -10);

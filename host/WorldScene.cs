@@ -15,7 +15,7 @@ namespace ExampleHost
 	{
 		public static void Build()
 		{
-			B.Add<GameManagerAutoloader>(B.Obj("GameManagerAutoloader"), a => { a.autoloadScene = Scenes.Boot; a.debugMode = true; });
+			MenuScenes.Autoloader();
 			B.Obj("Main Camera", null, typeof(Camera), typeof(AudioListener)).tag = "MainCamera";
 			B.Obj("WorldScene", null, typeof(TCWorldScene));
 			var canvas = B.UI("WorldCanvas").transform;
