@@ -2,7 +2,6 @@
 // loaded callback, or the failed one when AdStandIn.FailLoads is set: env ADS_FAIL containing "facebook"), and showing
 // raises impression, complete/close callbacks on the next frame. Nothing is rendered. Only what src/ calls.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace AudienceNetwork
@@ -16,35 +15,6 @@ namespace AudienceNetwork
     {
         public static bool FailLoads = (Environment.GetEnvironmentVariable("ADS_FAIL") ?? "").ToLowerInvariant().Contains("facebook");
         public static string FailError = "No fill";
-    }
-
-    // Runs the ad callbacks on the next frame, from a hidden object as the SDK's own bridge does.
-    internal class AdLoop : MonoBehaviour
-    {
-        static AdLoop instance;
-        static List<Action> queue = new List<Action>();
-
-        internal static void Next(Action a)
-        {
-            if (instance == null)
-            {
-                queue.Clear();
-                var go = new GameObject("[AudienceNetwork]");
-                DontDestroyOnLoad(go);
-                instance = go.AddComponent<AdLoop>();
-            }
-            queue.Add(a);
-        }
-
-        void Update()
-        {
-            var now = queue;
-            queue = new List<Action>();
-            foreach (var a in now)
-            {
-                try { a(); } catch (Exception e) { Debug.LogException(e); }
-            }
-        }
     }
 
     public abstract class AdBase

@@ -2,7 +2,6 @@
 // (OnAdLoaded, or OnAdFailedToLoad when AdStandIn.FailLoads is set: env ADS_FAIL containing "admob"), and showing raises
 // OnAdOpening, OnAdRewarded (rewarded video) and OnAdClosed on the next frame. Nothing is rendered. Only what src/ calls.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace GoogleMobileAds.Api
@@ -12,45 +11,6 @@ namespace GoogleMobileAds.Api
     {
         public static bool FailLoads = (Environment.GetEnvironmentVariable("ADS_FAIL") ?? "").ToLowerInvariant().Contains("admob");
         public static string FailError = "No fill";
-    }
-
-    // Raises the SDK events on the next frame, from a hidden object.
-    internal class AdLoop : MonoBehaviour
-    {
-        static AdLoop instance;
-        static List<Action> queue = new List<Action>();
-
-        static int generation;
-
-        // The loop's object goes with a fresh app start (Engine.Reset); each new one is a new generation.
-        internal static int Ensure()
-        {
-            if (instance == null)
-            {
-                queue.Clear();
-                var go = new GameObject("[GoogleMobileAds]");
-                DontDestroyOnLoad(go);
-                instance = go.AddComponent<AdLoop>();
-                generation++;
-            }
-            return generation;
-        }
-
-        internal static void Next(Action a)
-        {
-            Ensure();
-            queue.Add(a);
-        }
-
-        void Update()
-        {
-            var now = queue;
-            queue = new List<Action>();
-            foreach (var a in now)
-            {
-                try { a(); } catch (Exception e) { Debug.LogException(e); }
-            }
-        }
     }
 
     public static class MobileAds
