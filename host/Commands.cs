@@ -26,7 +26,7 @@ namespace ExampleHost
   call PATH Component.Method [ARG…]  call what a button's inspector event would (ARG: text, number, bool or PATH)
   get PATH Component.member          print a field or property
   set PATH Component.member VALUE    set it, as in the inspector
-  draw x,y x,y …          drag the mouse through world points (down at the first, up at the last), a frame each
+  draw x,y x,y …          drag the mouse through world points, a frame each (down at the first, released at the last, which adds no point)
   swipe|touch x,y x,y …   a touch through screen points (began, moved…, ended), a frame each
   trigger A B enter|exit  raise OnTriggerEnter2D/Exit2D between the colliders of A and B
   collide A B             raise OnCollisionEnter2D between A and B
@@ -35,7 +35,7 @@ namespace ExampleHost
   start                   restart the app (same PlayerPrefs file)
   state                   loaded scenes (active), loader, open modals, PlayerPrefs
   prefs [KEY] / tree [PATH] / anim PATH   one pref in full / objects and components / an animator's state
-  # …                     comment";
+  # …                     comment (also after a command)";
 
 		static StringBuilder printed;
 
@@ -43,7 +43,8 @@ namespace ExampleHost
 		public static string Run(string line)
 		{
 			printed = new StringBuilder();
-			var a = Split(line);
+			int comment = (line ?? "").IndexOf(" #");
+			var a = Split(comment >= 0 ? line.Substring(0, comment) : line);
 			if (a.Count == 0 || a[0].StartsWith("#")) return "";
 			switch (a[0].ToLowerInvariant())
 			{
@@ -53,7 +54,7 @@ namespace ExampleHost
 				case "click":
 					{
 						var button = Find(Arg(a, 1)).GetComponent<Button>() ?? throw new ArgumentException("no Button on " + a[1]);
-						if (!button.Press()) Print("not pressed: " + a[1] + " is not interactable");
+						if (!button.Press()) Print("not pressed: " + a[1] + " is inactive or not interactable");
 						break;
 					}
 				case "call": Call(Find(Arg(a, 1)), Arg(a, 2), a.Skip(3).ToList()); break;

@@ -54,6 +54,7 @@ namespace ExampleHost
 
 			var bar = B.Add<TCGameNutrientsBar>(B.UI("NutrientsBar", ui));
 			bar.barImage = B.Image("Fill", bar.transform);
+			bar.barImage.fillAmount = 0.1f; // the bar fills from here
 			B.Animator(bar.gameObject, new RuntimeAnimatorController("NutrientsBar")
 				.State("hidden", 0.1f).To("shown").When("available", true)
 				.State("shown", 0.3f).To("complete").When("completed", true).When("failed", false).To("failed").When("completed", true).When("failed", true)
