@@ -61,12 +61,12 @@ namespace ExampleHost
 				.State("complete", 0.5f).State("failed", 0.5f), true);
 
 			TCEndGameModal endGame = EndGameModal(ui);
-			TCUseSupplyBoxModal useBox = UseSupplyBoxModal(ui);
+			GenericModal useBox = ModalsScene.SupplyBox(ui, "UseSupplyBoxModal", "useSupplyBox", true);
 			topBar.cheatModal = ModalsScene.Cheat(ui);
 			// The supply box button pauses drawing and opens the clue modal; closing it resumes drawing.
 			bottomBar.supplyBoxButton.onClick.AddPersistentListener(playTools, "PauseDrawing");
-			bottomBar.supplyBoxButton.onClick.AddPersistentListener(useBox.GetComponent<GenericModal>(), "DoModalOpen");
-			useBox.GetComponent<GenericModal>().onCloseComplete.AddPersistentListener(playTools, "UnpauseDrawing");
+			bottomBar.supplyBoxButton.onClick.AddPersistentListener(useBox, "DoModalOpen");
+			useBox.onCloseComplete.AddPersistentListener(playTools, "UnpauseDrawing");
 
 			// ---- Gameplay: manager, drawer manager, clues ----
 			GameObject root = B.Obj("GamePlay");
@@ -89,20 +89,19 @@ namespace ExampleHost
 
 			Clues(root.transform, level == 1 && world == 1, playButton.transform);
 
-			// ---- Items ----
-			Transform items = null; // the items are scene roots: "Animal/Helper/EatZone"
-			var fridge = Item("Fridge", items, new Vector2(-1.5f, 4.2f), typeof(BoxCollider2D), typeof(TCGameRoleProducer)).GetComponent<TCGameRoleProducer>();
+			// ---- Items: scene roots, so paths stay short ("Animal/Helper/EatZone") ----
+			var fridge = Item("Fridge", null, new Vector2(-1.5f, 4.2f), typeof(BoxCollider2D), typeof(TCGameRoleProducer)).GetComponent<TCGameRoleProducer>();
 			fridge.foodObject = food;
 			fridge.spawnPoint = B.Obj("SpawnPoint", fridge.transform).transform;
 			fridge.spawnPoint.localPosition = new Vector3(0, -0.5f, 0);
 			fridge.produceForce = new Vector2(0, -1);
 
-			MakeFood(Item("Food", items, new Vector2(1.5f, 4.2f)), food);
+			MakeFood(Item("Food", null, new Vector2(1.5f, 4.2f)), food);
 
-			var rock = Item("Rock", items, Vector2.zero, typeof(BoxCollider2D), typeof(TCGameRoleScenery));
+			var rock = Item("Rock", null, Vector2.zero, typeof(BoxCollider2D), typeof(TCGameRoleScenery));
 			rock.GetComponent<BoxCollider2D>().size = new Vector2(1f, 0.5f);
 
-			TCGameRoleConsumer consumer = Consumer("Animal", items, new Vector2(1.5f, -4.2f), true);
+			TCGameRoleConsumer consumer = Consumer("Animal", null, new Vector2(1.5f, -4.2f), true);
 			consumer.animalObject = animal;
 			consumer.nutrientsCapacity = food.nutrientsAmount * 2;
 			consumer.nutrientsBar = bar;
@@ -115,7 +114,7 @@ namespace ExampleHost
 			tooltip.onPlaySimulation.AddPersistentListener(tooltip.content.gameObject, "SetActive", false);
 
 			// Not required: feeding it makes its own producer throw the same food again (cannon mode).
-			TCGameRoleConsumer cannon = Consumer("Cannon", items, new Vector2(-1.5f, -4.2f), false);
+			TCGameRoleConsumer cannon = Consumer("Cannon", null, new Vector2(-1.5f, -4.2f), false);
 			cannon.cannonMode = true;
 			cannon.allowAnyFood = true;
 			var cannonProducer = cannon.gameObject.AddComponent<TCGameRoleProducer>();
@@ -310,25 +309,6 @@ namespace ExampleHost
 			end.useHelpObject = B.Button("HelpButton", end.helpObject.transform, end, "OnHelpClick").gameObject;
 			end.getHelpObject = B.Button("GetHelpButton", end.helpObject.transform, end, "OnGetHelpClick").gameObject;
 			return end;
-		}
-
-		static TCUseSupplyBoxModal UseSupplyBoxModal(Transform ui)
-		{
-			GenericModal modal = ModalBuilders.Modal("UseSupplyBoxModal", ui, "useSupplyBox", ModalBuilders.Controller("UseSupplyBoxModal")
-				.Param("buttonPositionCenter", false).Param("showButtonAnimation", false).Param("watchVideoEnabled", false));
-			Transform c = modal.rectContainer;
-			var get = modal.gameObject.AddComponent<TCGetSupplyBoxModal>();
-			get.videoButton = B.Button("VideoButton", c, null, null);
-			get.bubbleNotification = B.Text("BoxCount", c);
-			get.bulbImageON = B.Image("BulbOn", c);
-			get.bulbImageOFF = B.Image("BulbOff", c);
-			var use = modal.gameObject.AddComponent<TCUseSupplyBoxModal>();
-			use.title = B.Text("Title", c);
-			use.clueContent = B.UI("ClueContent", c);
-			B.Button("UseClueButton", use.clueContent.transform, use, "OnClickBoosterClue");
-			use.noClueContent = B.UI("NoClueContent", c);
-			use.noVideoText = B.Text("NoVideo", c).gameObject;
-			return use;
 		}
 	}
 }

@@ -98,10 +98,10 @@ public class LevelTests
 		Host.Do("click SupplyBoxButton");
 		Host.Do("wait 1");
 		Assert.True(Find("UseSupplyBoxModal").GetComponent<GenericModal>().isOpen);
-		Assert.True(Active("ClueContent") && !Find("NoClueContent").activeSelf);
+		Assert.True(Active("UseClue") && !Find("NoClue").activeSelf);
 		Host.Do("draw -2,2 -1,2 0,2 0,2");
 		Assert.Equal(0f, Gpm.drawerManager.totalInkUsed);   // drawing is paused under the modal
-		Host.Do("click UseClueButton");
+		Host.Do("click UseClue");
 		Assert.Equal(1, Prefs.PlayerTotalSupplyBoxes);
 		Assert.Equal(1, Prefs.GetTotalUsedCluesForLevel(1, 2));
 
@@ -137,7 +137,7 @@ public class LevelTests
 		Host.Do("wait 2");
 		Host.Do("click SupplyBoxButton");
 		Host.Do("wait 1");
-		Assert.True(Active("NoClueContent") && !Find("ClueContent").activeSelf);
+		Assert.True(Active("NoClue") && !Find("UseClue").activeSelf);
 		Assert.Empty(Engine.exceptions);
 	}
 

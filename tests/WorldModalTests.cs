@@ -100,8 +100,9 @@ public class WorldModalTests
 	{
 		Open(Scenes.World, ("bestWorld", bestWorld), ("playerTotalStars", stars));
 		Config.Worlds()[1].isAvailable = available;
-		Map.OpenWorld(1);
-		Assert.Equal(locked, Map.IsWorldLocked(Config.Worlds()[1]));
+		Host.Do("click Next");
+		Host.Do("click Open");
+		Assert.Equal(locked, Map.currentWorld.isLocked);
 		Assert.Equal(!locked, Map.currentWorld.isOpen);
 		Assert.Equal(locked ? -1 : 1, PlayerPrefs.GetInt("currentWorldIdx", -1));
 	}

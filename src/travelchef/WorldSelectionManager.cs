@@ -54,7 +54,7 @@ namespace com.lantavik.travelchef
             }
         }
 
-        public bool IsWorldLocked(WorldScriptableObject world)
+        private bool IsWorldLocked(WorldScriptableObject world)
         {
             TravelChefGamePlayerPrefs playerPrefs = gameManager.GetPlayerPrefs();
             return !world.isAvailable || world.number > playerPrefs.bestWorld || playerPrefs.playerTotalStars < world.requiredStars;
@@ -74,20 +74,6 @@ namespace com.lantavik.travelchef
             {
                 ShowWorld(currentWorld.idx - 1, true);
             }
-        }
-
-        public void OpenWorld(int idx)
-        {
-            if (idx < 0 || idx >= gameManager.config.worlds.Length)
-            {
-                return;
-            }
-            if (idx != currentWorld.idx)
-            {
-                CloseWorld();
-                ShowWorld(idx, true);
-            }
-            OpenCurrentWorld();
         }
 
         public void OpenCurrentWorld()

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Events;
 
 namespace com.lantavik.ui{
 	/// <summary>
@@ -14,10 +13,6 @@ namespace com.lantavik.ui{
 			GenericModal modal = GetComponentInParent<GenericModal>();
 			if (modal != null)
 			{
-				if (modal.onOpenStart == null)
-				{
-					modal.onOpenStart = new UnityEvent();
-				}
 				modal.onOpenStart.AddListener(Initialize);
 			}
 		}
