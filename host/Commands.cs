@@ -69,14 +69,8 @@ namespace ExampleHost
 						break;
 					}
 				case "collide":
-					{
-						Collider2D c1 = Collider(Arg(a, 1)), c2 = Collider(Arg(a, 2));
-						Vector2 p1 = c1.transform.position, p2 = c2.transform.position;
-						Vector2 v1 = c1.attachedRigidbody != null ? c1.attachedRigidbody.velocity : Vector2.zero;
-						Vector2 v2 = c2.attachedRigidbody != null ? c2.attachedRigidbody.velocity : Vector2.zero;
-						if (!Physics2D.SimulateCollision(c1, c2, (p1 + p2) / 2, (p1 - p2).normalized, v1 - v2)) Print("not raised: out of physics or layers ignore each other");
-						break;
-					}
+					if (!Physics2D.SimulateCollision(Collider(Arg(a, 1)), Collider(Arg(a, 2)))) Print("not raised: out of physics or layers ignore each other");
+					break;
 				case "gui":
 					if (!GUILayout.Click(string.Join(" ", a.Skip(1)))) Print("no button '" + string.Join(" ", a.Skip(1)) + "' was shown");
 					Step();

@@ -6,12 +6,12 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using com.lantavik;
 using com.lantavik.animation2D;
 using com.lantavik.tools;
 using UnityEngine;
 using UnityEngine.UI;
+using B = ExampleHost.Build;
 
 namespace ExampleHost
 {
@@ -22,38 +22,38 @@ namespace ExampleHost
 
 		public static void Build()
 		{
-			var root = ExampleHost.Build.Obj("Sandbox", null, typeof(com.lantavik.ui.Readme), typeof(SandboxProbe));
+			var root = B.Obj("Sandbox", null, typeof(com.lantavik.ui.Readme), typeof(SandboxProbe));
 			root.GetComponent<com.lantavik.ui.Readme>().readme = "Stand-alone scripts: camera/ball/rotator, recorder, Animation2D, swipe, auto-hide, LeChuck, Facebook example menus.";
 			var probe = root.GetComponent<SandboxProbe>();
 
 			// 18: the camera follows the ball (rolled by the probe, standing in for the player's physics); a pickup turns.
-			var ball = ExampleHost.Build.Sprite("Ball", null).gameObject;
+			var ball = B.Sprite("Ball", null).gameObject;
 			ball.transform.position = new Vector3(0, 0.5f, 0);
-			var cam = ExampleHost.Build.Obj("Main Camera", null, typeof(Camera), typeof(CameraController));
+			var cam = B.Obj("Main Camera", null, typeof(Camera), typeof(CameraController));
 			cam.tag = "MainCamera";
 			cam.transform.position = new Vector3(0, 10, -10);
 			cam.GetComponent<CameraController>().Ball = ball;
-			ExampleHost.Build.Sprite("Pickup", null).gameObject.AddComponent<Rotator>();
+			B.Sprite("Pickup", null).gameObject.AddComponent<Rotator>();
 
 			// 19: a recording camera with a small target (its frames are that size).
-			var rec = ExampleHost.Build.Obj("Recorder", null, typeof(Camera));
+			var rec = B.Obj("Recorder", null, typeof(Camera));
 			var recCam = rec.GetComponent<Camera>();
 			recCam.targetTexture = new RenderTexture(64, 48, 24);
 			recCam.backgroundColor = new Color(1f, 0.5f, 0f, 1f);
-			ExampleHost.Build.Add<ScreenRecorder2>(rec, r => { r.folder = ShotsFolder; r.maxFrames = 5; r.transparentBackground = false; });
+			B.Add<ScreenRecorder2>(rec, r => { r.folder = ShotsFolder; r.maxFrames = 5; r.transparentBackground = false; });
 
 			// 20: frame animations on a sprite (with a manager) and on a UI image.
-			var anim = ExampleHost.Build.Sprite("Anim", null).gameObject;
+			var anim = B.Sprite("Anim", null).gameObject;
 			Animation2D(anim, "idle", 4, a => { a.doLoop = true; a.loopWaitTime = 0.5f; });
 			Animation2D(anim, "walk", 4, a => { a.doLoop = true; a.doReverse = true; });
 			Animation2D(anim, "jump", 3, a => a.onCompleteAutoplayAnimation = "idle");
 			anim.AddComponent<Animation2DManager>();
 			anim.GetComponent<SpriteRenderer>().sprite = anim.GetComponent<Animation2D>().frames[0];
-			var canvas = ExampleHost.Build.UI("Canvas");
-			Animation2D(ExampleHost.Build.Image("AnimImage", canvas.transform).gameObject, "blink", 3, a => { a.doLoop = true; a.playOnAwake = true; });
+			var canvas = B.UI("Canvas");
+			Animation2D(B.Image("AnimImage", canvas.transform).gameObject, "blink", 3, a => { a.doLoop = true; a.playOnAwake = true; });
 
 			// 21: swipes, each direction's event logged by the probe.
-			ExampleHost.Build.Add<SwipeHelper>(ExampleHost.Build.Obj("Swipe"), s =>
+			B.Add<SwipeHelper>(B.Obj("Swipe"), s =>
 			{
 				s.debug = true;
 				foreach (string d in new[] { "Top", "Bottom", "Right", "Left", "TopRight", "TopLeft", "BottomRight", "BottomLeft" })
@@ -61,20 +61,20 @@ namespace ExampleHost
 			});
 
 			// 22: placeholders hidden at start.
-			ExampleHost.Build.Image("HideImage", canvas.transform).gameObject.AddComponent<AutoHideImage>();
-			ExampleHost.Build.Sprite("HideSprite", null).gameObject.AddComponent<AutoHideSprite>();
+			B.Image("HideImage", canvas.transform).gameObject.AddComponent<AutoHideImage>();
+			B.Sprite("HideSprite", null).gameObject.AddComponent<AutoHideSprite>();
 
 			// 23: its Start turns the API's debug flags on.
-			ExampleHost.Build.Obj("LeChuck", null, typeof(InitLeChuckAPI));
+			B.Obj("LeChuck", null, typeof(InitLeChuckAPI));
 
 			// 24: the Facebook example menus (internal classes of the game), one object each.
 			foreach (string menu in new[] { "AccessTokenMenu", "AppEvents", "AppLinks", "Pay" })
-				ExampleHost.Build.Obj(menu, null, typeof(InitLeChuckAPI).Assembly.GetType("Facebook.Unity.Example." + menu, true));
+				B.Obj(menu, null, typeof(InitLeChuckAPI).Assembly.GetType("Facebook.Unity.Example." + menu, true));
 		}
 
 		static void Animation2D(GameObject go, string name, int frames, Action<Animation2D> setup)
 		{
-			ExampleHost.Build.Add<Animation2D>(go, a =>
+			B.Add<Animation2D>(go, a =>
 			{
 				a.animationName = name;
 				a.framesPerSecond = 4;

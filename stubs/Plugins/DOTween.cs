@@ -1,10 +1,9 @@
 // Stand-in for the DOTween tweening library (DG.Tweening): tweens that really run in the engine loop, the shortcut
 // extensions src/ calls (DOMove, DOLocalMoveY, DOScale, DOScaleX, DOFade), the settings it chains (SetUpdate, SetDelay,
-// SetRelative, OnComplete) and the DOTweenAnimation component (TopBar). Only what src/ calls.
+// SetRelative, OnComplete) and the DOTweenAnimation component (TopBar's star scale tweens). Only what src/ calls.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
@@ -12,14 +11,11 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Linear, InQuad, OutQuad, InOutQuad }
-
     public abstract class Tween
     {
         internal Object target;
         internal float duration, delay, delayLeft, elapsed;
         internal bool isIndependentUpdate, isRelative, started, active = true, playing = true, autoKill = true;
-        internal Ease ease = Ease.OutQuad;
         internal TweenCallback onComplete;
 
         internal abstract void Startup();
@@ -36,7 +32,7 @@ namespace DG.Tweening
             if (!started) { started = true; Startup(); }
             elapsed += dt;
             float k = duration <= 0 ? 1 : Math.Min(1f, elapsed / duration);
-            Apply(Eased(k));
+            Apply(-k * (k - 2)); // the library's default ease, OutQuad
             if (k < 1) return true;
             playing = false;
             if (autoKill) active = false;
@@ -45,17 +41,6 @@ namespace DG.Tweening
                 try { onComplete(); } catch (Exception e) { Debug.LogException(e); }
             }
             return active;
-        }
-
-        float Eased(float k)
-        {
-            switch (ease)
-            {
-                case Ease.InQuad: return k * k;
-                case Ease.OutQuad: return -k * (k - 2);
-                case Ease.InOutQuad: return k < 0.5f ? 2 * k * k : -1 + (4 - 2 * k) * k;
-                default: return k;
-            }
         }
 
         // Back to the start value, waiting to be played again (DOTweenAnimation).
@@ -174,19 +159,12 @@ namespace DG.Tweening
         }
     }
 
-    public enum DOTweenAnimationType { Move, LocalMove, Scale, Fade }
-
-    // Inspector-configured tween on a component: the host sets the public fields as the inspector would.
+    // Inspector-configured scale tween on its object (TopBar's stars): the host sets the public fields as the inspector would.
     public class DOTweenAnimation : MonoBehaviour
     {
-        public DOTweenAnimationType animationType = DOTweenAnimationType.Scale;
-        public Component target; // null: this object's transform (Move/LocalMove/Scale) or its CanvasGroup/Graphic (Fade)
         public Vector3 endValueV3;
-        public float endValueFloat;
-        public float duration = 1, delay;
-        public Ease easeType = Ease.OutQuad;
-        public bool isRelative, isIndependentUpdate, autoPlay = true;
-        public UnityEvent onComplete = new UnityEvent();
+        public float duration = 1;
+        public bool isIndependentUpdate, autoPlay = true;
 
         [NonSerialized] Tween tween;
 
@@ -197,25 +175,9 @@ namespace DG.Tweening
 
         Tween Create()
         {
-            var tr = target != null ? target.transform : transform;
-            Tweener t;
-            switch (animationType)
-            {
-                case DOTweenAnimationType.Move: t = tr.DOMove(endValueV3, duration); break;
-                case DOTweenAnimationType.LocalMove:
-                    t = DOTween.To(tr, () => tr.localPosition, v => tr.localPosition = v, endValueV3, duration); break;
-                case DOTweenAnimationType.Scale: t = tr.DOScale(endValueV3, duration); break;
-                default:
-                    var cg = (target as CanvasGroup) ?? tr.GetComponent<CanvasGroup>();
-                    var g = (target as Graphic) ?? tr.GetComponent<Graphic>();
-                    if (cg != null) t = cg.DOFade(endValueFloat, duration);
-                    else if (g != null) t = g.DOFade(endValueFloat, duration);
-                    else { Debug.LogWarning("DOTweenAnimation: nothing to fade on " + name); return null; }
-                    break;
-            }
-            t.ease = easeType;
+            Tweener t = transform.DOScale(endValueV3, duration);
             t.autoKill = false; // kept so it can be rewound and played again
-            return t.SetDelay(delay).SetRelative(isRelative).SetUpdate(isIndependentUpdate).OnComplete(() => onComplete.Invoke());
+            return t.SetUpdate(isIndependentUpdate);
         }
 
         bool HasTween() { return tween != null && tween.active; }

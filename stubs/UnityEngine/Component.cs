@@ -49,7 +49,6 @@ namespace UnityEngine
 	{
 		[NonSerialized] internal bool awoken, started, onEnableCalled;
 		[NonSerialized] internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-		[NonSerialized] internal readonly List<Engine.Invocation> invocations = new List<Engine.Invocation>();
 
 		public static void print(object message) { Debug.Log(message); }
 
@@ -82,12 +81,9 @@ namespace UnityEngine
 		public void StopAllCoroutines() { foreach (var co in coroutines.ToArray()) co.Stop(); }
 
 		// ---- Invoke (scaled time) ----
-		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
+		public void Invoke(string methodName, float time)
 		{
-			var inv = new Engine.Invocation { owner = this, methodName = methodName, at = Time.time + time, repeat = repeatRate };
-			invocations.Add(inv);
-			Engine.invocations.Add(inv);
+			Engine.invocations.Add(new Engine.Invocation { owner = this, methodName = methodName, at = Time.time + time });
 		}
 	}
 }

@@ -24,8 +24,7 @@ namespace UnityEngine
 		{
 			internal MonoBehaviour owner;
 			internal string methodName;
-			internal float at, repeat;
-			internal bool cancelled;
+			internal float at;
 		}
 
 		class SceneOp
@@ -296,10 +295,9 @@ namespace UnityEngine
 		{
 			foreach (var inv in invocations.ToArray())
 			{
-				if (inv.cancelled || inv.owner.destroyed) { invocations.Remove(inv); continue; }
+				if (inv.owner.destroyed) { invocations.Remove(inv); continue; }
 				if (Time.time < inv.at) continue;
-				if (inv.repeat > 0) inv.at += inv.repeat;
-				else { invocations.Remove(inv); inv.owner.invocations.Remove(inv); }
+				invocations.Remove(inv);
 				if (!CallMessage(inv.owner, inv.methodName))
 					Debug.LogError("Trying to Invoke method: " + inv.owner.GetType().Name + "." + inv.methodName + " couldn't be called.");
 			}
@@ -410,10 +408,7 @@ namespace UnityEngine
 				foreach (Component c in go.components) MarkDestroyed(c);
 			}
 			if (obj is MonoBehaviour mb)
-			{
 				foreach (var co in mb.coroutines.ToArray()) co.Stop();
-				foreach (var inv in mb.invocations) inv.cancelled = true;
-			}
 			obj.destroyed = true;
 		}
 

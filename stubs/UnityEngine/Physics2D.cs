@@ -201,9 +201,8 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>OnCollisionEnter2D to both objects, each with a Collision2D (src/ reads none of its values, so the contact
-        /// point, normal and velocity are not kept).</summary>
-        public static bool SimulateCollision(Collider2D a, Collider2D b, Vector2 point, Vector2 normal, Vector2 relativeVelocity)
+        /// <summary>OnCollisionEnter2D to both objects, each with a Collision2D (src/ reads none of its values).</summary>
+        public static bool SimulateCollision(Collider2D a, Collider2D b)
         {
             if (!Touchable(a, b)) return false;
             a.SendMessage("OnCollisionEnter2D", new Collision2D(), SendMessageOptions.DontRequireReceiver);
