@@ -21,7 +21,7 @@ namespace ExampleHost
 @"commands (PATH = Root/Child/… from a scene root, or a bare object name):
   wait SECONDS            run the game for that long (unscaled time)
   frames N                run N frames
-  key NAME                press and release a key (escape, space, return…)
+  key NAME                press and release a key (escape, left shift)
   click PATH              tap the Button on PATH
   call PATH Component.Method [ARG…]  call what a button's inspector event would (ARG: text, number, bool or PATH)
   get PATH Component.member          print a field or property

@@ -6,13 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-        RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306,
-        Mouse0 = 323, Mouse1 = 324, Mouse2 = 325,
-    }
+    public enum KeyCode { None = 0, Escape = 27, LeftShift = 304 }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
@@ -32,14 +26,7 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly Dictionary<string, KeyCode> names = new Dictionary<string, KeyCode>
-        {
-            { "backspace", KeyCode.Backspace }, { "tab", KeyCode.Tab }, { "return", KeyCode.Return }, { "escape", KeyCode.Escape },
-            { "space", KeyCode.Space }, { "up", KeyCode.UpArrow }, { "down", KeyCode.DownArrow }, { "right", KeyCode.RightArrow },
-            { "left", KeyCode.LeftArrow }, { "right shift", KeyCode.RightShift }, { "left shift", KeyCode.LeftShift },
-            { "right ctrl", KeyCode.RightControl }, { "left ctrl", KeyCode.LeftControl },
-            { "mouse 0", KeyCode.Mouse0 }, { "mouse 1", KeyCode.Mouse1 }, { "mouse 2", KeyCode.Mouse2 },
-        };
+        static readonly Dictionary<string, KeyCode> names = new Dictionary<string, KeyCode> { { "escape", KeyCode.Escape }, { "left shift", KeyCode.LeftShift } };
 
         // host side (what the next frame will see)
         static readonly HashSet<KeyCode> pressQueue = new HashSet<KeyCode>(), pressedLast = new HashSet<KeyCode>();
@@ -62,8 +49,8 @@ namespace UnityEngine
         public static int touchCount => current.Length;
         public static Touch[] touches => (Touch[])current.Clone();
 
-        public static bool GetKey(KeyCode key) => IsMouse(key) ? GetMouseButton(key - KeyCode.Mouse0) : held.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => IsMouse(key) ? GetMouseButtonUp(key - KeyCode.Mouse0) : up.Contains(key);
+        public static bool GetKey(KeyCode key) => held.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
         public static bool GetKeyUp(string name) => GetKeyUp(KeyFromName(name));
 
         public static bool GetMouseButton(int button) => Button(buttons, button);
@@ -84,7 +71,6 @@ namespace UnityEngine
             throw new ArgumentException("Input Key named: " + name + " is unknown");
         }
 
-        static bool IsMouse(KeyCode key) => key >= KeyCode.Mouse0 && key <= KeyCode.Mouse2;
         static bool Button(bool[] state, int button) => button >= 0 && button < state.Length && state[button];
 
         static void BeginFrame()

@@ -13,14 +13,12 @@ namespace UnityEngine
 {
     public static class JsonUtility
     {
-        static readonly JsonSerializerOptions compact = MakeOptions(false), pretty = MakeOptions(true);
+        static readonly JsonSerializerOptions options = MakeOptions();
 
-        static JsonSerializerOptions MakeOptions(bool indented)
+        static JsonSerializerOptions MakeOptions()
         {
             var o = new JsonSerializerOptions
             {
-                WriteIndented = indented,
-                IndentSize = 4,
                 Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
                 NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals,
                 TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { ApplyUnityFieldRules } },
@@ -29,20 +27,17 @@ namespace UnityEngine
             return o;
         }
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-        public static string ToJson(object obj, bool prettyPrint)
+        public static string ToJson(object obj)
         {
-            if (obj == null) return "";
-            return JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? pretty : compact);
+            return obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), options);
         }
 
-        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-        public static object FromJson(string json, Type type)
+        public static T FromJson<T>(string json)
         {
-            if (string.IsNullOrEmpty(json)) return type.IsValueType ? Activator.CreateInstance(type) : null;
-            if (typeof(Object).IsAssignableFrom(type))
-                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-            return JsonSerializer.Deserialize(json, type, compact);
+            if (string.IsNullOrEmpty(json)) return default(T);
+            if (typeof(Object).IsAssignableFrom(typeof(T)))
+                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + typeof(T).Name + ".'");
+            return JsonSerializer.Deserialize<T>(json, options);
         }
 
         static readonly Dictionary<Type, List<FieldInfo>> fieldCache = new Dictionary<Type, List<FieldInfo>>();

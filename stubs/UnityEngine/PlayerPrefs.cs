@@ -12,7 +12,6 @@ namespace UnityEngine
         sealed class Store
         {
             public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -56,7 +55,6 @@ namespace UnityEngine
             }
             store ??= new Store();
             store.ints ??= new Dictionary<string, int>();
-            store.floats ??= new Dictionary<string, float>();
             store.strings ??= new Dictionary<string, string>();
         }
 
@@ -76,7 +74,6 @@ namespace UnityEngine
             {
                 EnsureLoaded();
                 store.ints.Remove(key);
-                store.floats.Remove(key);
                 store.strings.Remove(key);
                 into(store)[key] = value;
                 Write();
@@ -105,7 +102,7 @@ namespace UnityEngine
             lock (gate)
             {
                 EnsureLoaded();
-                return key != null && (store.ints.ContainsKey(key) || store.floats.ContainsKey(key) || store.strings.ContainsKey(key));
+                return key != null && (store.ints.ContainsKey(key) || store.strings.ContainsKey(key));
             }
         }
 
@@ -115,7 +112,7 @@ namespace UnityEngine
             {
                 EnsureLoaded();
                 if (key == null) return;
-                bool removed = store.ints.Remove(key) | store.floats.Remove(key) | store.strings.Remove(key);
+                bool removed = store.ints.Remove(key) | store.strings.Remove(key);
                 if (removed) Write();
             }
         }
