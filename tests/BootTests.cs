@@ -2,7 +2,6 @@
 // semaphore groups, the loader's unload/load order, NameOfSceneByBuildIndex.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using com.lantavik.gamemgmt;
 using com.lantavik.tools;
@@ -14,15 +13,6 @@ using Xunit;
 
 public class BootTests
 {
-	static string NewPrefs(bool introViewed = false)
-	{
-		string file = Path.GetTempFileName();
-		File.Delete(file);
-		PlayerPrefs.FilePath = file;
-		if (introViewed) PlayerPrefs.SetInt("introViewed", 1);
-		return file;
-	}
-
 	static string Active() { return SceneManager.GetActiveScene().name; }
 
 	static string[] Loaded()
@@ -41,7 +31,7 @@ public class BootTests
 	[Fact]
 	public void Boot_StartsModulesInOrder_WaitsBootMinDelay_OpensNextScene_AutoloaderReturns()
 	{
-		string prefs = NewPrefs();
+		string prefs = TempPrefs.New();
 		Host.Start(prefs);
 		var gm = TravelChefGameManager.instance;
 		var order = new[] { typeof(LoaderManager), typeof(GamePlayerPrefs), typeof(AchievementsManager), typeof(NotificationsManager), typeof(SemaphoreManager),
@@ -68,7 +58,7 @@ public class BootTests
 	[Fact]
 	public void Boot_WaitsForPendingSemaphore_AndCompletesEvenOnError()
 	{
-		Host.Start(NewPrefs());
+		Host.Start(TempPrefs.New());
 		Engine.Step();
 		var pending = TravelChefGameManager.instance.bootSemaphoreGroup.AddSemaphore();
 		Host.Do("wait 2");
@@ -119,7 +109,7 @@ public class BootTests
 	[Fact]
 	public void SceneLoading_EveryOpenKind_UnloadsPreviousBeforeLoading_NeverTheBootScene()
 	{
-		Host.Start(NewPrefs(introViewed: true));
+		Host.Start(TempPrefs.New(("introViewed", 1)));
 		Assert.True(Until(() => Active() == Scenes.Play, 3));
 		var events = new List<string>();
 		var gm = TravelChefGameManager.instance;
@@ -159,14 +149,14 @@ public class BootTests
 	[InlineData(999, "")]
 	public void NameOfSceneByBuildIndex_StripsFolderAndExtension_EmptyOutsideTheBuild(int index, string name)
 	{
-		Host.Start(NewPrefs());
+		Host.Start(TempPrefs.New());
 		Assert.Equal(name, LoaderManager.lastInstance.NameOfSceneByBuildIndex(index));
 	}
 
 	[Fact]
 	public void Intro_PlaysEveryStepInOrder_StoresIntroViewed_OpensPlay_SkippedOnNextStart()
 	{
-		string prefs = NewPrefs();
+		string prefs = TempPrefs.New();
 		Host.Start(prefs);
 		var played = new List<string>();
 		Assert.True(Until(() =>
@@ -186,7 +176,7 @@ public class BootTests
 	[Fact]
 	public void PlayScreen_StoreButtonsOpenConfigUrls_PlayOpensWorld_BackToIntroClearsIntroViewed()
 	{
-		string prefs = NewPrefs(introViewed: true);
+		string prefs = TempPrefs.New(("introViewed", 1));
 		Host.Start(prefs);
 		Assert.True(Until(() => Active() == Scenes.Play, 3));
 		var config = TravelChefGameManager.instance.config;

@@ -2,7 +2,6 @@
 // at the ink thresholds, the success rule, next level / next world, progress values, the lose streak, and the gameplay
 // classes' rules (ink and lines, ink over, drawing over, pause, reset, the producer's queue).
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using com.lantavik.tools;
 using com.lantavik.tools.animation;
@@ -22,10 +21,7 @@ public class LevelTests
 	/// <summary>Opens a level as the editor would (boot first, then back to it), with its own prefs and some supply boxes.</summary>
 	static void Open(string level, int boxes = 0, float wait = 2)
 	{
-		string file = Path.GetTempFileName();
-		File.Delete(file);
-		PlayerPrefs.FilePath = file;
-		PlayerPrefs.SetInt("playerTotalSupplyBoxes", boxes);
+		string file = TempPrefs.New(("playerTotalSupplyBoxes", boxes));
 		Host.OpenInEditor(LevelScene.SceneName(level[0] - '0', level[2] - '0'), file);
 		Host.Do("wait " + wait);
 	}

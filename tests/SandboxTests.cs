@@ -12,7 +12,7 @@ public class SandboxTests
 {
 	static void Open()
 	{
-		Host.OpenInEditor("Sandbox", Path.GetTempFileName());
+		Host.OpenInEditor("Sandbox", TempPrefs.New());
 		Host.Do("frames 1");
 	}
 

@@ -1,7 +1,6 @@
 // Jobs 15-17 (audio, ads, services) through the host's boot scene, and the rules they rest on: ad routing and fallbacks,
 // the ad period, the theme fade ending at volume 0, the stats flush delay.
 using System;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -22,8 +21,7 @@ public class ServicesTests
 		AudienceNetwork.AdStandIn.FailLoads = adsFail.Contains("facebook");
 		GoogleMobileAds.Api.AdStandIn.FailLoads = adsFail.Contains("admob");
 		Environment.SetEnvironmentVariable("CHECK_CONNECTION_URL", connectUrl);
-		string prefs = Path.GetTempFileName();
-		File.Delete(prefs);
+		string prefs = TempPrefs.New();
 		Firebase.Analytics.FirebaseAnalytics.LoggedEvents.Clear();
 		LeChuckAPI.Stats.Clear();
 		Host.Start(prefs);

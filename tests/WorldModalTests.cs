@@ -2,7 +2,6 @@
 // host's scenes, and the rules they rest on: the world lock, ShouldDisplayRateMe, the achievements condition, GenericModal's
 // open/close guards, time-scale restore and linked modals (with the supply-box modals' video → box flow).
 using System;
-using System.IO;
 using System.Linq;
 using com.lantavik.gamemgmt;
 using com.lantavik.travelchef;
@@ -19,20 +18,10 @@ public class WorldModalTests
 	static string ActiveScene() => SceneManager.GetActiveScene().name;
 	static bool Loaded(string scene) => SceneManager.GetSceneByName(scene).isLoaded;
 
-	/// <summary>A new PlayerPrefs file holding the given saved values.</summary>
-	static string NewPrefs(params (string key, int value)[] saved)
-	{
-		string file = Path.GetTempFileName();
-		File.Delete(file);
-		PlayerPrefs.FilePath = file;
-		foreach (var (key, value) in saved) PlayerPrefs.SetInt(key, value);
-		return file;
-	}
-
 	/// <summary>Opens a scene as the editor would (boot first, then back to it).</summary>
 	static string Open(string scene, params (string key, int value)[] saved)
 	{
-		string file = NewPrefs(saved);
+		string file = TempPrefs.New(saved);
 		Host.OpenInEditor(scene, file);
 		Host.Do("wait 2");
 		return file;
@@ -197,7 +186,7 @@ public class WorldModalTests
 	[InlineData(AchievementItem.Condition.none, 3, false)]
 	public void AchievementCondition_ComparesTheStatWithItsValue(AchievementItem.Condition condition, int value, bool completed)
 	{
-		Host.Start(NewPrefs(("playerNewAnimals", 3)));
+		Host.Start(TempPrefs.New(("playerNewAnimals", 3)));
 		var item = ScriptableObject.CreateInstance<AchievementItem>();
 		item.stat = "playerNewAnimals";
 		item.condition = condition;
@@ -231,7 +220,7 @@ public class WorldModalTests
 	[Fact]
 	public void Job11_RateMe_ShownTwoSecondsIntoTheMap_NoCountsADecline_YesStoresVersionAndOpensStore()
 	{
-		var file = NewPrefs(("bestWorld", 2), ("totalAppOpens", 2));
+		var file = TempPrefs.New(("bestWorld", 2), ("totalAppOpens", 2));
 		Host.OpenInEditor(Scenes.World, file);
 		Host.Do("wait 2.5");
 		var rate = Gm.modalRate.GetComponent<GenericModal>();
@@ -265,7 +254,7 @@ public class WorldModalTests
 	[InlineData(2, false, 3, 4, 16 * 86400, true)]
 	public void RateMe_BestWorldUnratedEveryThirdOpen_WaitGrowsWithDeclines(int bestWorld, bool rated, int opens, int declines, long shownAgo, bool shows)
 	{
-		Host.Start(NewPrefs(("bestWorld", bestWorld), ("userDeclinedRateTimes", declines)));
+		Host.Start(TempPrefs.New(("bestWorld", bestWorld), ("userDeclinedRateTimes", declines)));
 		Engine.Step();
 		Prefs.totalAppOpens = opens;
 		if (rated) Prefs.SetRatedVersion(Application.version);
