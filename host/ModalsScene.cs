@@ -30,7 +30,7 @@ namespace ExampleHost
 		}
 
 		// ---------------- modals shared with other scenes ----------------
-		/// <summary>TCSettingsModal (its Initialize runs on each open) with the music, sounds and vibration toggles; a tap on a toggle switches it.</summary>
+		/// <summary>TCSettingsModal (its Initialize runs on each open) with the music, sounds and vibration toggles; a tap on a toggle's Switch switches it.</summary>
 		public static GenericModal Settings(Transform parent, string uid = "settings")
 		{
 			var modal = ModalBuilders.Modal("Settings", parent, uid);
@@ -42,17 +42,19 @@ namespace ExampleHost
 			return modal;
 		}
 
+		/// <summary>A GenericToggle whose nested Switch button relays its tap through GenericToggleChild.</summary>
 		static GenericToggle Toggle(string name, Transform parent)
 		{
-			var button = B.Button(name, parent, null, null);
-			B.Animator(button.gameObject, new RuntimeAnimatorController("Toggle")
+			var go = B.UI(name, parent);
+			B.Animator(go, new RuntimeAnimatorController("Toggle")
 				.State("close", 1f, loop: true).To("open").When("isOn", true)
 				.State("open", 1f, loop: true).To("close").When("isOn", false)
 				.Param("isInteractable", true), unscaled: true);
-			var toggle = button.gameObject.AddComponent<GenericToggle>();
-			toggle.rectOn = B.UI("On", button.transform, typeof(CanvasGroup)).GetComponent<RectTransform>();
-			toggle.rectOff = B.UI("Off", button.transform, typeof(CanvasGroup)).GetComponent<RectTransform>();
-			button.onClick.AddPersistentListener(toggle, "DoToggle");
+			var toggle = go.AddComponent<GenericToggle>();
+			toggle.rectOn = B.UI("On", go.transform, typeof(CanvasGroup)).GetComponent<RectTransform>();
+			toggle.rectOff = B.UI("Off", go.transform, typeof(CanvasGroup)).GetComponent<RectTransform>();
+			var button = B.Button("Switch", go.transform, null, null);
+			button.onClick.AddPersistentListener(button.gameObject.AddComponent<GenericToggleChild>(), "DoToggle");
 			return toggle;
 		}
 

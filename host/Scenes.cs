@@ -1,4 +1,4 @@
-// The build list of the example: the boot scene first, then the scenes the game opens by name.
+// The build settings of the example: the build list (the boot scene first, then the scenes the game opens by name) and the script execution order.
 using UnityEngine;
 
 namespace ExampleHost
@@ -20,6 +20,8 @@ namespace ExampleHost
 				Engine.RegisterScene(LevelScene.SceneName(world, number), () => LevelScene.Build(world, number));
 			}
 			Engine.RegisterScene(Sandbox, SandboxScene.Build);
+			// Script execution order: AudioManager makes its sources before GameManager's Start plays the intro theme.
+			Engine.SetExecutionOrder(typeof(com.lantavik.gamemgmt.AudioManager), -1);
 		}
 	}
 }

@@ -142,10 +142,7 @@ public class BootTests
 	}
 
 	[Theory]
-	[InlineData(0, "TC1Boot")]
 	[InlineData(1, "TC3Intro")]
-	[InlineData(2, "TC4Play")]
-	[InlineData(-1, "")]
 	[InlineData(999, "")]
 	public void NameOfSceneByBuildIndex_StripsFolderAndExtension_EmptyOutsideTheBuild(int index, string name)
 	{

@@ -70,6 +70,7 @@ public class ServicesTests
 		var audio = gm.audioManager;
 		var tools = GameObject.Find("ServiceTools").GetComponent<AudioManagerTools>();
 		Assert.True(Theme("introMusic").source.isPlaying);
+		Assert.DoesNotContain(Host.Log, l => l.Contains("Theme not found"));
 
 		tools.PlaySoundOneShot("button");
 		Assert.True(audio.GetSound("button").source.isPlaying);
@@ -92,6 +93,7 @@ public class ServicesTests
 		Assert.Equal(0.9f, audio.RiseThemeChannelVolume(0), 3);
 		Assert.Equal(1f, audio.RiseThemeChannelVolume(0), 3);
 		Assert.Equal(0.5f, audio.LowThemeChannelVolume(0, 0.5f), 3);
+		Assert.Equal(0.6f, Theme("introMusic").source.volume, 3);
 		Assert.True(audio.ResetThemeChannelVolume(0));
 		Assert.Equal(0.6f, Theme("jungleMusic").source.volume, 3);
 		audio.TempMute(true);

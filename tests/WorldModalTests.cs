@@ -205,14 +205,15 @@ public class WorldModalTests
 		var settings = Find<TCSettingsModal>("ModalsCanvas/Settings");
 		Assert.Equal((true, false, true), (settings.musicToggle.IsOn(), settings.soundsToggle.IsOn(), settings.vibrationToggle.IsOn()));
 
-		Host.Do("click ModalsCanvas/Settings/Container/Music");
+		Host.Do("click ModalsCanvas/Settings/Container/Music/Switch");
 		Assert.Equal(0, PlayerPrefs.GetInt("musicSetting"));
+		Host.Do("wait 1.5");
 		Assert.DoesNotContain(Gm.audioManager.GetComponents<AudioSource>(), s => s.isPlaying);
-		Host.Do("click ModalsCanvas/Settings/Container/Music");
+		Host.Do("click ModalsCanvas/Settings/Container/Music/Switch");
 		Assert.Equal(1, PlayerPrefs.GetInt("musicSetting"));
 		Assert.True(Gm.audioManager.GetTheme("jungleMusic").source.isPlaying);
-		Host.Do("click ModalsCanvas/Settings/Container/Sounds");
-		Host.Do("click ModalsCanvas/Settings/Container/Vibration");
+		Host.Do("click ModalsCanvas/Settings/Container/Sounds/Switch");
+		Host.Do("click ModalsCanvas/Settings/Container/Vibration/Switch");
 		Assert.Equal((1, 0), (PlayerPrefs.GetInt("soundsSetting"), PlayerPrefs.GetInt("vibrationSetting")));
 		Assert.Empty(Engine.exceptions);
 	}
@@ -363,9 +364,11 @@ public class WorldModalTests
 		Host.Do("wait 1");
 		Assert.True(modal.isOpen);
 		Assert.EndsWith("Pause True", Host.Log.Last(l => l.Contains("DrawerManager") && l.Contains("Pause")));
-		Host.Do("click Fps30");
+		Assert.Equal("30 FPS", cheat.framerateCounter.text);
+		Host.Do("click Fps60");
 		Host.Do("click SimSlow");
-		Assert.Equal(30, Application.targetFrameRate);
+		Host.Do("frames 2");
+		Assert.Equal("60 FPS", cheat.framerateCounter.text);
 		Assert.Equal(0.5f, GamePlayManager.instance.simulationTimeScale);
 		Host.Do("click ShowTutorial");
 		Host.Do("wait 1");

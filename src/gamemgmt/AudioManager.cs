@@ -281,9 +281,9 @@ namespace com.lantavik.gamemgmt
 				return null;
 			}
 
-			// Stopped themes match too, so the volume controls act on the last theme played in a
-			// channel.
-			AudioManagerClip s = System.Array.Find(themeClips, sound => sound.channel == channel && sound.source != null);
+			// The theme playing in the channel comes first; else a stopped theme of the channel
+			// matches, so the volume controls act on a theme that was played in it.
+			AudioManagerClip s = GetThemePlayingInChannel(channel) ?? System.Array.Find(themeClips, sound => sound.channel == channel && sound.source != null);
 			if (s != null && s.source != null)
 			{
 				return s;

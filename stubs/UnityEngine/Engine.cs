@@ -41,7 +41,7 @@ namespace UnityEngine
 			internal Action build;
 		}
 
-		/// <summary>Seconds of one frame; Time.captureFramerate overrides it.</summary>
+		/// <summary>Seconds of one frame when the game sets no rate; Time.captureFramerate, then Application.targetFrameRate, override it.</summary>
 		public static float frameTime = 1f / 30f;
 		/// <summary>Exceptions thrown by scripts, logged as Unity does and kept here so a run can check them.</summary>
 		public static readonly List<Exception> exceptions = new List<Exception>();
@@ -63,10 +63,14 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
 		static readonly List<SceneOp> ops = new List<SceneOp>();
 		static readonly List<AsyncOperation> nextFrameOps = new List<AsyncOperation>();
+		static readonly Dictionary<Type, int> executionOrder = new Dictionary<Type, int>();
 		static readonly Dictionary<(Type, string, int), MethodInfo> methodCache = new Dictionary<(Type, string, int), MethodInfo>();
 
 		// ---------------- Host API ----------------
 		public static void RegisterScene(string name, Action build) { buildList.Add(new BuildEntry { name = name, build = build }); }
+
+		/// <summary>The project's script execution order: of the scripts waiting for Start, a lower number starts first (0 when not set).</summary>
+		public static void SetExecutionOrder(Type script, int order) { executionOrder[script] = order; }
 
 		/// <summary>Starts the player: the first scene of the build list opens, as on a device.</summary>
 		public static void LoadFirstScene() { OpenScene(buildList[0].name); }
@@ -89,7 +93,7 @@ namespace UnityEngine
 
 		public static void Step()
 		{
-			float dt = Time.captureFramerate > 0 ? 1f / Time.captureFramerate : frameTime;
+			float dt = Time.captureFramerate > 0 ? 1f / Time.captureFramerate : Application.targetFrameRate > 0 ? 1f / Application.targetFrameRate : frameTime;
 			Time.frameCount++;
 			Time.unscaledDeltaTime = dt;
 			Time.unscaledTime += dt;
@@ -129,7 +133,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in allObjects) MarkDestroyed(go);
 			allObjects.Clear(); behaviours.Clear(); pendingStart.Clear(); coroutines.Clear(); invocations.Clear();
-			pendingDestroy.Clear(); ops.Clear(); nextFrameOps.Clear(); scenes.Clear(); buildList.Clear(); exceptions.Clear();
+			pendingDestroy.Clear(); ops.Clear(); nextFrameOps.Clear(); scenes.Clear(); buildList.Clear(); executionOrder.Clear(); exceptions.Clear();
 			activeScene = building = null;
 			dontDestroyScene = new SceneData { name = "DontDestroyOnLoad", loaded = true };
 			assetScene = new SceneData { name = "Assets" };
@@ -262,7 +266,7 @@ namespace UnityEngine
 			while (any)
 			{
 				any = false;
-				foreach (var mb in pendingStart.ToArray())
+				foreach (var mb in pendingStart.OrderBy(m => executionOrder.TryGetValue(m.GetType(), out int order) ? order : 0).ToArray())
 				{
 					if (mb.destroyed) { pendingStart.Remove(mb); continue; }
 					if (!mb.isActiveAndEnabled) continue;
