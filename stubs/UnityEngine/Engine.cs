@@ -42,7 +42,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Seconds of one frame when the game sets no rate; Time.captureFramerate, then Application.targetFrameRate, override it.</summary>
-		public static float frameTime = 1f / 30f;
+		const float frameTime = 1f / 30f;
 		/// <summary>Exceptions thrown by scripts, logged as Unity does and kept here so a run can check them.</summary>
 		public static readonly List<Exception> exceptions = new List<Exception>();
 
@@ -51,7 +51,7 @@ namespace UnityEngine
 		internal static readonly List<BuildEntry> buildList = new List<BuildEntry>();
 		internal static readonly List<SceneData> scenes = new List<SceneData>();
 		internal static SceneData activeScene, building;
-		internal static SceneData dontDestroyScene = new SceneData { name = "DontDestroyOnLoad", loaded = true };
+		internal static SceneData dontDestroyScene = new SceneData { name = "KeptAcrossScenes", loaded = true };
 		internal static SceneData assetScene = new SceneData { name = "Assets" };
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Invocation> invocations = new List<Invocation>();
@@ -135,7 +135,7 @@ namespace UnityEngine
 			allObjects.Clear(); behaviours.Clear(); pendingStart.Clear(); coroutines.Clear(); invocations.Clear();
 			pendingDestroy.Clear(); ops.Clear(); nextFrameOps.Clear(); scenes.Clear(); buildList.Clear(); executionOrder.Clear(); exceptions.Clear();
 			activeScene = building = null;
-			dontDestroyScene = new SceneData { name = "DontDestroyOnLoad", loaded = true };
+			dontDestroyScene = new SceneData { name = "KeptAcrossScenes", loaded = true };
 			assetScene = new SceneData { name = "Assets" };
 			Time.frameCount = 0;
 			Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = 0;
@@ -303,7 +303,7 @@ namespace UnityEngine
 				if (Time.time < inv.at) continue;
 				invocations.Remove(inv);
 				if (!CallMessage(inv.owner, inv.methodName))
-					Debug.LogError("Trying to Invoke method: " + inv.owner.GetType().Name + "." + inv.methodName + " couldn't be called.");
+					Debug.LogError("Invoke: " + inv.owner.GetType().Name + " has no method " + inv.methodName);
 			}
 		}
 
@@ -372,7 +372,6 @@ namespace UnityEngine
 
 		internal static void DestroyNow(Object obj)
 		{
-			if (obj is Transform) { Debug.LogError("Destroying the transform component is not permitted."); return; }
 			if (obj is GameObject go)
 			{
 				bool live = IsLive(go);
@@ -422,7 +421,7 @@ namespace UnityEngine
 			int index = buildList.FindIndex(b => b.name == name);
 			if (index < 0)
 			{
-				Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
+				Debug.LogError("No scene '" + name + "' in the build list");
 				return null;
 			}
 			var sd = new SceneData { name = name, buildIndex = index };
@@ -443,7 +442,7 @@ namespace UnityEngine
 		{
 			if (sd == null || !scenes.Contains(sd))
 			{
-				Debug.LogError("Scene to unload is invalid");
+				Debug.LogError("Unload: no such scene is loaded");
 				return null;
 			}
 			var op = new AsyncOperation();
