@@ -1,5 +1,5 @@
 // Part of the ad stand-ins (AudienceNetwork.cs, GoogleMobileAds.cs): raises their SDK callbacks on the next frame, from a
-// hidden object as the SDKs' own bridges do.
+// hidden object.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -8,40 +8,38 @@ namespace AudienceNetwork
 {
     public enum AdSize { BANNER_HEIGHT_50 }
 
-    public enum AdPosition { CUSTOM, TOP, BOTTOM }
+    public enum AdPosition { CUSTOM, TOP }
 
     // Test/host-facing settings of the stand-in (not part of the SDK).
     public static class AdStandIn
     {
         public static bool FailLoads = (Environment.GetEnvironmentVariable("ADS_FAIL") ?? "").ToLowerInvariant().Contains("facebook");
-        public static string FailError = "No fill";
     }
 
     public abstract class AdBase
     {
-        public readonly string placementId;
+        protected readonly string placement;
         GameObject owner;
         protected bool loaded, disposed;
 
-        protected AdBase(string placementId) { this.placementId = placementId; }
+        protected AdBase(string placement) { this.placement = placement; }
 
-        public void Register(GameObject gameObject) { owner = gameObject; }
+        public void Register(GameObject owner) { this.owner = owner; }
 
         public void Dispose() { disposed = true; loaded = false; }
 
         // Callbacks stop once the ad is disposed or the object it was registered with is destroyed.
         protected void Later(Action a)
         {
-            bool registered = !ReferenceEquals(owner, null);
-            AdLoop.Next(() => { if (!disposed && (!registered || owner != null)) a(); });
+            AdLoop.Next(() => { if (!disposed && owner != null) a(); });
         }
 
         public void LoadAd()
         {
-            Debug.Log("AudienceNetwork: loading " + GetType().Name + " " + placementId);
+            Debug.Log("AudienceNetwork: loading " + GetType().Name + " " + placement);
             Later(() =>
             {
-                if (AdStandIn.FailLoads) { loaded = false; Failed(AdStandIn.FailError); }
+                if (AdStandIn.FailLoads) { loaded = false; Failed("the stand-in has no ad to give"); }
                 else { loaded = true; Loaded(); }
             });
         }
@@ -49,9 +47,9 @@ namespace AudienceNetwork
         // A loaded ad is shown once.
         protected bool TakeLoaded()
         {
-            if (!loaded || disposed) return false;
+            if (!loaded) return false;
             loaded = false;
-            Debug.Log("AudienceNetwork: showing " + GetType().Name + " " + placementId);
+            Debug.Log("AudienceNetwork: showing " + GetType().Name + " " + placement);
             return true;
         }
 
@@ -61,25 +59,24 @@ namespace AudienceNetwork
 
     public class AdView : AdBase
     {
-        public bool shown;
+        bool shown;
         public Action AdViewDidLoad, AdViewWillLogImpression, AdViewDidClick;
         public Action<string> AdViewDidFailWithError;
 
-        public AdView(string placementId, AdSize size) : base(placementId) { }
+        public AdView(string placement, AdSize kind) : base(placement) { }
 
         protected override void Loaded() { AdViewDidLoad?.Invoke(); }
         protected override void Failed(string error) { AdViewDidFailWithError?.Invoke(error); }
 
-        public bool Show(AdPosition position) { return ShowAt(position.ToString()); }
-        public bool Show(double y) { return ShowAt("y=" + y); }
+        public void Show(AdPosition where) { ShowAt(where.ToString()); }
+        public void Show(double y) { ShowAt("y=" + y); }
 
-        bool ShowAt(string where)
+        void ShowAt(string where)
         {
-            if (!loaded || disposed) return false;
+            if (!loaded) return;
             if (!shown) Later(() => AdViewWillLogImpression?.Invoke());
             shown = true;
-            Debug.Log("AudienceNetwork: banner " + placementId + " shown at " + where);
-            return true;
+            Debug.Log("AudienceNetwork: banner " + placement + " shown at " + where);
         }
     }
 
@@ -89,21 +86,20 @@ namespace AudienceNetwork
             interstitialAdActivityDestroyed;
         public Action<string> InterstitialAdDidFailWithError;
 
-        public InterstitialAd(string placementId) : base(placementId) { }
+        public InterstitialAd(string placement) : base(placement) { }
 
         protected override void Loaded() { InterstitialAdDidLoad?.Invoke(); }
         protected override void Failed(string error) { InterstitialAdDidFailWithError?.Invoke(error); }
 
-        public bool Show()
+        public void Show()
         {
-            if (!TakeLoaded()) return false;
+            if (!TakeLoaded()) return;
             Later(() =>
             {
                 InterstitialAdWillLogImpression?.Invoke();
                 InterstitialAdDidClose?.Invoke();
                 interstitialAdActivityDestroyed?.Invoke();
             });
-            return true;
         }
     }
 
@@ -113,21 +109,20 @@ namespace AudienceNetwork
             rewardedVideoAdWillLogImpression;
         public Action<string> RewardedVideoAdDidFailWithError;
 
-        public RewardedVideoAd(string placementId) : base(placementId) { }
+        public RewardedVideoAd(string placement) : base(placement) { }
 
         protected override void Loaded() { RewardedVideoAdDidLoad?.Invoke(); }
         protected override void Failed(string error) { RewardedVideoAdDidFailWithError?.Invoke(error); }
 
-        public bool Show()
+        public void Show()
         {
-            if (!TakeLoaded()) return false;
+            if (!TakeLoaded()) return;
             Later(() =>
             {
                 rewardedVideoAdWillLogImpression?.Invoke();
                 rewardedVideoAdComplete?.Invoke();
                 RewardedVideoAdDidClose?.Invoke();
             });
-            return true;
         }
     }
 }

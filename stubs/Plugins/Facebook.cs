@@ -1,35 +1,20 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity) and the bases of its example menus (Facebook.Unity.Example):
 // a plain sign-in/billing service. Init succeeds, nobody is logged in (AccessToken.CurrentAccessToken is null), app events
 // are recorded (FB.LoggedAppEvents), there is no app link, and FB.Canvas.Pay answers unpaid. Only what src/ calls.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
 namespace Facebook.Unity
 {
-    public delegate void InitDelegate();
-    public delegate void HideUnityDelegate(bool isUnityShown);
-    public delegate void FacebookDelegate<T>(T result) where T : IResult;
-
-    public interface IResult
+    // The one kind of answer the stand-in gives to every callback: an error (none on success) and the answer's text.
+    public class Reply
     {
-        string Error { get; }
-        bool Cancelled { get; }
-    }
-
-    public interface IAppLinkResult : IResult { }
-    public interface IPayResult : IResult { }
-    public interface IAccessTokenRefreshResult : IResult { }
-
-    // The one result type the stand-in hands out, for every call.
-    public class ResultContainer : IAppLinkResult, IPayResult, IAccessTokenRefreshResult
-    {
-        public string Error { get; set; }
-        public bool Cancelled { get; set; }
-        public string RawResult { get; set; }
+        public string Error, Text;
         public override string ToString()
         {
-            return "Error: " + (Error ?? "") + ", Cancelled: " + Cancelled + ", RawResult: " + (RawResult ?? "");
+            return "error: " + (Error ?? "none") + "; text: " + Text;
         }
     }
 
@@ -41,25 +26,25 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        public static string AppId { get; } = "YOUR_FB_APP_ID";
-        // Init makes the SDK's object, as the SDK does; a fresh app start (Engine.Reset) drops it, so Init is needed again.
+        public static string AppId { get; } = "stand-in-app";
+        // Init makes an object for the service; a fresh app start (Engine.Reset) drops it, so Init is needed again.
         static GameObject sdkObject;
         public static bool IsInitialized { get { return sdkObject != null; } }
         public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 
-        // App events logged so far: name, value to sum, parameters.
-        public static readonly List<(string name, float? valueToSum, Dictionary<string, object> parameters)> LoggedAppEvents =
+        // App events logged so far: name, value, parameters.
+        public static readonly List<(string name, float? value, Dictionary<string, object> parameters)> LoggedAppEvents =
             new List<(string, float?, Dictionary<string, object>)>();
 
-        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+        public static void Init(Action done, Action<bool> shownChanged)
         {
             if (sdkObject == null)
             {
-                sdkObject = new GameObject("UnityFacebookSDKPlugin");
+                sdkObject = new GameObject("FB stand-in");
                 UnityEngine.Object.DontDestroyOnLoad(sdkObject);
             }
             Debug.Log("FB: initialized (app id " + AppId + ")");
-            if (onInitComplete != null) onInitComplete();
+            done();
         }
 
         public static void ActivateApp()
@@ -67,50 +52,42 @@ namespace Facebook.Unity
             Debug.Log("FB: app activated");
         }
 
-        public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
+        public static void LogAppEvent(string name, float? value, Dictionary<string, object> parameters)
         {
-            LoggedAppEvents.Add((logEvent, valueToSum, parameters));
-            Debug.Log("FB app event: " + logEvent + (valueToSum.HasValue ? " " + valueToSum.Value : "") + " {" +
-                (parameters == null ? "" : string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value))) + "}");
+            LoggedAppEvents.Add((name, value, parameters));
+            Debug.Log("FB app event: " + name + " {" + string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value)) + "}");
         }
 
-        public static void GetAppLink(FacebookDelegate<IAppLinkResult> callback)
+        public static void GetAppLink(Action<Reply> callback)
         {
             // The app was not opened from a link.
-            Answer(callback, new ResultContainer { RawResult = "{\"url\":\"\"}" });
-        }
-
-        static void Answer<T>(FacebookDelegate<T> callback, T result) where T : IResult
-        {
-            if (callback != null) callback(result);
+            callback(new Reply { Text = "no app link" });
         }
 
         public static class Mobile
         {
-            public static void RefreshCurrentAccessToken(FacebookDelegate<IAccessTokenRefreshResult> callback = null)
+            public static void RefreshCurrentAccessToken(Action<Reply> callback)
             {
-                Answer(callback, new ResultContainer { Error = "Refresh failed: no user is logged in", RawResult = "{}" });
+                callback(new Reply { Error = "Refresh failed: no user is logged in", Text = "nothing refreshed" });
             }
 
-            public static void FetchDeferredAppLinkData(FacebookDelegate<IAppLinkResult> callback = null)
+            public static void FetchDeferredAppLinkData(Action<Reply> callback)
             {
-                Answer(callback, new ResultContainer { RawResult = "{\"url\":\"\"}" });
+                callback(new Reply { Text = "no app link" });
             }
         }
 
         public static class Canvas
         {
             // The billing stand-in takes no payments: every purchase comes back unpaid.
-            public static void Pay(string product, string action = "purchaseitem", int quantity = 1, int? quantityMin = null,
-                int? quantityMax = null, string requestId = null, string pricepointId = null, string testCurrency = null,
-                FacebookDelegate<IPayResult> callback = null)
+            public static void Pay(string product, string action, int count, int? unset1, int? unset2, string unset3,
+                string unset4, string unset5, Action<Reply> callback)
             {
-                Debug.Log("FB: pay " + action + " x" + quantity + " of '" + product + "': not paid");
-                Answer(callback, new ResultContainer
+                Debug.Log("FB: pay " + action + " x" + count + " of '" + product + "': not paid");
+                callback(new Reply
                 {
-                    Cancelled = true,
                     Error = "Payment not made: no billing service is available",
-                    RawResult = "{\"status\":\"not_paid\",\"product\":\"" + product + "\"}"
+                    Text = "{\"status\":\"not_paid\",\"product\":\"" + product + "\"}"
                 });
             }
         }
@@ -131,10 +108,10 @@ namespace Facebook.Unity.Example
     {
         public static readonly List<string> Texts = new List<string>();
 
-        public static void AddLog(string log)
+        public static void AddLog(string text)
         {
-            Texts.Insert(0, log);
-            Debug.Log("FB example log: " + log);
+            Texts.Insert(0, text);
+            Debug.Log("FB example log: " + text);
         }
     }
 
@@ -142,7 +119,6 @@ namespace Facebook.Unity.Example
     public abstract class MenuBase : MonoBehaviour
     {
         public string Status { get; protected set; } = "Ready";
-        public string LastResponse { get; protected set; } = string.Empty;
 
         protected abstract void GetGui();
 
@@ -164,21 +140,11 @@ namespace Facebook.Unity.Example
             text = GUILayout.TextField(text);
         }
 
-        protected void HandleResult(IResult result)
+        protected void HandleResult(Reply reply)
         {
-            if (result == null)
-            {
-                LastResponse = "Null Response";
-                Status = "Error - Null Response";
-            }
-            else
-            {
-                if (!string.IsNullOrEmpty(result.Error)) Status = "Error - " + result.Error;
-                else if (result.Cancelled) Status = "Cancelled";
-                else Status = "Success";
-                LastResponse = result.ToString();
-            }
-            LogView.AddLog(LastResponse);
+            if (reply.Error != null) Status = "Error - " + reply.Error;
+            else Status = "Success";
+            LogView.AddLog(reply.ToString());
         }
     }
 }

@@ -8,11 +8,10 @@ namespace Firebase.Analytics
 {
     public class Parameter
     {
-        public readonly string Name;
-        public readonly object Value;
-        public Parameter(string parameterName, string parameterValue) { Name = parameterName; Value = parameterValue; }
-        public Parameter(string parameterName, long parameterValue) { Name = parameterName; Value = parameterValue; }
-        public override string ToString() { return Name + "=" + Value; }
+        readonly string text;
+        public Parameter(string name, string value) { text = name + "=" + value; }
+        public Parameter(string name, long value) { text = name + "=" + value; }
+        public override string ToString() { return text; }
     }
 
     public class LoggedEvent
@@ -24,23 +23,23 @@ namespace Firebase.Analytics
 
     public static class FirebaseAnalytics
     {
-        public const string EventLevelStart = "level_start";
-        public const string EventLevelEnd = "level_end";
-        public const string EventUnlockAchievement = "unlock_achievement";
-        public const string ParameterLevelName = "level_name";
-        public const string ParameterAchievementId = "achievement_id";
+        public const string EventLevelStart = "level-started";
+        public const string EventLevelEnd = "level-ended";
+        public const string EventUnlockAchievement = "achievement-unlocked";
+        public const string ParameterLevelName = "level";
+        public const string ParameterAchievementId = "achievement";
 
         // Every event logged since the start (or since a test cleared it), oldest first.
         public static readonly List<LoggedEvent> LoggedEvents = new List<LoggedEvent>();
 
-        public static void LogEvent(string name, params Parameter[] parameters)
+        public static void LogEvent(string name, Parameter[] parameters)
         {
-            var e = new LoggedEvent { Name = name, Parameters = parameters ?? new Parameter[0] };
+            var e = new LoggedEvent { Name = name, Parameters = parameters };
             LoggedEvents.Add(e);
             Debug.Log("Firebase event: " + e);
         }
 
-        public static void LogEvent(string name, string parameterName, string parameterValue) { LogEvent(name, new Parameter(parameterName, parameterValue)); }
-        public static void LogEvent(string name, string parameterName, long parameterValue) { LogEvent(name, new Parameter(parameterName, parameterValue)); }
+        public static void LogEvent(string name, string key, string value) { LogEvent(name, new[] { new Parameter(key, value) }); }
+        public static void LogEvent(string name, string key, long value) { LogEvent(name, new[] { new Parameter(key, value) }); }
     }
 }

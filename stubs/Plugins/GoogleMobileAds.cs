@@ -10,13 +10,12 @@ namespace GoogleMobileAds.Api
     public static class AdStandIn
     {
         public static bool FailLoads = (Environment.GetEnvironmentVariable("ADS_FAIL") ?? "").ToLowerInvariant().Contains("admob");
-        public static string FailError = "No fill";
     }
 
     public static class MobileAds
     {
-        public static void Initialize(string appId) { Debug.Log("MobileAds: initialized " + appId); }
-        public static void SetiOSAppPauseOnBackground(bool pause) { }
+        public static void Initialize(string app) { Debug.Log("MobileAds: initialized " + app); }
+        public static void SetiOSAppPauseOnBackground(bool on) { }
     }
 
     public class AdRequest
@@ -38,21 +37,21 @@ namespace GoogleMobileAds.Api
     {
         public event EventHandler<EventArgs> OnAdLoaded, OnAdOpening, OnAdClosed;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        protected string adUnitId;
+        protected string unit;
         protected bool loaded, destroyed;
 
-        public bool IsLoaded() { return loaded && !destroyed; }
+        public bool IsLoaded() { return loaded; }
 
         protected void Later(Action a) { AdLoop.Next(() => { if (!destroyed) a(); }); }
 
-        protected void Load(string unitId)
+        protected void Load(string unit)
         {
-            adUnitId = unitId;
+            this.unit = unit;
             loaded = false;
-            Debug.Log("MobileAds: loading " + GetType().Name + " " + unitId);
+            Debug.Log("MobileAds: loading " + GetType().Name + " " + unit);
             Later(() =>
             {
-                if (AdStandIn.FailLoads) OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = AdStandIn.FailError });
+                if (AdStandIn.FailLoads) OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "the stand-in has no ad to give" });
                 else { loaded = true; OnAdLoaded?.Invoke(this, EventArgs.Empty); }
             });
         }
@@ -62,7 +61,7 @@ namespace GoogleMobileAds.Api
         {
             if (!IsLoaded()) return;
             loaded = false;
-            Debug.Log("MobileAds: showing " + GetType().Name + " " + adUnitId);
+            Debug.Log("MobileAds: showing " + GetType().Name + " " + unit);
             Later(() =>
             {
                 OnAdOpening?.Invoke(this, EventArgs.Empty);
@@ -76,8 +75,8 @@ namespace GoogleMobileAds.Api
 
     public class InterstitialAd : AdBase
     {
-        public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
-        public void LoadAd(AdRequest request) { Load(adUnitId); }
+        public InterstitialAd(string unit) { this.unit = unit; }
+        public void LoadAd(AdRequest ask) { Load(unit); }
         public void Destroy() { destroyed = true; loaded = false; }
     }
 
@@ -100,7 +99,7 @@ namespace GoogleMobileAds.Api
 
         RewardBasedVideoAd() { }
 
-        public void LoadAd(AdRequest request, string adUnitId) { Load(adUnitId); }
+        public void LoadAd(AdRequest ask, string unit) { Load(unit); }
 
         protected override void Shown() { OnAdRewarded?.Invoke(this, new Reward()); }
     }

@@ -1,6 +1,6 @@
 // Stand-in for the "LeChuck" game-portal API (global types LeChuckAPI, LeChuckAPIResponse, InterlevelAd): a plain game
 // server. It is ready once made, records the stats sent with putStat (LeChuckAPI.Stats) and logs them; an interlevel ad
-// ends at once with "endOk" ("endKo" when env ADS_FAIL contains "lechuck" or LeChuckAPI.Api.FailAds is set). Only what src/ calls.
+// ends at once with "endOk" ("endKo" when env ADS_FAIL contains "lechuck"). Only what src/ calls.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -29,7 +29,7 @@ public class LeChuckAPI
 
     public class Api
     {
-        public static bool FailAds = (Environment.GetEnvironmentVariable("ADS_FAIL") ?? "").ToLowerInvariant().Contains("lechuck");
+        static readonly bool failAds = (Environment.GetEnvironmentVariable("ADS_FAIL") ?? "").ToLowerInvariant().Contains("lechuck");
 
         public bool debug, debugMethodCalls, getDemoUserInSimulationMode;
 
@@ -40,23 +40,17 @@ public class LeChuckAPI
             if (debugMethodCalls) Debug.Log("LeChuckAPI: " + text);
         }
 
-        public LeChuckAPIResponse putStat(Action<LeChuckAPIResponse> callback, string stat, int value, bool flag)
+        public void putStat(Action<LeChuckAPIResponse> callback, string stat, int value, bool flag)
         {
             Stats.Add((stat, value, flag));
             Debug.Log("LeChuck stat: " + stat + " = " + value);
-            var response = new LeChuckAPIResponse();
-            if (callback != null) callback(response);
-            return response;
+            callback(new LeChuckAPIResponse());
         }
 
         public LeChuckAPIResponse showInterlevelAd(Action<InterlevelAd> callback, string url, bool flag1, bool flag2)
         {
             LogCall("showInterlevelAd " + url);
-            if (callback != null)
-            {
-                callback(new InterlevelAd { adEvent = "start" });
-                callback(new InterlevelAd { adEvent = FailAds ? "endKo" : "endOk" });
-            }
+            callback(new InterlevelAd { adEvent = failAds ? "endKo" : "endOk" });
             return new LeChuckAPIResponse();
         }
     }

@@ -4,39 +4,36 @@ using System;
 
 namespace Sirenix.OdinInspector
 {
-    public enum ButtonSizes { Small = 0, Medium = 22, Large = 31, Gigantic = 62 }
+    public enum ButtonSizes { Medium, Large }
 
-    public enum TitleAlignments { Left, Centered, Right, Split }
+    public enum TitleAlignments { Left }
 
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = true, Inherited = true)]
+    [AttributeUsage(AttributeTargets.All, Inherited = true)]
     public class TabGroupAttribute : Attribute
     {
         public float Order { get; set; }
-        public TabGroupAttribute(string tab, bool useFixedHeight = false, float order = 0) { Order = order; }
+        public TabGroupAttribute(string name, bool flag = false, float place = 0) { Order = place; }
     }
 
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = true, Inherited = true)]
-    public class BoxGroupAttribute : Attribute
-    {
-        public BoxGroupAttribute(string group = "_DefaultBoxGroup") { }
-    }
+    [AttributeUsage(AttributeTargets.All, Inherited = true)]
+    public class BoxGroupAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.All, Inherited = true)]
     public class TitleAttribute : Attribute
     {
-        public TitleAttribute(string title, string subtitle = null, TitleAlignments titleAlignment = TitleAlignments.Left, bool horizontalLine = true, bool bold = true) { }
+        public TitleAttribute(string text, TitleAlignments titleAlignment = TitleAlignments.Left, bool horizontalLine = true) { }
     }
 
     [AttributeUsage(AttributeTargets.Method, Inherited = true)]
     public class ButtonAttribute : Attribute
     {
-        public ButtonAttribute(ButtonSizes size) { }
+        public ButtonAttribute(ButtonSizes which) { }
     }
 
     [AttributeUsage(AttributeTargets.All, Inherited = true)]
     public class PropertyOrderAttribute : Attribute
     {
-        public PropertyOrderAttribute(float order) { }
+        public PropertyOrderAttribute(float place) { }
     }
 
     [AttributeUsage(AttributeTargets.All, Inherited = true)]
@@ -46,16 +43,16 @@ namespace Sirenix.OdinInspector
         public bool Expanded { get; set; }
     }
 
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = true, Inherited = true)]
+    [AttributeUsage(AttributeTargets.All, Inherited = true)]
     public class OnValueChangedAttribute : Attribute
     {
-        public OnValueChangedAttribute(string methodName) { }
+        public OnValueChangedAttribute(string method) { }
     }
 
     [AttributeUsage(AttributeTargets.All, Inherited = true)]
     public class OnInspectorGUIAttribute : Attribute
     {
-        public OnInspectorGUIAttribute(string methodName) { }
+        public OnInspectorGUIAttribute(string method) { }
     }
 
     [AttributeUsage(AttributeTargets.All, Inherited = true)]
