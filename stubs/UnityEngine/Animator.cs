@@ -9,7 +9,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+	public enum AnimatorUpdateMode { Normal, UnscaledTime }
 
 	public class AnimationEvent
 	{
@@ -17,14 +17,12 @@ namespace UnityEngine
 		public string functionName;
 		public string stringParameter = "";
 		public int intParameter;
-		public float floatParameter;
-		public Object objectReferenceParameter;
 	}
 
 	public class AnimationClip : Object
 	{
 		readonly List<AnimationEvent> eventList = new List<AnimationEvent>();
-		public AnimationClip(string name, float length, bool loop = false) { this.name = name; this.length = length; isLooping = loop; }
+		public AnimationClip(string name, float length, bool loop) { this.name = name; this.length = length; isLooping = loop; }
 		public float length { get; private set; }
 		public bool isLooping { get; private set; }
 		public void AddEvent(AnimationEvent e) { eventList.Insert(eventList.FindLastIndex(x => x.time <= e.time) + 1, e); }
@@ -40,7 +38,7 @@ namespace UnityEngine
 		public enum ConditionMode { If, IfNot }
 		public class ParameterDef { public string name; public ParamType type; public float defaultValue; }
 		public class ConditionDef { public string parameter; public ConditionMode mode; }
-		public class TransitionDef { public string to; public bool hasExitTime; public float exitTime = 1f; public List<ConditionDef> conditions = new List<ConditionDef>(); }
+		public class TransitionDef { public string to; public bool hasExitTime; public List<ConditionDef> conditions = new List<ConditionDef>(); }
 		public class StateDef { public string name; public AnimationClip clip; public List<TransitionDef> transitions = new List<TransitionDef>(); }
 		public class LayerDef { public string defaultState; public List<StateDef> states = new List<StateDef>(); public List<TransitionDef> anyState = new List<TransitionDef>(); }
 
@@ -79,8 +77,8 @@ namespace UnityEngine
 		// ---- transitions (conditions below apply to the last one) ----
 		/// From the last state to `state` as soon as the conditions hold (a transition needs at least one condition).
 		public RuntimeAnimatorController To(string state) { return AddTransition(CurState.transitions, new TransitionDef { to = state }); }
-		/// From the last state to `state` when its clip reaches exitTime (normalized; 1 = clip end) and the conditions (if any) hold.
-		public RuntimeAnimatorController OnEnd(string state, float exitTime = 1f) { return AddTransition(CurState.transitions, new TransitionDef { to = state, hasExitTime = true, exitTime = exitTime }); }
+		/// From the last state to `state` when its clip reaches its end and the conditions (if any) hold.
+		public RuntimeAnimatorController OnEnd(string state) { return AddTransition(CurState.transitions, new TransitionDef { to = state, hasExitTime = true }); }
 		/// From any state of the layer to `state` when the conditions hold (to itself only when a trigger is among them).
 		public RuntimeAnimatorController Any(string state) { return AddTransition(CurLayer.anyState, new TransitionDef { to = state }); }
 		RuntimeAnimatorController AddTransition(List<TransitionDef> list, TransitionDef t) { list.Add(t); lastTransition = t; return this; }
@@ -156,7 +154,7 @@ namespace UnityEngine
 		{
 			Ensure();
 			if (controller == null || controller.FindParameter(parameter) != null) return true;
-			Warn("Parameter '" + parameter + "' does not exist.");
+			Warn("no parameter called '" + parameter + "' in the controller");
 			return false;
 		}
 		void Set(string parameter, float value) { if (Known(parameter)) values[parameter] = value; }
@@ -169,46 +167,47 @@ namespace UnityEngine
 		public float GetFloat(string name) { return Get(name); }
 
 		// ---- states ----
-		/// Unity's rule: with no normalizedTime, playing the state already current does not restart it.
-		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+		/// Unity's rule: with no start time, playing the state already current does not restart it.
+		/// With no layer number, the first layer that has the state plays it.
+		public void Play(string state, int layerNo = -1, float startAt = float.NegativeInfinity)
 		{
 			Ensure();
 			for (int i = 0; i < runs.Length; i++)
 			{
-				if (layer >= 0 && i != layer) continue;
-				var s = runs[i].layer.states.Find(x => x.name == stateName);
+				if (layerNo >= 0 && i != layerNo) continue;
+				var s = runs[i].layer.states.Find(x => x.name == state);
 				if (s == null) continue;
-				if (float.IsNegativeInfinity(normalizedTime)) { if (runs[i].state == s) return; normalizedTime = 0; }
-				Enter(runs[i], s, normalizedTime);
+				if (float.IsNegativeInfinity(startAt)) { if (runs[i].state == s) return; startAt = 0; }
+				Enter(runs[i], s, startAt);
 				return;
 			}
-			Warn("Animator.Play: state '" + stateName + "' could not be found.");
+			Warn("Play: no state called '" + state + "'" + (layerNo >= 0 ? " on layer " + layerNo : ""));
 		}
 
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerNo)
 		{
-			var r = RunAt(layerIndex);
+			var r = RunAt(layerNo);
 			if (r?.state == null) return default(AnimatorStateInfo);
 			float len = r.state.clip.length;
 			float norm = r.loops + (len > 0 ? r.time / len : 1f);
 			return new AnimatorStateInfo(norm);
 		}
-		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
+		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerNo)
 		{
-			var r = RunAt(layerIndex);
+			var r = RunAt(layerNo);
 			return r?.state == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo(r.state.clip) };
 		}
 		/// Host/tools helper (not in Unity): the current state's name on a layer, or null.
-		public string GetCurrentStateName(int layerIndex = 0) { return RunAt(layerIndex)?.state?.name; }
+		public string GetCurrentStateName(int layerNo = 0) { return RunAt(layerNo)?.state?.name; }
 		Run RunAt(int i) { Ensure(); return i >= 0 && i < runs.Length ? runs[i] : null; }
 
 		// ---- evaluation ----
-		/// Advances every layer by deltaTime * speed at once: transitions, clip time, loops, then the passed events are sent.
-		public void Update(float deltaTime)
+		/// Advances every layer by seconds * speed at once: transitions, clip time, loops, then the passed events are sent.
+		public void Update(float seconds)
 		{
 			Ensure();
 			if (controller == null) return;
-			float dt = Math.Max(0f, deltaTime * speed);
+			float dt = Math.Max(0f, seconds * speed);
 			var passed = new List<AnimationEvent>();
 			foreach (var r in runs) Step(r, dt, passed);
 			foreach (var e in passed) Send(e);
@@ -221,13 +220,10 @@ namespace UnityEngine
 				var t = r.layer.anyState.Find(x => (x.to != r.state.name || HasTrigger(x)) && Holds(x)) ?? r.state.transitions.Find(x => !x.hasExitTime && Holds(x));
 				if (t != null) { Take(r, t); continue; }
 				float len = r.state.clip.length;
-				RuntimeAnimatorController.TransitionDef exit = null;
-				foreach (var x in r.state.transitions)
-					if (x.hasExitTime && r.time + dt >= x.exitTime * len && Holds(x) && (exit == null || x.exitTime < exit.exitTime)) exit = x;
+				var exit = r.time + dt >= len ? r.state.transitions.Find(x => x.hasExitTime && Holds(x)) : null;
 				if (exit != null)
 				{
-					float at = exit.exitTime * len;
-					if (at > r.time) { Pass(r, at, passed); dt -= at - r.time; }
+					if (len > r.time) { Pass(r, len, passed); dt -= len - r.time; }
 					Take(r, exit);
 					continue;
 				}
@@ -282,7 +278,7 @@ namespace UnityEngine
 			r.lastEvent = normalizedTime > 0 ? r.time : -1f;
 		}
 
-		// An event goes to the scripts on this object by message, with the parameter the receiving method takes (as Unity does).
+		// An event goes to the scripts on this object by message, with the parameter the receiving method takes (an int, or else the string).
 		void Send(AnimationEvent e)
 		{
 			if (this == null || !gameObject.activeInHierarchy) return;
@@ -292,13 +288,11 @@ namespace UnityEngine
 				if (m == null) continue;
 				var ps = m.GetParameters();
 				if (ps.Length == 0) { gameObject.SendMessage(e.functionName, SendMessageOptions.DontRequireReceiver); return; }
-				Type pt = ps[0].ParameterType;
-				object arg = pt == typeof(string) ? e.stringParameter : pt == typeof(int) ? e.intParameter : pt == typeof(float) ? e.floatParameter
-					: pt == typeof(AnimationEvent) ? e : (object)e.objectReferenceParameter;
+				object arg = ps[0].ParameterType == typeof(int) ? e.intParameter : (object)e.stringParameter;
 				gameObject.SendMessage(e.functionName, arg, SendMessageOptions.DontRequireReceiver);
 				return;
 			}
-			Warn("AnimationEvent '" + e.functionName + "' has no receiver.");
+			Warn("nothing on the object takes the animation event '" + e.functionName + "'");
 		}
 
 		void Warn(string message)

@@ -5,7 +5,7 @@ using System.Globalization;
 namespace UnityEngine
 {
     [Serializable]
-    public struct Color : IEquatable<Color>
+    public struct Color
     {
         public float r;
         public float g;
@@ -18,38 +18,37 @@ namespace UnityEngine
         public static Color green => new Color(0, 1, 0, 1);
         public static Color white => new Color(1, 1, 1, 1);
         public static Color black => new Color(0, 0, 0, 1);
-        public static Color yellow => new Color(1, 0.92156863f, 0.015686275f, 1);
+        public static Color yellow => new Color(1, 1, 0, 1);
         public static Color cyan => new Color(0, 1, 1, 1);
         public static Color magenta => new Color(1, 0, 1, 1);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1);
         public static Color clear => new Color(0, 0, 0, 0);
 
-        public static Color Lerp(Color a, Color b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
-        public static Color LerpUnclamped(Color a, Color b, float t) =>
-            new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
+        public static Color Lerp(Color a, Color b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
+        }
 
-        public bool Equals(Color o) => r.Equals(o.r) && g.Equals(o.g) && b.Equals(o.b) && a.Equals(o.a);
-        public override bool Equals(object o) => o is Color c && Equals(c);
-        public override int GetHashCode() => HashCode.Combine(r, g, b, a);
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "(r {0:0.###}, g {1:0.###}, b {2:0.###}, a {3:0.###})", r, g, b, a);
     }
 
     // Nothing reads gradients back here (nothing is drawn): the keys and SetKeys only take what src/ passes.
     [Serializable]
     public struct GradientColorKey
     {
-        public GradientColorKey(Color col, float time) { }
+        public GradientColorKey(Color colour, float at) { }
     }
 
     [Serializable]
     public struct GradientAlphaKey
     {
-        public GradientAlphaKey(float alpha, float time) { }
+        public GradientAlphaKey(float alpha, float at) { }
     }
 
     [Serializable]
     public class Gradient
     {
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys) { }
+        public void SetKeys(GradientColorKey[] colours, GradientAlphaKey[] alphas) { }
     }
 }

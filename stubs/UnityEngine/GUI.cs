@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): immediate-mode GUI — GUILayout, GUI, GUILayoutOption. Nothing is drawn:
+// Stand-in for the Unity engine (UnityEngine): immediate-mode GUI — GUILayout, GUILayoutOption. Nothing is drawn:
 // each OnGUI pass records what it shows, and buttons/text fields answer the host by label.
 // Host API: GUILayout.Click(label), GUILayout.Type(label, text), GUILayout.Drawn (the last pass: labels as they are,
 // buttons as "[text]", text fields as "<text>", images as "(image name)").
@@ -9,11 +9,6 @@ namespace UnityEngine
 	public sealed class GUILayoutOption
 	{
 		internal GUILayoutOption() { }
-	}
-
-	public static class GUI
-	{
-		public static bool enabled = true;
 	}
 
 	public static class GUILayout
@@ -53,32 +48,32 @@ namespace UnityEngine
 		}
 
 		// ---- Controls ----
-		public static void Label(string text, params GUILayoutOption[] options) { current.Add(text ?? ""); lastLabel = text ?? ""; }
+		public static void Label(string text) { current.Add(text ?? ""); lastLabel = text ?? ""; }
 		public static void Label(Texture image, params GUILayoutOption[] options) { current.Add("(" + (image != null ? image.name : "") + ")"); }
 
-		public static bool Button(string text, params GUILayoutOption[] options)
+		public static bool Button(string text)
 		{
 			current.Add("[" + text + "]");
 			int i = clicks.IndexOf(Key(text));
-			if (i < 0 || !GUI.enabled) return false;
+			if (i < 0) return false;
 			clicks.RemoveAt(i);
 			return true;
 		}
 
-		public static string TextField(string text, params GUILayoutOption[] options)
+		public static string TextField(string text)
 		{
 			string key = Key(lastLabel);
-			if (GUI.enabled && typed.TryGetValue(key, out string t)) { typed.Remove(key); text = t; }
+			if (typed.TryGetValue(key, out string t)) { typed.Remove(key); text = t; }
 			current.Add("<" + text + ">");
 			return text;
 		}
 
 		// ---- Layout (no geometry is kept) ----
 		public static void Space(float pixels) { }
-		public static void BeginHorizontal(params GUILayoutOption[] options) { }
+		public static void BeginHorizontal() { }
 		public static void EndHorizontal() { }
 
-		public static GUILayoutOption MaxWidth(float maxWidth) { return new GUILayoutOption(); }
-		public static GUILayoutOption MaxHeight(float maxHeight) { return new GUILayoutOption(); }
+		public static GUILayoutOption MaxWidth(float pixels) { return new GUILayoutOption(); }
+		public static GUILayoutOption MaxHeight(float pixels) { return new GUILayoutOption(); }
 	}
 }

@@ -6,21 +6,19 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Escape = 27, LeftShift = 304 }
+    public enum KeyCode { Escape, LeftShift }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public TouchPhase phase { get; set; }
+        public Vector2 position { get; }
+        public TouchPhase phase { get; internal set; }
 
-        public Touch(int fingerId, Vector2 position, TouchPhase phase) : this()
+        // one finger only: the number the host gives is not kept
+        public Touch(int finger, Vector2 position, TouchPhase phase)
         {
-            this.fingerId = fingerId; this.position = position; this.phase = phase;
+            this.position = position; this.phase = phase;
         }
     }
 
@@ -30,12 +28,12 @@ namespace UnityEngine
 
         // host side (what the next frame will see)
         static readonly HashSet<KeyCode> pressQueue = new HashSet<KeyCode>(), pressedLast = new HashSet<KeyCode>();
-        static readonly bool[] hostButtons = new bool[3];
+        static bool hostButton;
         static Vector3 hostMouse;
         static Touch[] hostTouches;
-        // this frame
+        // this frame (the left mouse button, number 0, is the only one)
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-        static readonly bool[] buttons = new bool[3], buttonsDown = new bool[3], buttonsUp = new bool[3];
+        static bool button, buttonDown, buttonUp;
         static Touch[] current = new Touch[0];
 
         static Input()
@@ -53,25 +51,22 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
         public static bool GetKeyUp(string name) => GetKeyUp(KeyFromName(name));
 
-        public static bool GetMouseButton(int button) => Button(buttons, button);
-        public static bool GetMouseButtonDown(int button) => Button(buttonsDown, button);
-        public static bool GetMouseButtonUp(int button) => Button(buttonsUp, button);
+        public static bool GetMouseButton(int which) => which == 0 && button;
+        public static bool GetMouseButtonDown(int which) => which == 0 && buttonDown;
+        public static bool GetMouseButtonUp(int which) => which == 0 && buttonUp;
 
         // ---- host API ----
         /// <summary>A key press: down in the next frame, up in the frame after.</summary>
         public static void PressKey(KeyCode key) { pressQueue.Add(key); }
         /// <summary>Mouse position (screen pixels) and the left button, from the next frame on.</summary>
-        public static void SetMouse(Vector3 screenPosition, bool button0Down) { hostMouse = screenPosition; hostButtons[0] = button0Down; }
-        /// <summary>The touches of the next frame. Later frames keep the unfinished ones as Stationary and drop Ended/Canceled ones.
-        /// A Moved touch given without deltaPosition gets it from the finger's last position.</summary>
+        public static void SetMouse(Vector3 screenPosition, bool button0Down) { hostMouse = screenPosition; hostButton = button0Down; }
+        /// <summary>The touches of the next frame. Later frames keep the unfinished ones as Stationary and drop Ended ones.</summary>
         public static void SetTouches(params Touch[] touches) { hostTouches = touches ?? new Touch[0]; }
         public static KeyCode KeyFromName(string name)
         {
             if (name != null && names.TryGetValue(name.ToLowerInvariant(), out KeyCode key)) return key;
-            throw new ArgumentException("Input Key named: " + name + " is unknown");
+            throw new ArgumentException("no key called '" + name + "' here (known: " + string.Join(", ", names.Keys) + ")");
         }
-
-        static bool Button(bool[] state, int button) => button >= 0 && button < state.Length && state[button];
 
         static void BeginFrame()
         {
@@ -89,35 +84,23 @@ namespace UnityEngine
             foreach (KeyCode key in previous) if (!held.Contains(key)) up.Add(key);
 
             mousePosition = hostMouse;
-            for (int b = 0; b < buttons.Length; b++)
-            {
-                buttonsDown[b] = hostButtons[b] && !buttons[b];
-                buttonsUp[b] = !hostButtons[b] && buttons[b];
-                buttons[b] = hostButtons[b];
-            }
+            buttonDown = hostButton && !button;
+            buttonUp = !hostButton && button;
+            button = hostButton;
 
             var next = new List<Touch>();
             if (hostTouches != null)
             {
-                foreach (Touch t in hostTouches)
-                {
-                    Touch touch = t;
-                    if (touch.phase == TouchPhase.Moved && touch.deltaPosition == Vector2.zero)
-                        foreach (Touch old in current)
-                            if (old.fingerId == touch.fingerId) touch.deltaPosition = touch.position - old.position;
-                    if (touch.deltaTime == 0) touch.deltaTime = Time.unscaledDeltaTime;
-                    next.Add(touch);
-                }
+                next.AddRange(hostTouches);
                 hostTouches = null;
             }
             else
             {
                 foreach (Touch t in current)
                 {
-                    if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) continue;
+                    if (t.phase == TouchPhase.Ended) continue;
                     Touch touch = t;
                     touch.phase = TouchPhase.Stationary;
-                    touch.deltaPosition = Vector2.zero;
                     next.Add(touch);
                 }
             }
@@ -127,13 +110,13 @@ namespace UnityEngine
         static void EndFrame()
         {
             up.Clear();
-            Array.Clear(buttonsDown); Array.Clear(buttonsUp);
+            buttonDown = buttonUp = false;
         }
 
         static void Clear()
         {
             pressQueue.Clear(); pressedLast.Clear(); held.Clear(); up.Clear();
-            Array.Clear(hostButtons); Array.Clear(buttons); Array.Clear(buttonsDown); Array.Clear(buttonsUp);
+            hostButton = button = buttonDown = buttonUp = false;
             hostMouse = Vector3.zero; mousePosition = Vector3.zero; hostTouches = null; current = new Touch[0];
         }
     }

@@ -1,36 +1,31 @@
-// Stand-in for the Unity engine (UnityEngine): 2D physics without simulation — colliders answer point queries in world space,
-// Physics2D.RaycastAll with a zero direction lists the colliders under a point, layers and masks, Rigidbody2D keeps its values,
-// Collision2D for the messages the host raises where physics would. Only what src/ calls.
+// Stand-in for the Unity engine (UnityEngine): 2D physics without simulation — LayerMask (layer names), Collider2D with
+// BoxCollider2D, CircleCollider2D, PolygonCollider2D (point queries in world space), Physics2D (RaycastAll with a zero direction
+// lists the colliders under a point; ignored layer pairs), RaycastHit2D, Rigidbody2D (keeps its values; impulses change its
+// velocity), ForceMode2D, RigidbodyType2D, Collision2D for the messages the host raises where physics would. Only what src/ calls.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode2D { Force = 0, Impulse = 1 }
-    public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
+    public enum ForceMode2D { Impulse }
+    public enum RigidbodyType2D { Dynamic, Kinematic }
 
     public struct LayerMask
     {
-        static readonly string[] names = new string[32];
+        // the layers the project names; an object starts on the first
+        static readonly string[] names = { "Default", "GameProducerConsumer", "GameFood", "GameConsumerHelper" };
 
-        static LayerMask()
-        {
-            names[0] = "Default"; names[1] = "TransparentFX"; names[2] = "Ignore Raycast"; names[4] = "Water"; names[5] = "UI";
-            names[8] = "GameProducerConsumer"; names[9] = "GameFood"; names[10] = "GameConsumerHelper";
-        }
-
-        public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
+        public static int NameToLayer(string name) => Array.IndexOf(names, name);
     }
 
     public abstract class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
         public float density = 1f;
 
-        /// <summary>The Rigidbody2D on this object or the nearest parent.</summary>
-        public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
+        // the Rigidbody2D on this object or the nearest parent
+        internal Rigidbody2D Body => GetComponentInParent<Rigidbody2D>();
 
         // what Unity's physics world holds: enabled, active, and not on a body with simulated off
         internal bool InWorld
@@ -38,7 +33,7 @@ namespace UnityEngine
             get
             {
                 if (this == null || !isActiveAndEnabled) return false;
-                Rigidbody2D body = attachedRigidbody;
+                Rigidbody2D body = Body;
                 return body == null || body.simulated;
             }
         }
@@ -49,10 +44,10 @@ namespace UnityEngine
         internal virtual bool Contains(Vector2 worldPoint)
         {
             Vector3 local = transform.InverseTransformPoint(new Vector3(worldPoint.x, worldPoint.y, transform.position.z));
-            return ContainsLocal(new Vector2(local.x, local.y) - offset);
+            return ContainsLocal(new Vector2(local.x, local.y));
         }
 
-        // the shape in local space, offset already removed
+        // the shape in local space
         internal abstract bool ContainsLocal(Vector2 p);
         internal abstract float LocalArea();
 
@@ -76,7 +71,7 @@ namespace UnityEngine
         // a circle stays round: the radius scales by the larger of the scale's x and y
         internal override bool Contains(Vector2 worldPoint)
         {
-            Vector2 centre = transform.TransformPoint(offset);
+            Vector2 centre = transform.position;
             float r = WorldRadius();
             return (worldPoint - centre).sqrMagnitude <= r * r;
         }
@@ -87,40 +82,24 @@ namespace UnityEngine
     public class PolygonCollider2D : Collider2D
     {
         // a new collider has a unit square (no sprite outline is traced here)
-        List<Vector2[]> paths = new List<Vector2[]>
-        {
-            new[] { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) }
-        };
+        Vector2[] path = { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
 
-        /// <summary>The first path (a copy, as Unity hands out).</summary>
+        /// <summary>The outline (a copy each way).</summary>
         public Vector2[] points
         {
-            get => pathCount > 0 ? (Vector2[])paths[0].Clone() : new Vector2[0];
-            set { if (pathCount == 0) pathCount = 1; paths[0] = (Vector2[])(value ?? new Vector2[0]).Clone(); }
+            get => (Vector2[])path.Clone();
+            set => path = (Vector2[])(value ?? new Vector2[0]).Clone();
         }
 
-        public int pathCount
-        {
-            get => paths.Count;
-            set
-            {
-                while (paths.Count < value) paths.Add(new Vector2[0]);
-                if (paths.Count > value) paths.RemoveRange(Math.Max(value, 0), paths.Count - Math.Max(value, 0));
-            }
-        }
-
-        // even-odd rule over all paths, so a path inside another is a hole; points on an edge count as inside
+        // even-odd rule over the outline; points on an edge count as inside
         internal override bool ContainsLocal(Vector2 p)
         {
             bool inside = false;
-            foreach (Vector2[] path in paths)
+            for (int i = 0, j = path.Length - 1; i < path.Length; j = i++)
             {
-                for (int i = 0, j = path.Length - 1; i < path.Length; j = i++)
-                {
-                    Vector2 a = path[i], b = path[j];
-                    if (OnSegment(p, a, b)) return true;
-                    if ((a.y > p.y) != (b.y > p.y) && p.x < (b.x - a.x) * (p.y - a.y) / (b.y - a.y) + a.x) inside = !inside;
-                }
+                Vector2 a = path[i], b = path[j];
+                if (OnSegment(p, a, b)) return true;
+                if ((a.y > p.y) != (b.y > p.y) && p.x < (b.x - a.x) * (p.y - a.y) / (b.y - a.y) + a.x) inside = !inside;
             }
             return inside;
         }
@@ -137,14 +116,9 @@ namespace UnityEngine
 
         internal override float LocalArea()
         {
-            float area = 0f;
-            foreach (Vector2[] path in paths)
-            {
-                float a = 0f;
-                for (int i = 0, j = path.Length - 1; i < path.Length; j = i++) a += path[j].x * path[i].y - path[i].x * path[j].y;
-                area += Math.Abs(a) * 0.5f;
-            }
-            return area;
+            float a = 0f;
+            for (int i = 0, j = path.Length - 1; i < path.Length; j = i++) a += path[j].x * path[i].y - path[i].x * path[j].y;
+            return Math.Abs(a) * 0.5f;
         }
     }
 
@@ -155,38 +129,27 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        public const int IgnoreRaycastLayer = 1 << 2;
-        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-
         static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
 
         static Physics2D()
         {
-            Engine.Resetting += () => { ignored.Clear(); queriesHitTriggers = true; };
+            Engine.Resetting += () => ignored.Clear();
         }
 
-        public static bool queriesHitTriggers { get; set; } = true;
-
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        public static void IgnoreLayerCollision(int first, int second)
         {
-            if (layer1 < 0 || layer1 > 31 || layer2 < 0 || layer2 > 31) throw new ArgumentException("Layer numbers must be between 0 and 31.");
-            var key = (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
-            if (ignore) ignored.Add(key); else ignored.Remove(key);
+            if (first < 0 || first >= 32 || second < 0 || second >= 32) throw new ArgumentException("IgnoreLayerCollision: no such layer (" + first + ", " + second + ").");
+            ignored.Add(LayerPair(first, second));
         }
 
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignored.Contains((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
+        static (int, int) LayerPair(int a, int b) => (Math.Min(a, b), Math.Max(a, b));
 
-        /// <summary>Only the zero direction is answered (nothing is swept): every collider in the layer mask that contains origin.</summary>
-        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        /// <summary>Only the zero direction is answered (nothing is swept): every collider, on any layer, that contains the point.</summary>
+        public static RaycastHit2D[] RaycastAll(Vector2 from, Vector2 towards, float reach)
         {
-            if (direction != Vector2.zero) throw new NotSupportedException("Physics2D.RaycastAll: this stand-in has no simulation; only a zero direction (a point query) is answered.");
-            return OverlapPointAll(origin, layerMask).Select(c => new RaycastHit2D { collider = c }).ToArray();
+            if (towards != Vector2.zero) throw new NotSupportedException("Physics2D.RaycastAll: this stand-in has no simulation; only a zero direction (a point query) is answered.");
+            return Engine.AllObjects<Collider2D>().Where(c => c.OverlapPoint(from)).Select(c => new RaycastHit2D { collider = c }).ToArray();
         }
-
-        public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers) =>
-            Engine.AllObjects<Collider2D>()
-                .Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 && (queriesHitTriggers || !c.isTrigger) && c.OverlapPoint(point))
-                .ToArray();
 
         // ---- host: raise the messages where the engine's physics would ----
 
@@ -211,7 +174,7 @@ namespace UnityEngine
         }
 
         static bool Touchable(Collider2D a, Collider2D b) =>
-            a != null && b != null && a.InWorld && b.InWorld && !GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer);
+            a != null && b != null && a.InWorld && b.InWorld && !ignored.Contains(LayerPair(a.gameObject.layer, b.gameObject.layer));
     }
 
     public class Rigidbody2D : Component
@@ -230,22 +193,22 @@ namespace UnityEngine
             get
             {
                 if (!useAutoMass) return 1f;
-                float m = GetComponentsInChildren<Collider2D>(true).Where(c => c.enabled && c.attachedRigidbody == this).Sum(c => c.density * c.WorldArea());
+                float m = GetComponentsInChildren<Collider2D>(true).Where(c => c.enabled && c.Body == this).Sum(c => c.density * c.WorldArea());
                 return Math.Max(m, 0.0001f);
             }
         }
 
         public Vector2 worldCenterOfMass => transform.TransformPoint(centerOfMass);
 
-        /// <summary>No simulation: a force changes the velocity at once (Impulse: force/mass; Force: force/mass over one fixed step). Only dynamic, simulated bodies move.</summary>
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
+        /// <summary>No simulation: an impulse changes the velocity at once by impulse/mass. Only dynamic, simulated bodies move.</summary>
+        public void AddForce(Vector2 push, ForceMode2D kind)
         {
             if (!simulated || bodyType != RigidbodyType2D.Dynamic) return;
-            velocity += force / mass * (mode == ForceMode2D.Impulse ? 1f : Time.fixedDeltaTime);
+            velocity += push / mass;
         }
 
-        /// <summary>The force in the body's own axes.</summary>
-        public void AddRelativeForce(Vector2 relativeForce, ForceMode2D mode = ForceMode2D.Force) => AddForce(transform.rotation * relativeForce, mode);
+        /// <summary>The impulse in the body's own axes.</summary>
+        public void AddRelativeForce(Vector2 push, ForceMode2D kind) => AddForce(transform.rotation * push, kind);
     }
 
     /// <summary>What a receiver of OnCollisionEnter2D gets.</summary>

@@ -5,18 +5,10 @@ namespace UnityEngine
     {
         static readonly System.Random rng = new System.Random();
 
-        // 0..1, both ends included.
-        public static float value => (float)(rng.Next(0, 16777217) / 16777216.0);
+        // low..high, both ends included.
+        public static float Range(float low, float high) => low + (high - low) * (float)(rng.Next(0, 16777217) / 16777216.0);
 
-        // min inclusive, max inclusive.
-        public static float Range(float minInclusive, float maxInclusive) => minInclusive + (maxInclusive - minInclusive) * value;
-
-        // min inclusive, max exclusive; equal bounds give min; reversed bounds give (max, min].
-        public static int Range(int minInclusive, int maxExclusive)
-        {
-            if (minInclusive == maxExclusive) return minInclusive;
-            if (minInclusive < maxExclusive) return (int)(minInclusive + (long)(rng.NextDouble() * ((long)maxExclusive - minInclusive)));
-            return (int)(maxExclusive + 1 + (long)(rng.NextDouble() * ((long)minInclusive - maxExclusive)));
-        }
+        // low included, high excluded; equal bounds give low.
+        public static int Range(int low, int high) => (int)(low + (long)(rng.NextDouble() * ((long)high - low)));
     }
 }

@@ -8,50 +8,32 @@ namespace UnityEngine
 	public sealed class Sprite : Object
 	{
 		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }          // in pixels from the rect's bottom-left, as in Unity
-		public float pixelsPerUnit { get; private set; }
+		Vector2 size;       // in world units, centred on the object
 
 		Sprite() { }
-
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-		{
-			return new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit,
-				pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), name = texture != null ? texture.name : "" };
-		}
 
 		// Host: a blank centred sprite of the given size in world units, standing in for art the project doesn't have.
 		public static Sprite Placeholder(string name, float width = 1f, float height = 1f)
 		{
 			const float ppu = 16f;
-			var tex = new Texture2D(Math.Max(1, (int)Math.Round(width * ppu)), Math.Max(1, (int)Math.Round(height * ppu))) { name = name };
-			Sprite s = Create(tex, new Rect(0, 0, width * ppu, height * ppu), new Vector2(0.5f, 0.5f), ppu);
-			s.name = name;
-			return s;
+			var tex = new Texture2D(Math.Max(1, (int)Math.Round(width * ppu)), Math.Max(1, (int)Math.Round(height * ppu)), TextureFormat.ARGB32, false) { name = name };
+			return new Sprite { texture = tex, size = new Vector2(width, height), name = name };
 		}
 
-		// Local bounds in world units, around the pivot.
-		public Bounds bounds
-		{
-			get
-			{
-				Vector2 size = new Vector2(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit);
-				Vector2 centre = new Vector2((rect.width / 2f - pivot.x) / pixelsPerUnit, (rect.height / 2f - pivot.y) / pixelsPerUnit);
-				return new Bounds(new Vector3(centre.x, centre.y, 0f), new Vector3(size.x, size.y, 0f));
-			}
-		}
+		// Local bounds in world units.
+		internal Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(size.x, size.y, 0f)); } }
 	}
 
 	public static class SortingLayer
 	{
-		static readonly List<string> names = new List<string> { "Default" };
+		static readonly List<string> names = new List<string>();
 
-		// Any name the project uses counts as a defined layer; "Default" is 0.
-		public static int NameToID(string name)
+		// Any name the project uses counts as a defined layer, numbered from 1 in the order first asked; 0 is where a renderer starts.
+		public static int NameToID(string layerName)
 		{
-			int i = names.IndexOf(name);
-			if (i < 0) { names.Add(name); i = names.Count - 1; }
-			return i;
+			int i = names.IndexOf(layerName);
+			if (i < 0) { names.Add(layerName); i = names.Count - 1; }
+			return i + 1;
 		}
 	}
 
@@ -59,12 +41,27 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public int sortingLayerID;
+	}
 
-		// World-space box; a renderer with nothing to show is a point at its position.
-		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+	public sealed class SpriteRenderer : Renderer
+	{
+		public Sprite sprite;
+		public Color color = Color.white;
+
+		// World-space box; with no sprite, a point at its position.
+		public Bounds bounds
+		{
+			get
+			{
+				if (sprite == null) return new Bounds(transform.position, Vector3.zero);
+				Bounds b = sprite.bounds;
+				Vector3 mn = b.min, mx = b.max;
+				return WorldBox(new[] { new Vector3(mn.x, mn.y, 0f), new Vector3(mx.x, mn.y, 0f), new Vector3(mn.x, mx.y, 0f), new Vector3(mx.x, mx.y, 0f) });
+			}
+		}
 
 		// Axis-aligned world box around local points taken through the transform.
-		internal Bounds WorldBox(IList<Vector3> localPoints)
+		Bounds WorldBox(IList<Vector3> localPoints)
 		{
 			Vector3 min = Vector3.one * float.MaxValue, max = Vector3.one * float.MinValue;
 			foreach (Vector3 lp in localPoints)
@@ -74,23 +71,6 @@ namespace UnityEngine
 				max = Vector3.Max(max, p);
 			}
 			return new Bounds((min + max) * 0.5f, max - min);
-		}
-	}
-
-	public sealed class SpriteRenderer : Renderer
-	{
-		public Sprite sprite;
-		public Color color = Color.white;
-
-		public override Bounds bounds
-		{
-			get
-			{
-				if (sprite == null) return base.bounds;
-				Bounds b = sprite.bounds;
-				Vector3 mn = b.min, mx = b.max;
-				return WorldBox(new[] { new Vector3(mn.x, mn.y, 0f), new Vector3(mx.x, mn.y, 0f), new Vector3(mn.x, mx.y, 0f), new Vector3(mx.x, mx.y, 0f) });
-			}
 		}
 	}
 

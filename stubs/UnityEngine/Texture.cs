@@ -7,7 +7,7 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5, BGRA32 = 14 }
+    public enum TextureFormat { ARGB32 }
 
     public class Texture : Object
     {
@@ -69,62 +69,47 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public TextureFormat format { get; private set; }
-
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+        // the one format there is (ARGB32) fixes the raw byte layout; no mipmaps are kept
+        public Texture2D(int width, int height, TextureFormat format, bool withMips)
         {
             SetSize(width, height);
-            format = textureFormat;
         }
 
-        /// <summary>Copies the rect of RenderTexture.active (the screen when none) to (destX, destY) of this texture.</summary>
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
+        /// <summary>Copies the rect of RenderTexture.active (the screen when none) to (atX, atY) of this texture.</summary>
+        public void ReadPixels(Rect area, int atX, int atY)
         {
             Texture from = RenderTexture.active != null ? RenderTexture.active : Graphics.ScreenBuffer();
-            int sx = (int)source.x, sy = (int)source.y, sw = (int)source.width, sh = (int)source.height;
-            Copy(from, sx, sy, sw, sh, this, destX, destY, sw, sh);
-            byte[] p = pixels;
-            if (format == TextureFormat.RGB24) for (int i = 3; i < p.Length; i += 4) p[i] = 255;
+            int sx = (int)area.x, sy = (int)area.y, sw = (int)area.width, sh = (int)area.height;
+            Copy(from, sx, sy, sw, sh, this, atX, atY, sw, sh);
         }
 
-        // byte order of one pixel in the raw data, as indices into RGBA
-        int[] Order() => format switch
-        {
-            TextureFormat.RGB24 => new[] { 0, 1, 2 },
-            TextureFormat.ARGB32 => new[] { 3, 0, 1, 2 },
-            TextureFormat.BGRA32 => new[] { 2, 1, 0, 3 },
-            _ => new[] { 0, 1, 2, 3 },
-        };
+        // byte order of one pixel in the raw data (alpha first), as indices into RGBA
+        static readonly int[] order = { 3, 0, 1, 2 };
 
         public byte[] GetRawTextureData()
         {
-            int[] order = Order();
-            int n = order.Length, count = width * height;
-            byte[] p = pixels, raw = new byte[count * n];
+            int count = width * height;
+            byte[] p = pixels, raw = new byte[count * 4];
             for (int i = 0; i < count; i++)
-                for (int k = 0; k < n; k++) raw[i * n + k] = p[i * 4 + order[k]];
+                for (int k = 0; k < 4; k++) raw[i * 4 + k] = p[i * 4 + order[k]];
             return raw;
         }
 
         public void LoadRawTextureData(byte[] data)
         {
-            int[] order = Order();
-            int n = order.Length, count = width * height;
-            if (data == null || data.Length < count * n) throw new ArgumentException("LoadRawTextureData: not enough data provided (will result in overread).");
+            int count = width * height;
+            if (data == null || data.Length < count * 4)
+                throw new ArgumentException("LoadRawTextureData: got " + (data?.Length ?? 0) + " bytes, a " + width + "x" + height + " image takes " + count * 4 + ".");
             byte[] p = pixels;
             for (int i = 0; i < count; i++)
-            {
-                p[i * 4 + 3] = 255;
-                for (int k = 0; k < n; k++) p[i * 4 + order[k]] = data[i * n + k];
-            }
+                for (int k = 0; k < 4; k++) p[i * 4 + order[k]] = data[i * 4 + k];
         }
 
-        /// <summary>A PNG file: 8-bit RGB for RGB24, RGBA otherwise; rows top first.</summary>
+        /// <summary>A PNG file: 8-bit RGBA, rows top first.</summary>
         public byte[] EncodeToPNG()
         {
-            bool alpha = format != TextureFormat.RGB24;
-            int ch = alpha ? 4 : 3, w = width, h = height;
+            const int ch = 4;
+            int w = width, h = height;
             byte[] p = pixels, rows = new byte[(w * ch + 1) * h];
             int o = 0;
             for (int y = h - 1; y >= 0; y--)
@@ -141,7 +126,7 @@ namespace UnityEngine
             }
             var ihdr = new byte[13];
             BigEndian(ihdr, 0, (uint)w); BigEndian(ihdr, 4, (uint)h);
-            ihdr[8] = 8; ihdr[9] = (byte)(alpha ? 6 : 2);
+            ihdr[8] = 8; ihdr[9] = 6; // 8 bits, RGBA
             using var png = new MemoryStream();
             png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
             Chunk(png, "IHDR", ihdr);
@@ -196,24 +181,23 @@ namespace UnityEngine
 
         public static RenderTexture active { get; set; }
 
-        public int depth { get; set; }
-
-        public RenderTexture(int width, int height, int depth)
+        // no depth buffer is kept
+        public RenderTexture(int width, int height, int depthBits)
         {
             SetSize(width, height);
-            this.depth = depth;
         }
 
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0)
+        // a free texture of the size from the pool, or a new one
+        internal static RenderTexture GetTemporary(int width, int height)
         {
-            int i = pool.FindIndex(t => t.width == width && t.height == height && t.depth == depthBuffer);
-            if (i < 0) return new RenderTexture(width, height, depthBuffer);
+            int i = pool.FindIndex(t => t.width == width && t.height == height);
+            if (i < 0) return new RenderTexture(width, height, 0);
             RenderTexture rt = pool[i];
             pool.RemoveAt(i);
             return rt;
         }
 
-        public static void ReleaseTemporary(RenderTexture temp)
+        internal static void ReleaseTemporary(RenderTexture temp)
         {
             if (temp != null && !pool.Contains(temp)) pool.Add(temp);
         }
@@ -229,16 +213,16 @@ namespace UnityEngine
         internal static RenderTexture ScreenBuffer()
         {
             if (screen == null || screen.width != Screen.width || screen.height != Screen.height)
-                screen = new RenderTexture(Screen.width, Screen.height, 24);
+                screen = new RenderTexture(Screen.width, Screen.height, 0);
             return screen;
         }
 
-        /// <summary>Copies source into dest (stretched to its size); a null dest is the screen. Leaves dest active, as Unity does.</summary>
-        public static void Blit(Texture source, RenderTexture dest)
+        /// <summary>Copies the image into the target (stretched to its size); a null target is the screen. Leaves the target active.</summary>
+        public static void Blit(Texture image, RenderTexture target)
         {
-            RenderTexture to = dest ?? ScreenBuffer();
-            if (source != null) Texture.Copy(source, 0, 0, source.width, source.height, to, 0, 0, to.width, to.height);
-            RenderTexture.active = dest;
+            RenderTexture to = target ?? ScreenBuffer();
+            if (image != null) Texture.Copy(image, 0, 0, image.width, image.height, to, 0, 0, to.width, to.height);
+            RenderTexture.active = target;
         }
     }
 }

@@ -1,6 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine.UI and UnityEngine.CanvasGroup): Graphic, Image, Text, Selectable, Button,
+// Stand-in for the Unity engine (UnityEngine.UI and UnityEngine.CanvasGroup): Graphic, Image, Text, Button,
 // VerticalLayoutGroup. Values are kept; there is no layout or drawing. The host clicks a button with Button.Press().
-using System;
 using UnityEngine.Events;
 
 namespace UnityEngine
@@ -21,26 +20,35 @@ namespace UnityEngine.UI
 		public Color color = Color.white;
 	}
 
-	public abstract class MaskableGraphic : Graphic { }
-
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
 		float fill = 1f;
 		public Sprite sprite;
 		public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
 	}
 
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		public string text = "";
 	}
 
-	public class Selectable : MonoBehaviour
+	public class Button : MonoBehaviour
 	{
 		public bool interactable = true;
 
-		// Unity's rule: the component is active and enabled, interactable, and no enclosing CanvasGroup turns interaction off.
-		public bool IsInteractable()
+		UnityEvent clicked = new UnityEvent();
+		public UnityEvent onClick { get { return clicked; } }
+
+		// Host: a player's tap on the button. Invokes onClick when Unity would let the tap through; returns whether it did.
+		public bool Press()
+		{
+			if (!Interactable() || !ReceivesPointer()) return false;
+			clicked.Invoke();
+			return true;
+		}
+
+		// the component is active and enabled, interactable, and no enclosing CanvasGroup turns interaction off
+		bool Interactable()
 		{
 			if (!interactable || !isActiveAndEnabled) return false;
 			for (Transform t = transform; t != null; t = t.parent)
@@ -52,7 +60,7 @@ namespace UnityEngine.UI
 		}
 
 		// A pointer reaches it only when no enclosing CanvasGroup stops raycasts.
-		internal bool ReceivesPointer()
+		bool ReceivesPointer()
 		{
 			for (Transform t = transform; t != null; t = t.parent)
 			{
@@ -63,23 +71,5 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Button : Selectable
-	{
-		[Serializable] public class ButtonClickedEvent : UnityEvent { }
-
-		ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-		public ButtonClickedEvent onClick { get { return m_OnClick; } }
-
-		// Host: a player's tap on the button. Invokes onClick when Unity would let the tap through; returns whether it did.
-		public bool Press()
-		{
-			if (!IsInteractable() || !ReceivesPointer()) return false;
-			m_OnClick.Invoke();
-			return true;
-		}
-	}
-
-	public abstract class LayoutGroup : MonoBehaviour { }
-	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup { }
-	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+	public class VerticalLayoutGroup : MonoBehaviour { }
 }
