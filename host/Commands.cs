@@ -332,7 +332,7 @@ namespace ExampleHost
 			var c = animator.runtimeAnimatorController;
 			var values = c == null ? Enumerable.Empty<string>() : c.parameters.Select(p => p.name + "=" + (p.type == RuntimeAnimatorController.ParamType.Float
 				? animator.GetFloat(p.name).ToString(CultureInfo.InvariantCulture) : p.type == RuntimeAnimatorController.ParamType.Int ? animator.GetInteger(p.name).ToString() : animator.GetBool(p.name).ToString().ToLowerInvariant()));
-			Print(PathOf(go.transform) + ": state " + (animator.GetCurrentStateName(0) ?? "-") + (values.Any() ? ", " + string.Join(" ", values) : ""));
+			Print(PathOf(go.transform) + ": state " + (animator.GetCurrentStateName() ?? "-") + (values.Any() ? ", " + string.Join(" ", values) : ""));
 		}
 
 		static void Tree(Transform under)

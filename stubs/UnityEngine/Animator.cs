@@ -197,8 +197,8 @@ namespace UnityEngine
 			var r = RunAt(layerNo);
 			return r?.state == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo(r.state.clip) };
 		}
-		/// Host/tools helper (not in Unity): the current state's name on a layer, or null.
-		public string GetCurrentStateName(int layerNo = 0) { return RunAt(layerNo)?.state?.name; }
+		/// Host/tools helper (not in Unity): the current state's name on the first layer, or null.
+		public string GetCurrentStateName() { return RunAt(0)?.state?.name; }
 		Run RunAt(int i) { Ensure(); return i >= 0 && i < runs.Length ? runs[i] : null; }
 
 		// ---- evaluation ----
