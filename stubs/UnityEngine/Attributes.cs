@@ -10,43 +10,41 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute
 	{
-		public Type m_Type0;
-		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-	}
-
-	public abstract class PropertyAttribute : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-	public class HeaderAttribute : PropertyAttribute
-	{
-		public HeaderAttribute(string header) { }
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public class TooltipAttribute : PropertyAttribute
-	{
-		public TooltipAttribute(string tooltip) { }
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public class RangeAttribute : PropertyAttribute
-	{
-		public RangeAttribute(float min, float max) { }
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public class TextAreaAttribute : PropertyAttribute
-	{
-		public TextAreaAttribute(int minLines, int maxLines) { }
+		internal readonly Type needed;
+		public RequireComponent(Type needed) { this.needed = needed; }
 	}
 
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-	public class SpaceAttribute : PropertyAttribute { }
+	public class HeaderAttribute : Attribute
+	{
+		public HeaderAttribute(string text) { }
+	}
 
-	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+	[AttributeUsage(AttributeTargets.Field)]
+	public class TooltipAttribute : Attribute
+	{
+		public TooltipAttribute(string text) { }
+	}
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public class RangeAttribute : Attribute
+	{
+		public RangeAttribute(float low, float high) { }
+	}
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public class TextAreaAttribute : Attribute
+	{
+		public TextAreaAttribute(int fewestLines, int mostLines) { }
+	}
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public class SpaceAttribute : Attribute { }
+
+	[AttributeUsage(AttributeTargets.Method)]
 	public class ContextMenu : Attribute
 	{
-		public ContextMenu(string itemName) { }
+		public ContextMenu(string label) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
@@ -60,7 +58,7 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class)]
 	public class AddComponentMenu : Attribute
 	{
-		public AddComponentMenu(string menuName) { }
+		public AddComponentMenu(string path) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
@@ -70,5 +68,5 @@ namespace UnityEngine
 // src/ only names this namespace in using directives: one type keeps it there.
 namespace UnityEngine.Serialization
 {
-	public class FormerlySerializedAsAttribute : Attribute { }
+	internal class NamespaceHolder { }
 }

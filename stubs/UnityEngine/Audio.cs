@@ -9,14 +9,12 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		AudioClip() { }
-		public int samples { get; private set; }
-		public int frequency { get; private set; }
-		public float length { get { return frequency > 0 ? (float)samples / frequency : 0f; } }
+		internal float length { get; private set; }
 
 		/// e.g. AudioClip.Create("click", 22050, 1, 44100, false) is a 0.5 s clip.
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+		public static AudioClip Create(string name, int sampleCount, int channelCount, int sampleRate, bool streamed)
 		{
-			return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
+			return new AudioClip { name = name, length = sampleRate > 0 ? (float)sampleCount / sampleRate : 0f };
 		}
 	}
 
@@ -46,17 +44,16 @@ namespace UnityEngine
 			if (isPlaying) Debug.Log("Audio: stop " + clip?.name);
 			playing = false; position = 0; oneShots?.Clear();
 		}
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
+		public void PlayOneShot(AudioClip shot)
 		{
-			if (clip == null || clip.length <= 0) return;
-			(oneShots ??= new List<float>()).Add(clip.length);
-			Debug.Log("Audio: one-shot " + clip.name);
+			if (shot == null || shot.length <= 0) return;
+			(oneShots ??= new List<float>()).Add(shot.length);
+			Debug.Log("Audio: one-shot " + shot.name);
 		}
 
 		void IEngineAnimate.EngineAnimate()
 		{
 			if (!awoken) { awoken = true; if (playOnAwake && clip != null) Play(); }
-			if (AudioListener.pause) return;
 			float dt = Time.unscaledDeltaTime * Math.Abs(pitch);
 			if (playing && clip != null)
 			{
@@ -79,7 +76,6 @@ namespace UnityEngine
 	public class AudioListener : Behaviour
 	{
 		public static float volume = 1f;
-		public static bool pause;
-		static AudioListener() { Engine.Resetting += () => { volume = 1f; pause = false; }; }
+		static AudioListener() { Engine.Resetting += () => { volume = 1f; }; }
 	}
 }

@@ -15,17 +15,8 @@ namespace UnityEngine
 
 		internal static Object Clone(Object original, Transform parent, Vector3 position, Quaternion rotation)
 		{
-			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+			if (original == null) throw new ArgumentException("Instantiate was given nothing to copy");
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-			if (original is ScriptableObject)
-			{
-				var so = (ScriptableObject)Engine.Construct(original.GetType());
-				CopyFields(original, so, map);
-				so.name = original.name + "(Clone)";
-				Engine.CallMessage(so, "Awake");
-				Engine.CallMessage(so, "OnEnable");
-				return so;
-			}
 			GameObject source = original as GameObject ?? ((Component)original).gameObject;
 			var scene = parent != null ? parent.gameObject.sceneData : Engine.SceneForNewObject();
 			GameObject copy = CloneHierarchy(source, null, map, scene);
@@ -57,13 +48,13 @@ namespace UnityEngine
 			}
 			foreach (Component c in source.components.ToArray())
 			{
-				if (c.destroyed || c is Transform) continue;
+				if (c is Transform) continue;
 				var cc = (Component)Engine.Construct(c.GetType());
 				go.Attach(cc);
 				map[c] = cc;
 			}
 			foreach (Transform child in source.transform.children.ToArray())
-				if (!child.destroyed) CloneHierarchy(child.gameObject, t, map, scene);
+				CloneHierarchy(child.gameObject, t, map, scene);
 			return go;
 		}
 
@@ -84,14 +75,13 @@ namespace UnityEngine
 			if (t.IsArray) return SerializableType(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return SerializableType(t.GetGenericArguments()[0]);
 			return t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || typeof(UnityEventBase).IsAssignableFrom(t)
-				|| (t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !typeof(IDictionary).IsAssignableFrom(t));
+				|| (t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract);
 		}
 
-		/// <summary>As Unity's serializer does for a new script: null strings, arrays, lists, events and serializable classes
-		/// in serialized fields become empty values.</summary>
-		internal static void FillDefaults(object target, int depth = 0)
+		/// <summary>As Unity's serializer does for a new script: null strings, arrays, lists and events in serialized fields
+		/// become empty values.</summary>
+		internal static void FillDefaults(object target)
 		{
-			if (depth > 7) return;
 			for (Type t = target.GetType(); t != null && !IsEngine(t); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(Fields))
 				{
@@ -100,17 +90,13 @@ namespace UnityEngine
 					if (ft == typeof(string)) f.SetValue(target, string.Empty);
 					else if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (!typeof(Object).IsAssignableFrom(ft) && !ft.IsAbstract && !ft.IsInterface && ft.GetConstructor(Type.EmptyTypes) != null)
-					{
-						object value = Activator.CreateInstance(ft);
-						f.SetValue(target, value);
-						if (!typeof(IList).IsAssignableFrom(ft) && !(value is UnityEventBase)) FillDefaults(value, depth + 1);
-					}
+						f.SetValue(target, Activator.CreateInstance(ft));
 				}
 		}
 
 		static void CopyFields(object source, object target, Dictionary<object, object> map)
 		{
-			for (Type t = source.GetType(); t != null && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
+			for (Type t = source.GetType(); t != null && t != typeof(Component); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(Fields))
 					if (Serialized(f)) f.SetValue(target, CopyValue(f.GetValue(source), map));
 		}
@@ -120,7 +106,7 @@ namespace UnityEngine
 			if (value == null) return null;
 			if (value is Object o) return map.TryGetValue(o, out object mapped) ? mapped : o;
 			Type t = value.GetType();
-			if (t.IsValueType || value is string || value is Type) return value;
+			if (t.IsValueType || value is string) return value;
 			if (value is Array a)
 			{
 				Array copy = Array.CreateInstance(t.GetElementType(), a.Length);
@@ -131,12 +117,6 @@ namespace UnityEngine
 			{
 				var copy = (IList)Activator.CreateInstance(t);
 				foreach (object item in list) copy.Add(CopyValue(item, map));
-				return copy;
-			}
-			if (value is IDictionary dict)
-			{
-				var copy = (IDictionary)Activator.CreateInstance(t);
-				foreach (DictionaryEntry e in dict) copy[CopyValue(e.Key, map)] = CopyValue(e.Value, map);
 				return copy;
 			}
 			if (value is UnityEventBase ev)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Component, Behaviour and MonoBehaviour — component lookup,
+// Stand-in for the Unity engine (UnityEngine): Component, Behaviour, MonoBehaviour and SendMessageOptions — component lookup,
 // messages by name, enabled state, coroutines and Invoke.
 using System;
 using System.Collections;
@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+	public enum SendMessageOptions { DontRequireReceiver }
 
 	public class Component : Object
 	{
@@ -16,16 +16,16 @@ namespace UnityEngine
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go?.transform; } }
 		public override string name { get { return go != null ? go.name : base.name; } set { if (go != null) go.name = value; } }
-		public bool CompareTag(string tag) { return go.CompareTag(tag); }
+		public bool CompareTag(string wanted) { return go.CompareTag(wanted); }
 
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>(bool includeInactive = false) { return go.GetComponentInParent<T>(includeInactive); }
+		public T GetComponentInChildren<T>(bool alsoInactive = false) { return go.GetComponentInChildren<T>(alsoInactive); }
+		public T[] GetComponentsInChildren<T>(bool alsoInactive = false) { return go.GetComponentsInChildren<T>(alsoInactive); }
+		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
 
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
-		internal bool SendMessageArgs(string methodName, params object[] args) { return go.SendMessageArgs(methodName, args); }
+		public void SendMessage(string method, object value, SendMessageOptions receiverRule) { go.SendMessage(method, value, receiverRule); }
+		internal bool SendMessageArgs(string method, params object[] args) { return go.SendMessageArgs(method, args); }
 	}
 
 	public class Behaviour : Component
@@ -50,40 +50,36 @@ namespace UnityEngine
 		[NonSerialized] internal bool awoken, started, onEnableCalled;
 		[NonSerialized] internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
-		public static void print(object message) { Debug.Log(message); }
+		public static void print(object line) { Debug.Log(line); }
 
 		// ---- Coroutines ----
-		public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
-		Coroutine StartCoroutine(IEnumerator routine, string methodName)
+		public Coroutine StartCoroutine(IEnumerator steps) { return StartCoroutine(steps, null); }
+		Coroutine StartCoroutine(IEnumerator steps, string routineName)
 		{
-			if (routine == null) return null;
 			if (go == null || !go.activeInHierarchy || destroyed)
 			{
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+				Debug.LogError("No coroutine runs on " + name + ": its object is inactive");
 				return null;
 			}
-			var co = new Coroutine(this, routine, methodName);
+			var co = new Coroutine(this, steps, routineName);
 			coroutines.Add(co);
 			Engine.coroutines.Add(co);
 			co.Advance();
 			return co;
 		}
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-		public Coroutine StartCoroutine(string methodName, object value)
+		public Coroutine StartCoroutine(string routineName)
 		{
-			MethodInfo m = Engine.FindMethod(GetType(), methodName, value == null ? 0 : 1) ?? Engine.FindMethod(GetType(), methodName, 1);
-			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-			var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-			return StartCoroutine(routine, methodName);
+			MethodInfo m = Engine.FindMethod(GetType(), routineName, 0);
+			return StartCoroutine((IEnumerator)m.Invoke(this, null), routineName);
 		}
-		public void StopCoroutine(string methodName) { foreach (var co in coroutines.ToArray()) if (co.methodName == methodName) co.Stop(); }
-		public void StopCoroutine(Coroutine routine) { if (routine != null && routine.owner == this) routine.Stop(); }
+		public void StopCoroutine(string routineName) { foreach (var co in coroutines.ToArray()) if (co.methodName == routineName) co.Stop(); }
+		public void StopCoroutine(Coroutine running) { if (running != null && running.owner == this) running.Stop(); }
 		public void StopAllCoroutines() { foreach (var co in coroutines.ToArray()) co.Stop(); }
 
 		// ---- Invoke (scaled time) ----
-		public void Invoke(string methodName, float time)
+		public void Invoke(string method, float delay)
 		{
-			Engine.invocations.Add(new Engine.Invocation { owner = this, methodName = methodName, at = Time.time + time });
+			Engine.invocations.Add(new Engine.Invocation { owner = this, methodName = method, at = Time.time + delay });
 		}
 	}
 }

@@ -1,20 +1,19 @@
-// Stand-in for the Unity engine (UnityEngine): coroutines and the yield instructions the scripts wait on.
+// Stand-in for the Unity engine (UnityEngine): Coroutine, AsyncOperation and the yield instructions the scripts wait on
+// (WaitForSeconds, WaitForSecondsRealtime, WaitForEndOfFrame, WaitForFixedUpdate, CustomYieldInstruction).
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float seconds;
-		public WaitForSeconds(float seconds) { this.seconds = seconds; }
+		public WaitForSeconds(float delay) { seconds = delay; }
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
+	public sealed class WaitForEndOfFrame { }
+	public sealed class WaitForFixedUpdate { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -28,25 +27,23 @@ namespace UnityEngine
 	public class WaitForSecondsRealtime : CustomYieldInstruction
 	{
 		readonly float until;
-		public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
+		public WaitForSecondsRealtime(float delay) { until = Time.realtimeSinceStartup + delay; }
 		public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
 	}
 
-	public class AsyncOperation : YieldInstruction
+	public class AsyncOperation
 	{
 		public float progress { get; internal set; }
 		public bool isDone { get; internal set; }
 		public bool allowSceneActivation { get; set; } = true;
-		public event Action<AsyncOperation> completed;
 		internal void Complete()
 		{
 			progress = 1f;
 			isDone = true;
-			completed?.Invoke(this);
 		}
 	}
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal enum Wait { Frame, Seconds, EndOfFrame, FixedUpdate, Until }
 
@@ -101,7 +98,6 @@ namespace UnityEngine
 				else if (y is WaitForEndOfFrame) { wait = Wait.EndOfFrame; if (!Engine.pastEndOfFrame) resumeFrame = Time.frameCount; }
 				else if (y is WaitForFixedUpdate) wait = Wait.FixedUpdate;
 				else if (y is Coroutine co) { wait = Wait.Until; until = () => co.done; resumeFrame = Time.frameCount; }
-				else if (y is AsyncOperation op) { wait = Wait.Until; until = () => op.isDone; resumeFrame = Time.frameCount; }
 				return;
 			}
 		}

@@ -3,28 +3,25 @@ using System;
 
 namespace UnityEngine
 {
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum LogType { Log, Warning, Error, Exception }
 
     public static class Debug
     {
         // Host setting (Unity: true in development builds).
         public static bool isDebugBuild { get; set; } = true;
 
-        public static void Log(object message) => Write(LogType.Log, message);
-        public static void LogWarning(object message) => Write(LogType.Warning, message);
-        public static void LogError(object message) => Write(LogType.Error, message);
+        public static void Log(object text) => Write(LogType.Log, text);
+        public static void LogWarning(object text) => Write(LogType.Warning, text);
+        public static void LogError(object text) => Write(LogType.Error, text);
 
-        public static void LogException(Exception exception) => LogException(exception, null);
-        public static void LogException(Exception exception, Object context)
+        public static void LogException(Exception error)
         {
-            string condition = exception == null ? "Null" : exception.GetType().Name + ": " + exception.Message;
-            Emit(LogType.Exception, condition, exception?.StackTrace ?? "");
+            Emit(LogType.Exception, error.GetType().Name + ": " + error.Message, error.StackTrace ?? "");
         }
 
-        static void Write(LogType type, object message)
+        static void Write(LogType type, object text)
         {
-            string text = message == null ? "Null" : message.ToString();
-            Emit(type, text, type == LogType.Error ? new System.Diagnostics.StackTrace(2, false).ToString() : "");
+            Emit(type, text?.ToString() ?? "null", type == LogType.Error ? new System.Diagnostics.StackTrace(2, false).ToString() : "");
         }
 
         static void Emit(LogType type, string condition, string stackTrace)
@@ -34,7 +31,6 @@ namespace UnityEngine
                 LogType.Warning => "[Warning] ",
                 LogType.Error => "[Error] ",
                 LogType.Exception => "[Exception] ",
-                LogType.Assert => "[Assert] ",
                 _ => "",
             };
             Console.Out.WriteLine(prefix + condition);

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Events): UnityAction delegates and UnityEvent, with the inspector's
+// Stand-in for the Unity engine (UnityEngine.Events): UnityAction delegates, UnityEventBase and UnityEvent, with the inspector's
 // persistent calls (a target object and a method name) that the host wires and Instantiate re-targets.
 using System;
 using System.Collections.Generic;
@@ -7,9 +7,9 @@ using System.Reflection;
 namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
-	public delegate void UnityAction<T0>(T0 arg0);
-	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+	public delegate void UnityAction<A>(A first);
+	public delegate void UnityAction<A, B>(A first, B second);
+	public delegate void UnityAction<A, B, C>(A first, B second, C third);
 
 	[Serializable]
 	public abstract class UnityEventBase
@@ -37,25 +37,25 @@ namespace UnityEngine.Events
 		}
 		public void RemoveAllListeners() { listeners.Clear(); }
 
-		protected void InvokeAll(object[] args)
+		protected void InvokeAll()
 		{
 			foreach (PersistentCall call in persistentCalls.ToArray())
 			{
 				if (call.target == null) continue;
-				object[] callArgs = call.hasArgument ? new[] { call.argument } : args;
+				object[] callArgs = call.hasArgument ? new[] { call.argument } : Array.Empty<object>();
 				MethodInfo m = Engine.FindMethod(call.target.GetType(), call.methodName, callArgs.Length) ?? Engine.FindMethod(call.target.GetType(), call.methodName, 0);
 				if (m == null) { Debug.LogError("UnityEvent: no method " + call.methodName + " on " + call.target); continue; }
 				Engine.Call(call.target, m, m.GetParameters().Length == 0 ? null : callArgs);
 			}
-			foreach (Delegate d in listeners.ToArray()) d.DynamicInvoke(args);
+			foreach (Delegate d in listeners.ToArray()) d.DynamicInvoke();
 		}
 	}
 
 	[Serializable]
 	public class UnityEvent : UnityEventBase
 	{
-		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-		public void Invoke() { InvokeAll(Array.Empty<object>()); }
+		public void AddListener(UnityAction listener) { listeners.Add(listener); }
+		public void RemoveListener(UnityAction listener) { listeners.Remove(listener); }
+		public void Invoke() { InvokeAll(); }
 	}
 }

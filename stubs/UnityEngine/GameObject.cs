@@ -13,19 +13,19 @@ namespace UnityEngine
 		[NonSerialized] internal Engine.SceneData sceneData;
 		[NonSerialized] Transform ownTransform;
 		internal bool active = true;
-		public string tag = "Untagged";
+		public string tag;
 		public int layer;
 
 		public GameObject(string name) : this(name, Type.EmptyTypes) { }
-		public GameObject(string name, params Type[] components)
+		public GameObject(string name, params Type[] withTypes)
 		{
 			this.name = name;
-			Type transformType = components.Contains(typeof(RectTransform)) ? typeof(RectTransform) : typeof(Transform);
+			Type transformType = withTypes.Contains(typeof(RectTransform)) ? typeof(RectTransform) : typeof(Transform);
 			ownTransform = (Transform)Engine.Construct(transformType);
 			Attach(ownTransform);
 			sceneData = Engine.SceneForNewObject();
 			Engine.Register(this);
-			foreach (Type t in components)
+			foreach (Type t in withTypes)
 				if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
 		}
 
@@ -54,14 +54,14 @@ namespace UnityEngine
 			Engine.OnActiveChanged(this, was);
 		}
 
-		public bool CompareTag(string tag) { return this.tag == tag; }
+		public bool CompareTag(string wanted) { return tag == wanted; }
 
 		// ---- Components ----
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				if (req.m_Type0 != null && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
+				if (GetComponent(req.needed) == null) AddComponent(req.needed);
 			var c = (Component)Engine.Construct(type);
 			Attach(c);
 			Engine.OnComponentAdded(c);
@@ -74,50 +74,45 @@ namespace UnityEngine
 		public Component GetComponent(Type type) { return Live().FirstOrDefault(type.IsInstanceOfType); }
 		public T[] GetComponents<T>() { return Live().OfType<T>().ToArray(); }
 
-		internal IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
+		internal IEnumerable<GameObject> SelfAndDescendants(bool alsoInactive)
 		{
-			if (destroyed || (!includeInactive && !activeInHierarchy)) yield break;
+			if (destroyed || (!alsoInactive && !activeInHierarchy)) yield break;
 			yield return this;
 			foreach (Transform child in transform.children.ToArray())
-				foreach (GameObject g in child.gameObject.SelfAndDescendants(includeInactive)) yield return g;
+				foreach (GameObject g in child.gameObject.SelfAndDescendants(alsoInactive)) yield return g;
 		}
 
-		public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+		public T GetComponentInChildren<T>(bool alsoInactive = false) { return GetComponentsInChildren<T>(alsoInactive).FirstOrDefault(); }
+		public T[] GetComponentsInChildren<T>(bool alsoInactive = false)
 		{
-			return SelfAndDescendants(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
+			return SelfAndDescendants(alsoInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
 		}
-		public T GetComponentInParent<T>(bool includeInactive = false) { return GetComponentsInParent<T>(includeInactive).FirstOrDefault(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
+		public T GetComponentInParent<T>()
 		{
-			var found = new List<T>();
 			for (Transform t = transform; t != null; t = t.parent)
-				if (includeInactive || t.gameObject.activeInHierarchy) found.AddRange(t.gameObject.GetComponents<T>());
-			return found.ToArray();
+				if (t.gameObject.activeInHierarchy)
+					foreach (T found in t.gameObject.GetComponents<T>()) return found;
+			return default(T);
 		}
 
 		// ---- Messages ----
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		public void SendMessage(string method, SendMessageOptions receiverRule) { SendMessage(method, null, receiverRule); }
+		public void SendMessage(string method, object value, SendMessageOptions receiverRule)
 		{
 			if (!activeInHierarchy) return;
-			bool received = false;
 			foreach (var mb in GetComponents<MonoBehaviour>())
 			{
-				MethodInfo m = Engine.FindMethod(mb.GetType(), methodName, 1) ?? Engine.FindMethod(mb.GetType(), methodName, 0);
+				MethodInfo m = Engine.FindMethod(mb.GetType(), method, 1) ?? Engine.FindMethod(mb.GetType(), method, 0);
 				if (m == null) continue;
-				received = true;
 				Engine.Call(mb, m, m.GetParameters().Length == 0 ? null : new[] { value });
 			}
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		internal bool SendMessageArgs(string methodName, object[] args)
+		internal bool SendMessageArgs(string method, object[] args)
 		{
 			bool received = false;
 			foreach (var mb in GetComponents<MonoBehaviour>())
 			{
-				MethodInfo m = Engine.FindMethod(mb.GetType(), methodName, args.Length);
+				MethodInfo m = Engine.FindMethod(mb.GetType(), method, args.Length);
 				if (m == null || !mb.isActiveAndEnabled) continue;
 				received = true;
 				Engine.Call(mb, m, args);
@@ -126,19 +121,9 @@ namespace UnityEngine
 		}
 
 		// ---- Static lookups ----
-		public static GameObject Find(string name)
+		public static GameObject Find(string wanted)
 		{
-			if (name.Contains("/"))
-			{
-				string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-				foreach (GameObject root in Engine.LiveGameObjects().Where(g => g.transform.parent == null && g.name == parts[0]))
-				{
-					Transform t = root.transform.Find(parts[1]);
-					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-				}
-				return null;
-			}
-			return Engine.LiveGameObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+			return Engine.LiveGameObjects().FirstOrDefault(g => g.name == wanted && g.activeInHierarchy);
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Object — identity, Unity's null for destroyed objects,
+// Stand-in for the Unity engine (UnityEngine): Object and HideFlags — identity, Unity's null for destroyed objects,
 // Instantiate (a real clone), Destroy, DontDestroyOnLoad and FindObjectOfType.
 using System;
 using System.Collections.Generic;
@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+	public enum HideFlags { DontSave }
 
 	public class Object
 	{
@@ -33,45 +33,37 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) { return !IsNull(o); }
 
 		// ---- Instantiate ----
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, null, position, rotation); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Cloner.Clone(original, parent, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
+		public static T Instantiate<T>(T prefab, Vector3 at, Quaternion facing) where T : Object { return (T)Cloner.Clone(prefab, null, at, facing); }
+		public static T Instantiate<T>(T prefab, Vector3 at, Quaternion facing, Transform under) where T : Object { return (T)Cloner.Clone(prefab, under, at, facing); }
 
 		// ---- Destroy ----
-		public static void Destroy(Object obj) { Destroy(obj, 0f); }
-		public static void Destroy(Object obj, float t)
+		public static void Destroy(Object doomed)
 		{
-			if (IsNull(obj)) return;
-			Engine.ScheduleDestroy(obj, t);
+			if (IsNull(doomed)) return;
+			Engine.ScheduleDestroy(doomed, 0f);
 		}
-		public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+		public static void DestroyImmediate(Object doomed)
 		{
-			if (IsNull(obj)) return;
-			Engine.DestroyNow(obj);
+			if (IsNull(doomed)) return;
+			Engine.DestroyNow(doomed);
 		}
 
-		public static void DontDestroyOnLoad(Object target)
+		public static void DontDestroyOnLoad(Object keep)
 		{
-			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-			if (go == null) return;
+			GameObject go = keep as GameObject ?? ((Component)keep).gameObject;
 			Engine.MoveToScene(go.transform.root.gameObject, Engine.dontDestroyScene);
 		}
 
 		// ---- Find ----
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
-		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
-		public static Object[] FindObjectsOfType(Type type)
+		public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
+		public static T[] FindObjectsOfType<T>() where T : Object
 		{
-			var found = new List<Object>();
+			var found = new List<T>();
 			foreach (GameObject go in Engine.LiveGameObjects())
 			{
-				if (type == typeof(GameObject)) { if (go.activeInHierarchy) found.Add(go); continue; }
 				if (!go.activeInHierarchy) continue;
 				foreach (Component c in go.components)
-					if (type.IsInstanceOfType(c) && !c.destroyed) found.Add(c);
+					if (c is T match && !c.destroyed) found.Add(match);
 			}
 			return found.ToArray();
 		}

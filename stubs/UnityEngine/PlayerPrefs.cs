@@ -20,7 +20,6 @@ namespace UnityEngine
         {
             WriteIndented = true,
             Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
-            NumberHandling = System.Text.Json.Serialization.JsonNumberHandling.AllowNamedFloatingPointLiterals,
         };
         static string filePath;
         static Store store;
@@ -69,7 +68,6 @@ namespace UnityEngine
 
         static void Set<T>(string key, T value, Func<Store, Dictionary<string, T>> into)
         {
-            if (key == null) throw new ArgumentNullException(nameof(key));
             lock (gate)
             {
                 EnsureLoaded();
@@ -80,12 +78,12 @@ namespace UnityEngine
             }
         }
 
-        static T Get<T>(string key, T defaultValue, Func<Store, Dictionary<string, T>> from)
+        static T Get<T>(string key, T fallback, Func<Store, Dictionary<string, T>> from)
         {
             lock (gate)
             {
                 EnsureLoaded();
-                return key != null && from(store).TryGetValue(key, out T v) ? v : defaultValue;
+                return from(store).TryGetValue(key, out T v) ? v : fallback;
             }
         }
 
@@ -93,16 +91,16 @@ namespace UnityEngine
         public static void SetString(string key, string value) => Set(key, value ?? "", s => s.strings);
 
         public static int GetInt(string key) => Get(key, 0, s => s.ints);
-        public static int GetInt(string key, int defaultValue) => Get(key, defaultValue, s => s.ints);
+        public static int GetInt(string key, int fallback) => Get(key, fallback, s => s.ints);
         public static string GetString(string key) => Get(key, "", s => s.strings);
-        public static string GetString(string key, string defaultValue) => Get(key, defaultValue, s => s.strings);
+        public static string GetString(string key, string fallback) => Get(key, fallback, s => s.strings);
 
         public static bool HasKey(string key)
         {
             lock (gate)
             {
                 EnsureLoaded();
-                return key != null && (store.ints.ContainsKey(key) || store.strings.ContainsKey(key));
+                return store.ints.ContainsKey(key) || store.strings.ContainsKey(key);
             }
         }
 
@@ -111,7 +109,6 @@ namespace UnityEngine
             lock (gate)
             {
                 EnsureLoaded();
-                if (key == null) return;
                 bool removed = store.ints.Remove(key) | store.strings.Remove(key);
                 if (removed) Write();
             }

@@ -1,10 +1,10 @@
-// Stand-in for the Unity engine (UnityEngine.SceneManagement): scenes from the build list that the host registers,
-// loaded and unloaded, single or additive, at once or over frames.
+// Stand-in for the Unity engine (UnityEngine.SceneManagement): Scene, SceneManager, SceneUtility and LoadSceneMode — scenes from
+// the build list that the host registers, loaded and unloaded, single or additive, at once or over frames.
 using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single = 0, Additive = 1 }
+	public enum LoadSceneMode { Single, Additive }
 
 	public struct Scene
 	{
@@ -28,28 +28,24 @@ namespace UnityEngine.SceneManagement
 		public static int sceneCount { get { return Engine.scenes.Count; } }
 
 		public static Scene GetActiveScene() { return new Scene(Engine.activeScene); }
-		public static bool SetActiveScene(Scene scene)
+		public static void SetActiveScene(Scene scene)
 		{
-			if (!scene.isLoaded) return false;
-			Engine.activeScene = scene.data;
-			return true;
+			if (scene.isLoaded) Engine.activeScene = scene.data;
 		}
-		public static Scene GetSceneByName(string name) { return new Scene(Engine.scenes.LastOrDefault(s => s.name == name)); }
-		public static Scene GetSceneAt(int index) { return new Scene(Engine.scenes[index]); }
+		public static Scene GetSceneByName(string wanted) { return new Scene(Engine.scenes.LastOrDefault(s => s.name == wanted)); }
+		public static Scene GetSceneAt(int position) { return new Scene(Engine.scenes[position]); }
 
-		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { Engine.RequestLoad(sceneName, mode, false); }
-		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { return Engine.RequestLoad(sceneName, mode, true); }
-		public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
+		public static void LoadScene(string wanted, LoadSceneMode how) { Engine.RequestLoad(wanted, how, false); }
+		public static AsyncOperation LoadSceneAsync(string wanted, LoadSceneMode how) { return Engine.RequestLoad(wanted, how, true); }
+		public static AsyncOperation UnloadSceneAsync(string wanted) { return UnloadSceneAsync(GetSceneByName(wanted)); }
 		public static AsyncOperation UnloadSceneAsync(Scene scene) { return Engine.RequestUnload(scene.data); }
 	}
 
 	public static class SceneUtility
 	{
-		internal static string PathOf(string sceneName) { return "Assets/Scenes/" + sceneName + ".unity"; }
-
-		public static string GetScenePathByBuildIndex(int buildIndex)
+		public static string GetScenePathByBuildIndex(int position)
 		{
-			return buildIndex >= 0 && buildIndex < Engine.buildList.Count ? PathOf(Engine.buildList[buildIndex].name) : string.Empty;
+			return position >= 0 && position < Engine.buildList.Count ? "Assets/Scenes/" + Engine.buildList[position].name + ".unity" : string.Empty;
 		}
 	}
 }

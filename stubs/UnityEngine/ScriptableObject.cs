@@ -1,14 +1,11 @@
-// Stand-in for the Unity engine (UnityEngine): ScriptableObject data assets, and Resources.UnloadUnusedAssets.
-using System;
-
+// Stand-in for the Unity engine (UnityEngine, UnityEngine.Analytics): ScriptableObject data assets, Resources and Analytics.
 namespace UnityEngine
 {
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-		public static ScriptableObject CreateInstance(Type type)
+		public static T CreateInstance<T>() where T : ScriptableObject
 		{
-			var so = (ScriptableObject)Engine.Construct(type);
+			var so = (T)Engine.Construct(typeof(T));
 			so.name = string.Empty;
 			Engine.CallMessage(so, "Awake");
 			Engine.CallMessage(so, "OnEnable");
@@ -27,15 +24,12 @@ namespace UnityEngine.Analytics
 {
 	using System.Collections.Generic;
 
-	public enum AnalyticsResult { Ok = 0 }
-
 	/// <summary>Unity Analytics: events are written to the log.</summary>
 	public static class Analytics
 	{
-		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+		public static void CustomEvent(string eventName, IDictionary<string, object> fields)
 		{
-			Debug.Log("Analytics event: " + customEventName + " {" + string.Join(", ", eventData) + "}");
-			return AnalyticsResult.Ok;
+			Debug.Log("Analytics event: " + eventName + " {" + string.Join(", ", fields) + "}");
 		}
 	}
 }

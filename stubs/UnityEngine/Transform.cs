@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Transform — the hierarchy and local/world position, rotation and scale.
+// Stand-in for the Unity engine (UnityEngine): Transform (RectTransform's base) — the hierarchy and local/world position, rotation and scale.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -20,7 +20,7 @@ namespace UnityEngine
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		public void SetParent(Transform p) { SetParent(p, true); }
-		public void SetParent(Transform p, bool worldPositionStays)
+		public void SetParent(Transform p, bool keepWorldPlacement)
 		{
 			if (p == parentTransform) return;
 			Vector3 pos = position, scale = lossyScale;
@@ -30,7 +30,7 @@ namespace UnityEngine
 			parentTransform = p;
 			p?.children.Add(this);
 			Engine.MoveToScene(gameObject, p != null ? p.gameObject.sceneData : gameObject.sceneData);
-			if (worldPositionStays)
+			if (keepWorldPlacement)
 			{
 				position = pos;
 				rotation = rot;
@@ -41,16 +41,7 @@ namespace UnityEngine
 		}
 		static float Div(float a, float b) { return b == 0 ? a : a / b; }
 
-		public Transform Find(string n)
-		{
-			Transform t = this;
-			foreach (string part in n.Split('/'))
-			{
-				t = t.children.Find(c => !c.destroyed && c.name == part);
-				if (t == null) return null;
-			}
-			return t;
-		}
+		public Transform Find(string childName) { return children.Find(c => !c.destroyed && c.name == childName); }
 
 		// ---- World space ----
 		public Vector3 position
@@ -79,7 +70,7 @@ namespace UnityEngine
 			Vector3 v = Quaternion.Inverse(localRotation) * (inParent - localPosition);
 			return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
 		}
-		public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
+		public void Rotate(Vector3 degrees) { localRotation = localRotation * Quaternion.Euler(degrees); }
 	}
 
 	public partial class RectTransform : Transform { }

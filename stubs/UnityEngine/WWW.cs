@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
 
@@ -22,7 +22,7 @@ namespace UnityEngine
                     using var response = await client.GetAsync(url).ConfigureAwait(false);
                     if (!response.IsSuccessStatusCode) errorText = (int)response.StatusCode + " " + response.ReasonPhrase;
                 }
-                catch (TaskCanceledException) { errorText = "Request timeout"; }
+                catch (TaskCanceledException) { errorText = "no answer within 5 s"; }
                 catch (Exception e) { errorText = e.InnerException?.Message ?? e.Message; }
                 finally { done = true; }
             });
@@ -30,7 +30,5 @@ namespace UnityEngine
 
         public string error => done ? errorText : null;
         public override bool keepWaiting => !done;
-
-        public void Dispose() { }
     }
 }
