@@ -27,8 +27,8 @@ namespace UnityEngine
 	public class WaitForSecondsRealtime : CustomYieldInstruction
 	{
 		readonly float until;
-		public WaitForSecondsRealtime(float delay) { until = Time.realtimeSinceStartup + delay; }
-		public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
+		public WaitForSecondsRealtime(float delay) { until = Time.unscaledTime + delay; }
+		public override bool keepWaiting { get { return Time.unscaledTime < until; } }
 	}
 
 	public class AsyncOperation
