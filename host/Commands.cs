@@ -283,7 +283,7 @@ namespace ExampleHost
 			for (int i = 0; i < points.Count; i++)
 			{
 				var phase = i == 0 ? TouchPhase.Began : i == points.Count - 1 ? TouchPhase.Ended : TouchPhase.Moved;
-				Input.SetTouches(new Touch(0, points[i], phase));
+				Input.SetTouches(new Touch(points[i], phase));
 				Step();
 			}
 		}

@@ -262,7 +262,7 @@ namespace ExampleHost
 		{
 			return B.Add<DOTweenAnimation>(B.Image(name, parent).gameObject, a =>
 			{
-				a.autoPlay = false; a.isIndependentUpdate = true; a.duration = 0.3f; a.endValueV3 = Vector3.zero;
+				a.isIndependentUpdate = true; a.duration = 0.3f; a.endValueV3 = Vector3.zero;
 			});
 		}
 

@@ -3,7 +3,6 @@
 // "opening" (raises openComplete at its end) → quiet "open" → "closing" (raises closeComplete) → "close". The container is
 // what the open/close clips show and hide: the modal's onOpenStart shows it and onCloseComplete hides it, as the clips'
 // active curve does in the editor. A "Close" button in it calls DoModalClose.
-using System;
 using UnityEngine;
 using com.lantavik.travelchef;
 
@@ -24,9 +23,9 @@ namespace ExampleHost
 				.Param("isInvisible", false);
 		}
 
-		/// <summary>A modal object under parent with its uid and scripts (added after the GenericModal); its content goes in
-		/// the returned modal's rectContainer.</summary>
-		public static GenericModal Modal(string name, Transform parent, string uid, RuntimeAnimatorController controller = null, params Type[] scripts)
+		/// <summary>A modal object under parent with its uid; its scripts are added after the GenericModal and its content goes
+		/// in the returned modal's rectContainer.</summary>
+		public static GenericModal Modal(string name, Transform parent, string uid, RuntimeAnimatorController controller = null)
 		{
 			var go = Build.UI(name, parent);
 			Build.Animator(go, controller ?? Controller(name), unscaled: true);
@@ -38,7 +37,6 @@ namespace ExampleHost
 			modal.onOpenStart.AddPersistentListener(container, "SetActive", true);
 			modal.onCloseComplete.AddPersistentListener(container, "SetActive", false);
 			Build.Button("Close", container.transform, modal, "DoModalClose");
-			foreach (Type script in scripts) go.AddComponent(script);
 			return modal;
 		}
 	}

@@ -31,9 +31,9 @@ namespace ExampleHost
 
 		// ---------------- modals shared with other scenes ----------------
 		/// <summary>TCSettingsModal (its Initialize runs on each open) with the music, sounds and vibration toggles; a tap on a toggle's Switch switches it.</summary>
-		public static GenericModal Settings(Transform parent, string uid = "settings")
+		public static GenericModal Settings(Transform parent)
 		{
-			var modal = ModalBuilders.Modal("Settings", parent, uid);
+			var modal = ModalBuilders.Modal("Settings", parent, "settings");
 			var settings = modal.gameObject.AddComponent<TCSettingsModal>();
 			settings.musicToggle = Toggle("Music", modal.rectContainer);
 			settings.soundsToggle = Toggle("Sounds", modal.rectContainer);
@@ -58,9 +58,9 @@ namespace ExampleHost
 			return toggle;
 		}
 
-		public static TCRateMeModal RateMe(Transform parent, string uid = "rateMe")
+		public static TCRateMeModal RateMe(Transform parent)
 		{
-			var modal = ModalBuilders.Modal("RateMe", parent, uid);
+			var modal = ModalBuilders.Modal("RateMe", parent, "rateMe");
 			var rate = modal.gameObject.AddComponent<TCRateMeModal>();
 			B.Button("Yes", modal.rectContainer, rate, "OnRateYesButton");
 			B.Button("No", modal.rectContainer, rate, "OnDontRateButton");
@@ -69,14 +69,14 @@ namespace ExampleHost
 
 		/// <summary>TCVideoViewedModal: layer "Box" opens the box ("openBox") and raises openBoxSound, bubbleArrived (a box is
 		/// added) and bubbleEnded (closes it when opened with autoclose).</summary>
-		public static TCVideoViewedModal VideoViewed(Transform parent, string uid = "videoViewed")
+		public static TCVideoViewedModal VideoViewed(Transform parent)
 		{
 			var controller = ModalBuilders.Controller("VideoViewed").Param("watchVideoEnabled", false)
 				.Layer("Box").State("CloseBox", 1f, loop: true).To("OpenBox").When("openBox", true)
 				.State("OpenBox", 1.5f).Event(0.2f, "AnimationEventTC", "openBoxSound").Event(0.8f, "AnimationEventTC", "bubbleArrived")
 					.Event(1.5f, "AnimationEventTC", "bubbleEnded").OnEnd("BoxOpen")
 				.State("BoxOpen", 1f, loop: true).To("CloseBox").When("openBox", false);
-			var modal = ModalBuilders.Modal("VideoViewed", parent, uid, controller);
+			var modal = ModalBuilders.Modal("VideoViewed", parent, "videoViewed", controller);
 			var video = modal.gameObject.AddComponent<TCVideoViewedModal>();
 			var c = modal.rectContainer;
 			video.modal = modal;
@@ -114,9 +114,9 @@ namespace ExampleHost
 		}
 
 		/// <summary>TCCheatGameModal: tutorial, frame rate and simulation scale buttons (a level's TopBar.cheatModal).</summary>
-		public static TCCheatGameModal Cheat(Transform parent, string uid = "cheat")
+		public static TCCheatGameModal Cheat(Transform parent)
 		{
-			var modal = ModalBuilders.Modal("Cheat", parent, uid);
+			var modal = ModalBuilders.Modal("Cheat", parent, "cheat");
 			var cheat = modal.gameObject.AddComponent<TCCheatGameModal>();
 			var c = modal.rectContainer;
 			cheat.framerateCounter = B.Text("Fps", c);

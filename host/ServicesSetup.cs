@@ -56,9 +56,9 @@ namespace ExampleHost
 		/// <summary>The promo: a modal from ModalBuilders with the StaticAdModal script, the game's logo and icon and a link button.</summary>
 		static StaticAdModal Promo(Transform parent)
 		{
-			var modal = ModalBuilders.Modal("StaticAdModal", parent, "staticAd", null, typeof(StaticAdModal));
+			var modal = ModalBuilders.Modal("StaticAdModal", parent, "staticAd");
 			var container = modal.rectContainer.transform;
-			var promo = modal.GetComponent<StaticAdModal>();
+			var promo = modal.gameObject.AddComponent<StaticAdModal>();
 			promo.debugMode = true;
 			promo.gameLogoImage = Build.Image("GameLogo", container);
 			promo.gameIconImage = Build.Image("GameIcon", container);

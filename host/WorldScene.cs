@@ -16,7 +16,7 @@ namespace ExampleHost
 		public static void Build()
 		{
 			MenuScenes.Autoloader();
-			B.Obj("Main Camera", null, typeof(Camera), typeof(AudioListener)).tag = "MainCamera";
+			MenuScenes.MainCamera();
 			B.Obj("WorldScene", null, typeof(TCWorldScene));
 			var canvas = B.UI("WorldCanvas").transform;
 			var worlds = Config.Worlds();

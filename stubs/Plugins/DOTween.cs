@@ -139,12 +139,12 @@ namespace DG.Tweening
     }
 
     // Inspector-configured scale tween on its object (TopBar's stars): the host sets the public fields as the inspector
-    // would, with autoPlay off, so the tween is made and played only when src/ asks for it.
+    // would; the tween is made and played only when src/ asks for it.
     public class DOTweenAnimation : MonoBehaviour
     {
         public Vector3 endValueV3;
         public float duration;
-        public bool isIndependentUpdate, autoPlay;
+        public bool isIndependentUpdate;
 
         [NonSerialized] Tween tween;
 

@@ -15,8 +15,8 @@ namespace UnityEngine
         public Vector2 position { get; }
         public TouchPhase phase { get; internal set; }
 
-        // one finger only: the number the host gives is not kept
-        public Touch(int finger, Vector2 position, TouchPhase phase)
+        // one finger only
+        public Touch(Vector2 position, TouchPhase phase)
         {
             this.position = position; this.phase = phase;
         }
