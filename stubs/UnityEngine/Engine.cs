@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): the player loop that Unity itself would run — scenes from the build
-// list, the script lifecycle in Unity's order, coroutines, Invoke, end-of-frame Destroy. The host drives it frame by frame.
+// list, the script lifecycle in Unity's order (Start by the project's execution order), coroutines, Invoke, end-of-frame Destroy,
+// frames of 1 / Application.targetFrameRate (a 30th when unset). The host drives it frame by frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
