@@ -55,7 +55,7 @@ namespace com.lantavik.gamemgmt
 
         void Start()
         {
-            string appId = this.appIdAndroid;
+            string appId = Application.platform == RuntimePlatform.IPhonePlayer ? this.appIdIOS : this.appIdAndroid;
             
             if (!admobEnabled)
             {
@@ -153,7 +153,14 @@ namespace com.lantavik.gamemgmt
                 DebugMsg("Loading admob interstitial");
                 string adUnit = string.Empty;
 
-                adUnit = useTestAds ? testInterstitialAndroid : interstitialAndroid;
+                if (Application.platform == RuntimePlatform.IPhonePlayer)
+                {
+                    adUnit = useTestAds ? testInterstitialIOS : interstitialIOS;
+                }
+                else
+                {
+                    adUnit = useTestAds ? testInterstitialAndroid : interstitialAndroid;
+                }
 
                 if (adUnit == string.Empty)
                 {
@@ -321,7 +328,14 @@ namespace com.lantavik.gamemgmt
             {
                 string adUnit = string.Empty;
 
-                adUnit = useTestAds ? testVideoRewardAndroid : videoRewardAndroid;
+                if (Application.platform == RuntimePlatform.IPhonePlayer)
+                {
+                    adUnit = useTestAds ? testVideoRewardIOS : videoRewardIOS;
+                }
+                else
+                {
+                    adUnit = useTestAds ? testVideoRewardAndroid : videoRewardAndroid;
+                }
 
                 if (adUnit == string.Empty)
                 {
