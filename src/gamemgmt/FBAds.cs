@@ -421,12 +421,11 @@ namespace com.lantavik.gamemgmt
                 return;
             }
 
-            // There is no return after KO, so the code below can still show an ad or call
-            // callbackOK as well.
             if (!interstitialAdEnabled)
             {
                 DebugMsg("FB interstitial ad not enabled");
                 if (callbackKO != null) callbackKO();
+                return;
             }
 
             if (force || com.lantavik.tools.CUtils.IsActionAvailable("show_ads", GameManager.instance.adsManager.adPeriod))
