@@ -340,12 +340,11 @@ namespace com.lantavik.gamemgmt
             interstitialAd = null;
             interstitialAdLoaded = false;
 
-            // It does not return here, so loading carries on even when disabled, and
-            // callbackLoadedKO can later run a second time on a load failure.
             if (!interstitialAdEnabled)
             {
                 DebugMsg("FB interstitial ad is not enabled");
                 if (callbackLoadedKO != null) callbackLoadedKO();
+                return;
             }
 
             if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.WindowsEditor)
