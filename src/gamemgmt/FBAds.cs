@@ -267,10 +267,8 @@ namespace com.lantavik.gamemgmt
                             if (callbackOK != null)
                             {
                                 callbackOK();
-                                // The reload is only queued when a callbackOK was given; without
-                                // one, no new video is requested here.
-                                LoadRewardedVideoAd();
                             }
+                            LoadRewardedVideoAd();
                         }
                     });
 
@@ -285,8 +283,8 @@ namespace com.lantavik.gamemgmt
                             if (callbackOK != null)
                             {
                                 callbackOK();
-                                LoadRewardedVideoAd();
                             }
+                            LoadRewardedVideoAd();
                         }
                     });
 
@@ -302,8 +300,8 @@ namespace com.lantavik.gamemgmt
                             if (callbackOK != null)
                             {
                                 callbackOK();
-                                LoadRewardedVideoAd();
                             }
+                            LoadRewardedVideoAd();
                         }
                     });
 
