@@ -194,6 +194,29 @@ public class ServicesTests
 	}
 
 	[Fact]
+	public void Networks_AnAdmobLoadRunsOnlyItsOwnCallbacks_ADisabledFacebookInterstitialOnlyAnswersKO()
+	{
+		Boot();
+		var admob = gm.adsManager.admob;
+		int first = 0, second = 0;
+		admob.LoadRewardedVideoAd(() => first++, null, true);
+		Host.Do("wait 1");
+		admob.LoadRewardedVideoAd(() => second++, null, true);
+		Host.Do("wait 1");
+		Assert.Equal((1, 1), (first, second));
+
+		var fbads = gm.adsManager.fbads;
+		fbads.interstitialAdEnabled = false;
+		string result = "";
+		int logStart = Host.Log.Count;
+		fbads.ShowInterstitialAd(true, () => result += "OK", () => result += "KO");
+		Host.Do("wait 1");
+		Assert.Equal("KO", result);
+		Assert.DoesNotContain(Host.Log.Skip(logStart), l => l.Contains("showing"));
+		Restore();
+	}
+
+	[Fact]
 	public void AdPeriod_AnInterstitialTooSoonIsSkippedAsSuccess_ForceOrAnElapsedPeriodShowsIt()
 	{
 		Boot();

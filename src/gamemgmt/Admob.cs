@@ -53,6 +53,10 @@ namespace com.lantavik.gamemgmt
 
         UnityAction rewardedCallbackOK;
 
+        System.EventHandler<System.EventArgs> rewardedLoadedHandler, rewardedClosedHandler;
+        System.EventHandler<AdFailedToLoadEventArgs> rewardedFailedHandler;
+        System.EventHandler<Reward> rewardedRewardHandler;
+
         void Start()
         {
             string appId = Application.platform == RuntimePlatform.IPhonePlayer ? this.appIdIOS : this.appIdAndroid;
@@ -318,8 +322,6 @@ namespace com.lantavik.gamemgmt
             }
             else
             {
-                // rewardBasedVideo is the SDK's shared instance, so handlers added here stay
-                // attached to it across loads.
                 rewardBasedVideo = null;
                 rewardedVideoAvailable = false;
             }
@@ -347,7 +349,12 @@ namespace com.lantavik.gamemgmt
                 DebugMsg("Requested video reward");
                 rewardBasedVideo = RewardBasedVideoAd.Instance;
 
-                rewardBasedVideo.OnAdLoaded += (sender, e) => {
+                // rewardBasedVideo is the SDK's shared instance, so the previous load's handlers
+                // are taken off it before this load's are added.
+                rewardBasedVideo.OnAdLoaded -= rewardedLoadedHandler;
+                rewardBasedVideo.OnAdFailedToLoad -= rewardedFailedHandler;
+
+                rewardBasedVideo.OnAdLoaded += rewardedLoadedHandler = (sender, e) => {
                     DebugMsg("RewardedVideo ad loaded.");
                     rewardedVideoAvailable = true;
                     rewardedVideoLoadCompleted = true;
@@ -358,7 +365,7 @@ namespace com.lantavik.gamemgmt
                     }
                 };
 
-                rewardBasedVideo.OnAdFailedToLoad += (sender, e) => {
+                rewardBasedVideo.OnAdFailedToLoad += rewardedFailedHandler = (sender, e) => {
                     DebugMsg("RewardedVideo ad failed to load with error: " + e.Message);
 
                     // Marks the attempt as finished without making the ad available.
@@ -422,7 +429,11 @@ namespace com.lantavik.gamemgmt
 
                 if (rewardBasedVideo != null && rewardBasedVideo.IsLoaded())
                 {
-                    rewardBasedVideo.OnAdClosed += (sender, e) => {
+                    // The previous show's handlers are taken off the shared instance first.
+                    rewardBasedVideo.OnAdClosed -= rewardedClosedHandler;
+                    rewardBasedVideo.OnAdRewarded -= rewardedRewardHandler;
+
+                    rewardBasedVideo.OnAdClosed += rewardedClosedHandler = (sender, e) => {
                         DebugMsg("RewardedVideo admob Did close");
 
                         if (rewardedVideoSemaphoreAvailable)
@@ -432,7 +443,7 @@ namespace com.lantavik.gamemgmt
                         }
                     };
 
-                    rewardBasedVideo.OnAdRewarded += (sender, e) => {
+                    rewardBasedVideo.OnAdRewarded += rewardedRewardHandler = (sender, e) => {
                         DebugMsg("RewardedVideo admob completed");
 
                         // A reward is recorded only while the gate is open, so the reward has to
