@@ -426,6 +426,7 @@ namespace com.lantavik.gamemgmt
                 // Re-armed for each show. The first close event latches rewardedVideoClosed and
                 // closes the gate, so later events from the same show are ignored.
                 rewardedVideoSemaphoreAvailable = true;
+                rewardedVideoCompleted = false;
 
                 if (rewardBasedVideo != null && rewardBasedVideo.IsLoaded())
                 {
