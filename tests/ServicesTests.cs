@@ -194,6 +194,26 @@ public class ServicesTests
 	}
 
 	[Fact]
+	public void Promo_ReloadsTheNetworksRewardedVideos()
+	{
+		using (Server(out string url))
+		try
+		{
+			Boot("facebook,admob", url);
+			Assert.True(WaitConnected());
+			Host.Do("wait 5");
+			var ads = gm.adsManager;
+			int logStart = Host.Log.Count;
+			ads.ShowRewardedVideoAd(() => { }, () => { });
+			Assert.Contains(Host.Log.Skip(logStart), l => l.StartsWith("StaticAdModal (StaticAdModal): Show"));
+			AudienceNetwork.AdStandIn.FailLoads = GoogleMobileAds.Api.AdStandIn.FailLoads = false;
+			Host.Do("wait 1");
+			Assert.True(ads.fbads.rewardedVideoAvailable && ads.admob.rewardedVideoAvailable);
+		}
+		finally { Restore(); }
+	}
+
+	[Fact]
 	public void Networks_AnAdmobLoadRunsOnlyItsOwnCallbacks_ADisabledFacebookInterstitialOnlyAnswersKO()
 	{
 		Boot();

@@ -160,9 +160,10 @@ namespace com.lantavik.gamemgmt
         public void LoadRewardedVideoAd(UnityAction callbackLoadedOK = null, UnityAction callbackLoadedKO = null, bool forceReload = false)
         {
             if (!adsEnabled) return;
-            // Skips loading while any source, fallbacks included, reports ready, unless
-            // forceReload is set.
-            if (IsRewardedVideoAvailable() && !forceReload) return;
+            // Skips loading while a network has a video ready, unless forceReload is set. The
+            // fallbacks don't count, so the networks are still tried while they stand in.
+            if (((fbads.fbAdsEnabled && fbads.IsRewardedVideoAvailable()) ||
+                (admob.admobEnabled && admob.rewardedVideoAvailable)) && !forceReload) return;
 
             // Both networks share this failure handler, so one network failing can trigger the
             // interstitial fallback (or callbackLoadedKO) even while the other network's load
