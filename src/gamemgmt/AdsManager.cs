@@ -217,7 +217,7 @@ namespace com.lantavik.gamemgmt
             {
                 admob.ShowRewardedVideoAd(callbackOK, callbackKO_All);
             };
-            // If neither network is enabled, nothing is shown and neither callback runs.
+            // If neither network is enabled, the fallbacks are tried at once.
             if (fbads.fbAdsEnabled && fbads.rewardedVideoAdEnabled)
             {
                 if (admob.admobEnabled)
@@ -232,6 +232,10 @@ namespace com.lantavik.gamemgmt
             else if (admob.admobEnabled)
             {
                 admob.ShowRewardedVideoAd(callbackOK, callbackKO_All);
+            }
+            else
+            {
+                callbackKO_All();
             }
         }
 
