@@ -213,6 +213,22 @@ public class ServicesTests
 		finally { Restore(); }
 	}
 
+	[Theory]
+	[InlineData("", true, 1, 0)]
+	[InlineData("facebook", true, 1, 0)]
+	[InlineData("facebook,admob", false, 0, 1)]
+	public void RewardedLoad_AnswersOnce_FailsOnlyWhenBothNetworksFail(string fail, bool interstitialFallback, int ok, int ko)
+	{
+		Boot(fail);
+		var ads = gm.adsManager;
+		ads.useInterstitialAsFallback = interstitialFallback;
+		int oks = 0, kos = 0;
+		ads.LoadRewardedVideoAd(() => oks++, () => kos++, true);
+		Host.Do("wait 1");
+		Assert.Equal((ok, ko), (oks, kos));
+		Restore();
+	}
+
 	[Fact]
 	public void Networks_AnAdmobLoadRunsOnlyItsOwnCallbacks_ADisabledFacebookInterstitialOnlyAnswersKO()
 	{

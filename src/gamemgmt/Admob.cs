@@ -324,6 +324,7 @@ namespace com.lantavik.gamemgmt
             {
                 rewardBasedVideo = null;
                 rewardedVideoAvailable = false;
+                rewardedVideoLoadCompleted = false;
             }
 
             if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)

@@ -165,11 +165,22 @@ namespace com.lantavik.gamemgmt
             if (((fbads.fbAdsEnabled && fbads.IsRewardedVideoAvailable()) ||
                 (admob.admobEnabled && admob.rewardedVideoAvailable)) && !forceReload) return;
 
-            // Both networks share this failure handler, so one network failing can trigger the
-            // interstitial fallback (or callbackLoadedKO) even while the other network's load
-            // still succeeds. When both fail, it runs twice.
+            // Both networks answer to these handlers: OK runs for the first load that succeeds,
+            // and the failure handler once both networks have answered without an ad (a network
+            // whose rewarded videos are disabled never answers).
+            bool answered = false;
+            UnityAction callbackLoadedOK_All = delegate ()
+            {
+                if (answered) return;
+                answered = true;
+                if (callbackLoadedOK != null) callbackLoadedOK();
+            };
             UnityAction callbackLoadedKO_All = delegate ()
             {
+                if (answered || (fbads.rewardedVideoAdEnabled && !fbads.rewardedVideoLoadCompleted) ||
+                    !admob.rewardedVideoLoadCompleted) return;
+                answered = true;
+
                 if (useInterstitialAsFallback)
                 {
                     LoadInterstitialAd(callbackLoadedOK, callbackLoadedKO);
@@ -180,8 +191,8 @@ namespace com.lantavik.gamemgmt
                 }
             };
 
-            fbads.LoadRewardedVideoAd(callbackLoadedOK, callbackLoadedKO_All, forceReload);
-            admob.LoadRewardedVideoAd(callbackLoadedOK, callbackLoadedKO_All, forceReload);
+            fbads.LoadRewardedVideoAd(callbackLoadedOK_All, callbackLoadedKO_All, forceReload);
+            admob.LoadRewardedVideoAd(callbackLoadedOK_All, callbackLoadedKO_All, forceReload);
         }
 
         /// <summary>

@@ -167,6 +167,7 @@ namespace com.lantavik.gamemgmt
 
             rewardedVideoAd = null;
             rewardedVideoAvailable = false;
+            rewardedVideoLoadCompleted = false;
 
             if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.WindowsEditor)
             {
