@@ -132,6 +132,19 @@ public class ServicesTests
 	}
 
 	[Fact]
+	public void Music_SwitchedBackOnDuringItsFadeOut_PlaysAgainAtItsVolume()
+	{
+		Boot();
+		gm.audioManager.SetMusic(false);
+		Host.Do("wait 0.3");
+		gm.audioManager.SetMusic(true);
+		Host.Do("wait 2");
+		Assert.True(Theme("introMusic").source.isPlaying);
+		Assert.Equal(0.6f, Theme("introMusic").source.volume, 3);
+		Restore();
+	}
+
+	[Fact]
 	public void Ads_InterstitialAndRewardedVideo_PauseAndMuteWhileShown_ThenResume_RewardGranted()
 	{
 		Boot();

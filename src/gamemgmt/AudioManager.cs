@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 using System;
 using Sirenix.OdinInspector;
 
@@ -21,6 +22,9 @@ namespace com.lantavik.gamemgmt
 		public AudioManagerClip[] themeClips;
 		[HideInInspector]
 		protected string moduleName = "AudioManager";
+
+		// The theme each fading channel plays when its fade ends; a request during the fade replaces it.
+		Dictionary<int, string> fadingChannels = new Dictionary<int, string>();
 
 
 
@@ -326,10 +330,14 @@ namespace com.lantavik.gamemgmt
 		{
 			AudioManagerClip soundInChannel = GetThemePlayingInChannel(channel);
 			// If a different theme is playing in the channel, it fades out first and the new one
-			// starts after the fade. If the same theme is already playing, nothing restarts. A
-			// null name only stops.
-			if(soundInChannel != null && soundInChannel.name != soundName)
+			// starts after the fade; while the fade runs, the last request is the one played. If
+			// the same theme is already playing, nothing restarts. A null name only stops.
+			if (fadingChannels.ContainsKey(channel))
 			{
+				fadingChannels[channel] = soundName;
+			}else if(soundInChannel != null && soundInChannel.name != soundName)
+			{
+				fadingChannels[channel] = soundName;
 				StartCoroutine(PlayThemeInChannelFadeCoroutine(soundName, channel, 0.1f));
 			}else
 			{
@@ -365,6 +373,8 @@ namespace com.lantavik.gamemgmt
 			soundInChannel.source.Stop();
 			// Restoring the pre-fade volume means the theme plays at that level next time.
 			soundInChannel.source.volume = prevVolume;
+			soundName = fadingChannels[channel];
+			fadingChannels.Remove(channel);
 
 			if (soundName != null && soundName.Length > 0)
 			{
