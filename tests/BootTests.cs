@@ -101,9 +101,13 @@ public class BootTests
 		ok.DisableCheck();
 		manager.GMUpdateLowFrequency();
 		Assert.False(ok.IsCompleted());
+		SemaphoreGroup next = null;
+		ok.onComplete += g => next = manager.AddSemaphoreGroup();
 		ok.EnableCheck();
 		manager.GMUpdateLowFrequency();
 		Assert.True(ok.IsSuccess());
+		manager.GMUpdateLowFrequency();
+		Assert.True(next.IsSuccess());
 	}
 
 	[Fact]

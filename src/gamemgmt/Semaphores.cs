@@ -191,8 +191,9 @@ namespace com.lantavik.gamemgmt
         // Check registered semaphore groups on each low frequency update
         public override void GMUpdateLowFrequency()
         {
-            // Check if the registered semaphore groups are completed
-            foreach (var group in registeredSemaphoreGroups)
+            // Check if the registered semaphore groups are completed (on a copy, as a completion
+            // callback may register another group)
+            foreach (var group in registeredSemaphoreGroups.ToArray())
             {
                 DebugLog("Check semaphoreGroup > " + group.id);
 
