@@ -162,7 +162,7 @@ namespace com.lantavik.gamemgmt
             if (availableAchievements == null || availableAchievements.Length == 0) return new List<AchievementItem>().ToArray();
 
             AchievementItem[] lockedAchievements = System.Array.FindAll(availableAchievements,
-                ach => (ach.completed == false) && (statName != string.Empty ? ach.stat == statName : true));
+                ach => (ach.completed == false) && (ach.enabled == enabled) && (statName != string.Empty ? ach.stat == statName : true));
 
             return lockedAchievements;
         }
@@ -172,7 +172,7 @@ namespace com.lantavik.gamemgmt
             if (availableAchievements == null || availableAchievements.Length == 0) return new List<AchievementItem>().ToArray();
 
             AchievementItem[] unlockedAchievements = System.Array.FindAll(availableAchievements,
-                ach => (ach.completed == true) && (statName != string.Empty ? ach.stat == statName : true));
+                ach => (ach.completed == true) && (ach.enabled == enabled) && (statName != string.Empty ? ach.stat == statName : true));
 
             if (randomize)
             {
