@@ -174,6 +174,26 @@ public class WorldModalTests
 		Assert.Empty(Engine.exceptions);
 	}
 
+	[Fact]
+	public void Achievements_ADisabledOneStaysLocked_ANotificationShownAsItAppearsPlays()
+	{
+		Host.Start(TempPrefs.New(("playerTotalStars", 10)));
+		var item = Gm.achievementsManager.GetAchievementByUid("stars-10");
+		var notification = UnityEngine.Object.Instantiate(Gm.notificationsManager.newAchievementNotification, Vector3.zero, Quaternion.identity);
+		item.enabled = false; // the config's items are shared by every start
+		try
+		{
+			notification.Show(item);
+			Host.Do("wait 3.5");
+		}
+		finally { item.enabled = true; }
+		Assert.False(item.IsCompleted());
+		Assert.True(Gm.achievementsManager.IsAchievementCompletedByUid("stars-3"));
+		Assert.Equal("STAR COLLECTOR", notification.title.text);
+		Assert.True(notification.IsAvailable());
+		Assert.Empty(Engine.exceptions);
+	}
+
 	[Theory]
 	[InlineData(AchievementItem.Condition.more, 3, false)]
 	[InlineData(AchievementItem.Condition.more, 2, true)]

@@ -23,7 +23,8 @@ namespace com.lantavik.gamemgmt
 
         private void Awake()
         {
-
+            // Taken here, not in Start, so a Show in the frame the notification appears can play.
+            this.animator = GetComponent<Animator>();
         }
 
         // Start is called before the first frame update
@@ -31,8 +32,6 @@ namespace com.lantavik.gamemgmt
         {
             // Applies any item assigned in the inspector before the first Show.
             SetProperties();
-
-            this.animator = GetComponent<Animator>();
         }
 
         protected void SetProperties()
