@@ -384,6 +384,7 @@ namespace com.lantavik.gamemgmt
 				{
 					isNetworkConnected = true;
 				}
+				www.Dispose();
 
 				yield return new WaitForSecondsRealtime(isNetworkConnected ? delayConnected : delayNotConnected);
 			}
