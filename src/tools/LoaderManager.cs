@@ -471,7 +471,12 @@ namespace com.lantavik.tools
                         // LoadScene is applied next frame, so the new scene is not yet loaded
                         // here; SetSyncActiveSceneCoroutine makes it active once it is.
                         SceneManager.LoadScene(newSceneName, LoadSceneMode.Additive);
-                        SceneManager.UnloadSceneAsync(prevScene);
+                        // As in UnloadPreviousScene, the scene that holds the game manager is
+                        // never unloaded.
+                        if (gameManager.gameObject.scene.name != prevScene.name)
+                        {
+                            SceneManager.UnloadSceneAsync(prevScene);
+                        }
                         Log("displayCompleteSync Load scene sync complete");
                         currentScene = SceneManager.GetSceneByName(newSceneName);
                         currentSceneName = newSceneName;
