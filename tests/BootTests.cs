@@ -141,6 +141,31 @@ public class BootTests
 		Assert.Empty(Engine.exceptions);
 	}
 
+	[Fact]
+	public void SceneLoading_SyncOpenKeepsTheBootScene_OpensDuringATransitionAreRefused()
+	{
+		Host.Start(TempPrefs.New());
+		Engine.Step();
+		LoaderManager.lastInstance.OpenSceneSync(Scenes.World);   // the current scene is still the boot scene
+		Host.Do("wait 0.5");
+		Assert.Equal(new[] { Scenes.Boot, Scenes.World }, Loaded());
+
+		Host.Start(TempPrefs.New(("introViewed", 1)));
+		var loader = LoaderManager.lastInstance;
+		Assert.True(Until(() => Active() == Scenes.Play, 3));
+
+		loader.OpenScene(Scenes.World);
+		Assert.True(Until(() => Host.Log.Any(l => l.Contains("Unloading scene 'TC4Play'")), 2));
+		loader.ReloadScene();
+		Assert.True(Until(() => Host.Log.Any(l => l.Contains("Load next scene 'TC5World'")), 2));
+		loader.Back();
+		Host.Do("wait 2");
+		Assert.Equal(Scenes.World, Active());
+		Assert.Equal(new[] { Scenes.Boot, Scenes.World }, Loaded());
+		Assert.Equal((Scenes.World, 1f), (loader.currentSceneName, Time.timeScale));
+		Assert.Empty(Engine.exceptions);
+	}
+
 	[Theory]
 	[InlineData(1, "TC3Intro")]
 	[InlineData(999, "")]

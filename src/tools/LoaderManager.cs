@@ -151,6 +151,12 @@ namespace com.lantavik.tools
         // Animated Load Scene
         void OpenScene(string sceneName, bool showAnimation = true, bool showLoader = true)
         {
+            // Refused while a transition unloads or loads, so its pending target stays.
+            if (isUnloadingScene)
+            {
+                return;
+            }
+
             // Async loading is timed with real-time waits, but time scale is reset so the new
             // scene does not start paused.
             Time.timeScale = 1;
@@ -170,6 +176,13 @@ namespace com.lantavik.tools
 
         public void OpenSceneSync(string sceneName)
         {
+            // Refused while a transition unloads or loads, so the game is not left paused and
+            // the pending target stays.
+            if (isUnloadingScene)
+            {
+                return;
+            }
+
             // Pauses the game while the blocking load and unload below run.
             Time.timeScale = 0;
             DebugLog("Open scene Sync '" + sceneName + "'");
@@ -217,11 +230,13 @@ namespace com.lantavik.tools
             if (nextSceneName.Length > 0)
             {
                 // Passes no unloadSceneAfterwards, so loading does not start another unload.
+                // The load clears isUnloadingScene once the next scene becomes the current one.
                 StartCoroutine(LoadSceneAsync("", showAnimation));
             }
-
-            // Cleared right after the load is only started, not after it ends.
-            isUnloadingScene = false;
+            else
+            {
+                isUnloadingScene = false;
+            }
 
             if (callback != null)
             {
@@ -350,10 +365,11 @@ namespace com.lantavik.tools
                 // Start automatically when loading is complete
                 asyncLoad.allowSceneActivation = true;
                 // Scene values are switched before activation completes, so onLoadScene and Back
-                // see the new current and previous scenes.
+                // see the new current and previous scenes, and the new scene may open another.
                 currentScene = SceneManager.GetSceneByName(nextSceneName);
                 currentSceneName = nextSceneName;
                 nextSceneName = string.Empty;
+                isUnloadingScene = false;
                 while (asyncLoad.progress < 1f)
                 {
                     yield return new WaitForSecondsRealtime(0.05f);
