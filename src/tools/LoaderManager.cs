@@ -497,7 +497,7 @@ namespace com.lantavik.tools
                         currentScene = SceneManager.GetSceneByName(newSceneName);
                         currentSceneName = newSceneName;
                         nextSceneName = string.Empty;
-                        StartCoroutine(SetSyncActiveSceneCoroutine());
+                        StartCoroutine("SetSyncActiveSceneCoroutine");
 
                         Time.timeScale = 1;
                     }
