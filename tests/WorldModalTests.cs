@@ -328,6 +328,22 @@ public class WorldModalTests
 	}
 
 	[Fact]
+	public void GenericModal_RefusedOpenOrCloseLeavesTheFirstCallersCallbacks()
+	{
+		Open(Scenes.Play);
+		var modal = Gm.modalGetSupplyBox;
+		var told = new System.Collections.Generic.List<string>();
+		Assert.True(modal.ModalOpen(ok => told.Add("open " + ok), ok => told.Add("closed " + ok)));
+		Assert.False(modal.ModalOpen(ok => told.Add("again " + ok), ok => told.Add("again closed " + ok)));
+		Assert.False(modal.ModalClose(ok => told.Add("close " + ok)));
+		Host.Do("wait 1");
+		Assert.True(modal.ModalClose());
+		Host.Do("wait 1");
+		Assert.Equal(new[] { "again False", "close False", "open True", "closed True" }, told);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
 	public void Job13_BackKey_LevelToOpenWorld_CloseWorld_Play_Intro_Quit_ModalClosesOnEscape()
 	{
 		Open(LevelScene.SceneName(1, 1), ("introViewed", 1));

@@ -144,9 +144,6 @@ namespace com.lantavik.ui{
 		/// </summary>
 		public bool ModalOpen(UnityAction<bool> onComplete, UnityAction<bool> onCompleteClose = null)
         {
-			temporaryOnComplete = onComplete;
-			temporaryOnCompleteClose = onCompleteClose;
-
 			if (isOpen || isTransitioning)
             {
 				if (onComplete != null)
@@ -159,6 +156,11 @@ namespace com.lantavik.ui{
             }
             else
             {
+				// Kept only for an open that goes ahead, so a refused call leaves the pending
+				// callbacks of the first caller in place.
+				temporaryOnComplete = onComplete;
+				temporaryOnCompleteClose = onCompleteClose;
+
 				DebugMsg("Open -> Will open. TimeScale: " + Time.timeScale);
 				animator.speed = animationSpeed;
 
@@ -281,13 +283,11 @@ namespace com.lantavik.ui{
         }
 
         /// <summary>
-        /// Overwrites any pending open callback. When the close is refused, the new callback is
-        /// told false.
+        /// When the close is refused, the new callback is told false and not kept, so a pending
+        /// open callback stays.
         /// </summary>
         public bool ModalClose(UnityAction<bool> onComplete)
         {
-			temporaryOnComplete = onComplete;
-
 			if (!isOpen || isTransitioning)
             {
 				if (onComplete != null)
@@ -300,6 +300,8 @@ namespace com.lantavik.ui{
             }
             else
             {
+				temporaryOnComplete = onComplete;
+
 				DebugMsg("Open -> Will close");
 				isTransitioning = true;
 
