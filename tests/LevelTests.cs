@@ -138,6 +138,20 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void HelpPointer_SingleDragAfterAResetShowsItsTrail()
+	{
+		Open("1-2");
+		var pointer = Gpm.gameplayBoot.helpPointer;
+		var trail = pointer.spriteHandDrag.GetComponentInChildren<TrailRenderer>(true);
+		pointer.PointerReset();
+		pointer.StartCoroutine(pointer.DragTo(0, new Vector3(-2, 0, 0), new Vector3(2, 0, 0), 0.5f, 1));
+		bool shown = false;
+		for (int i = 0; i < 90; i++) { Host.Do("frames 1"); shown |= trail.enabled; }
+		Assert.True(shown);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
 	public void Level1_1_HintLoopMovesTheHandThroughItsPoints_TooltipShowsThenHidesOnDrawing()
 	{
 		Open("1-1", wait: 1);

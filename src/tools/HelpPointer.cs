@@ -39,10 +39,10 @@ namespace com.lantavik.tools
             // scale with a uniform value and PointerReset restores these.
             originalScaleSpriteHand = spriteHand.transform.localScale;
             originalScaleSpriteHandDrag = spriteHandDrag.transform.localScale;
-            // The trail is searched including inactive children, so it is found even while the
-            // drag sprite starts disabled.
+            // The trail and particles are searched including inactive children, so they are found
+            // even while the drag sprite starts disabled.
             trail = spriteHandDrag.GetComponentInChildren<TrailRenderer>(true);
-            particleSystem = spriteHandDrag.GetComponentInChildren<ParticleSystem>();
+            particleSystem = spriteHandDrag.GetComponentInChildren<ParticleSystem>(true);
 
             // Runs before OnEnable's reset on first activation, so the captured originals must be
             // read first or the reset would apply zero vectors.
@@ -139,9 +139,9 @@ namespace com.lantavik.tools
             container.SetActive(true);
 
             var sprite = spriteHandDrag;
-            // Replaces the reference found in Awake with one from active children only, so it
-            // becomes null while the drag sprite is inactive.
-            trail = sprite.GetComponentInChildren<TrailRenderer>();
+            // Searched including inactive children, as in Awake, because the drag sprite is
+            // still inactive here after a reset.
+            trail = sprite.GetComponentInChildren<TrailRenderer>(true);
             // Drags shorter than 0.1 units show no trail or particles, only the press and release.
             bool showTrail = Vector3.Distance(dragOrigin, dragDestination) >= 0.1f;
 
