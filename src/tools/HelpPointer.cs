@@ -188,7 +188,7 @@ namespace com.lantavik.tools
                 // the assignment after the loop snaps to the exact end.
                 while (t <= 1)
                 {
-                    transform.position = Vector3.Slerp(dragOrigin, dragDestination, t);
+                    transform.position = Vector3.Lerp(dragOrigin, dragDestination, t);
                     // With time 0 this divides to infinity and the move finishes in one frame; a
                     // negative time never ends the loop.
                     t += (unescaledTime ? Time.unscaledDeltaTime : Time.deltaTime) / time;
@@ -309,7 +309,7 @@ namespace com.lantavik.tools
                 foreach (Vector3 point in dragPoints)
                 {
                     // positiveInfinity marks "no origin yet", so the first point only places the
-                    // hand and each later point is one Slerp segment from the one before.
+                    // hand and each later point is one straight segment from the one before.
                     if (dragOrigin.Equals(Vector3.positiveInfinity))
                     {
                         dragOrigin = point;
@@ -331,7 +331,7 @@ namespace com.lantavik.tools
                         float t = 0;
                         while (t <= 1)
                         {
-                            transform.position = Vector3.Slerp(dragOrigin, dragDestination, t);
+                            transform.position = Vector3.Lerp(dragOrigin, dragDestination, t);
 
                             t += (unescaledTime ? Time.unscaledDeltaTime : Time.deltaTime) / time;
                             yield return 0;
