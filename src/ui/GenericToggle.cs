@@ -82,7 +82,10 @@ namespace com.lantavik.ui{
 			ResetToggle();
 
 			// A zero-time update applies the reset state before the first rendered frame.
-			animator.Update(0);
+			if (animator != null)
+			{
+				animator.Update(0);
+			}
 
 			started = true;
 		}
