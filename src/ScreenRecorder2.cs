@@ -144,5 +144,12 @@ namespace com.lantavik {
 			Graphics.Blit(source, destination);
 		}
 
+		void OnDestroy() {
+			// The render texture and both textures made in Start go with the recorder.
+			Destroy(tempRenderTexture);
+			Destroy(tempTexture2D);
+			Destroy(tempTexture2DOut);
+		}
+
 	}
 }
