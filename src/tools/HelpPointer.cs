@@ -39,10 +39,10 @@ namespace com.lantavik.tools
             // scale with a uniform value and PointerReset restores these.
             originalScaleSpriteHand = spriteHand.transform.localScale;
             originalScaleSpriteHandDrag = spriteHandDrag.transform.localScale;
-            // The trail is searched including inactive children, so it is found even while the
-            // drag sprite starts disabled.
+            // The trail and particles are searched including inactive children, so they are found
+            // even while the drag sprite starts disabled.
             trail = spriteHandDrag.GetComponentInChildren<TrailRenderer>(true);
-            particleSystem = spriteHandDrag.GetComponentInChildren<ParticleSystem>();
+            particleSystem = spriteHandDrag.GetComponentInChildren<ParticleSystem>(true);
 
             // Runs before OnEnable's reset on first activation, so the captured originals must be
             // read first or the reset would apply zero vectors.
@@ -139,9 +139,9 @@ namespace com.lantavik.tools
             container.SetActive(true);
 
             var sprite = spriteHandDrag;
-            // Replaces the reference found in Awake with one from active children only, so it
-            // becomes null while the drag sprite is inactive.
-            trail = sprite.GetComponentInChildren<TrailRenderer>();
+            // Searched including inactive children, as in Awake, because the drag sprite is
+            // still inactive here after a reset.
+            trail = sprite.GetComponentInChildren<TrailRenderer>(true);
             // Drags shorter than 0.1 units show no trail or particles, only the press and release.
             bool showTrail = Vector3.Distance(dragOrigin, dragDestination) >= 0.1f;
 
@@ -188,7 +188,7 @@ namespace com.lantavik.tools
                 // the assignment after the loop snaps to the exact end.
                 while (t <= 1)
                 {
-                    transform.position = Vector3.Slerp(dragOrigin, dragDestination, t);
+                    transform.position = Vector3.Lerp(dragOrigin, dragDestination, t);
                     // With time 0 this divides to infinity and the move finishes in one frame; a
                     // negative time never ends the loop.
                     t += (unescaledTime ? Time.unscaledDeltaTime : Time.deltaTime) / time;
@@ -309,7 +309,7 @@ namespace com.lantavik.tools
                 foreach (Vector3 point in dragPoints)
                 {
                     // positiveInfinity marks "no origin yet", so the first point only places the
-                    // hand and each later point is one Slerp segment from the one before.
+                    // hand and each later point is one straight segment from the one before.
                     if (dragOrigin.Equals(Vector3.positiveInfinity))
                     {
                         dragOrigin = point;
@@ -331,7 +331,7 @@ namespace com.lantavik.tools
                         float t = 0;
                         while (t <= 1)
                         {
-                            transform.position = Vector3.Slerp(dragOrigin, dragDestination, t);
+                            transform.position = Vector3.Lerp(dragOrigin, dragDestination, t);
 
                             t += (unescaledTime ? Time.unscaledDeltaTime : Time.deltaTime) / time;
                             yield return 0;
