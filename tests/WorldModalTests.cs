@@ -94,6 +94,7 @@ public class WorldModalTests
 		Assert.Equal(locked, Map.currentWorld.isLocked);
 		Assert.Equal(!locked, Map.currentWorld.isOpen);
 		Assert.Equal(locked ? -1 : 1, PlayerPrefs.GetInt("currentWorldIdx", -1));
+		Assert.Equal(stars < 3, Config.Worlds()[1].IsLocked());   // IsLocked weighs the stars alone
 	}
 
 	[Fact]

@@ -74,13 +74,13 @@ namespace com.lantavik.travelchef
 		#region SECTIONS
 		/// <summary>
 		/// Needs a live TravelChefGameManager, because the result of GameManager() is used without
-		/// a check. Compares the saved stars for this world, looked up by number, with
-		/// requiredStars.
+		/// a check. Locked while the player's total stars are below requiredStars, as on the
+		/// world map.
 		/// </summary>
 		public bool IsLocked()
 		{
-			int stars = GameManager().GetPlayerPrefs().GetPlayerStarsForWorld(number);
-			return stars >= requiredStars;
+			int stars = GameManager().GetPlayerPrefs().playerTotalStars;
+			return stars < requiredStars;
 		}
 		#endregion
 	}
