@@ -60,6 +60,7 @@ public class WorldModalTests
 		Host.Do("wait 1");
 		Assert.Equal(Scenes.World, ActiveScene());
 		Host.Do("click Level3");
+		Host.Do("click Level3");   // a second tap: the level still opens once
 		Host.Do("wait 3");
 		Assert.True(Gm.modalViewedVideo.modal.isOpen);
 		Assert.Equal(1, Prefs.PlayerTotalSupplyBoxes);

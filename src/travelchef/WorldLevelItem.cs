@@ -122,9 +122,11 @@ namespace com.lantavik.travelchef
 		{
             if (!worldLevelConfig.IsLocked()) {
 				// With a box available, the box modal opens first, and the level opens once that
-				// modal has closed. The close listener is added on every click and removed when the
-				// level opens, so a later close of that modal does not open this level again.
+				// modal has closed. The close listener is added once however often the level is
+				// clicked, and removed when the level opens, so a later close of that modal does not
+				// open this level again.
 				if (worldLevelConfig.HasAvailableSupplyBox()) {
+                    GameManager().modalViewedVideo.modal.onCloseComplete.RemoveListener(OpenLevel);
                     GameManager().modalViewedVideo.modal.onCloseComplete.AddListener(OpenLevel);
 					GameManager().modalViewedVideo.OpenModal(false, true, PickSupplyBox);
 				}
