@@ -410,7 +410,7 @@ namespace com.lantavik.travelchef
                 {
                     // In cannon mode the producer repeats the food just eaten and its quantity.
                     TCGameRoleProducer.ProducerQueueItem producerItem = gameItem.roleProducer.AddConsumerItem();
-                    if (cannonMode) // If cannon mode, we will use the same food eated to the producer
+                    if (cannonMode && producerItem != null) // If cannon mode, we will use the same food eated to the producer
                     {
                         producerItem.customFoodObject = lastConsumedFoodObject;
                         producerItem.customFoodQuantity = lastConsumedFoodQuantity;
