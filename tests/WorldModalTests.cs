@@ -287,9 +287,12 @@ public class WorldModalTests
 		Host.Do("click OpenAchievements");
 		Host.Do("wait 1");
 		Assert.True(TravelChefModalsManager.instance.GetModal("achievements").isOpen);
+		bool overClosed = false;
+		Find<TravelChefGameManagerTools>("Menu").OpenModal("settings", () => overClosed = true);   // a modal over the open one
 		Host.Do("call ModalsManager TravelChefModalsManagerTools.Close");
 		Host.Do("wait 1");
 		Assert.False(Loaded(Scenes.Modals));
+		Assert.True(overClosed);
 		Assert.Empty(Engine.exceptions);
 	}
 

@@ -107,6 +107,9 @@ public class TravelChefGameManager : GameManager
 			gameManager.DebugLog("OpenModal > " + modalName);
 			if (modalsManager)
 			{
+				// Over an open modal the close action is added, as Close unloads them all; the call
+				// replayed after loading brings the stored action itself.
+				if (onClose != modalOnClose) modalOnClose += onClose;
 				modalsManager.OpenModal(modalName);
 			}
 			else
