@@ -103,6 +103,8 @@ public class WorldModalTests
 	{
 		Open(Scenes.World, ("currentWorldIdx", 1), ("playerNewAnimals", 2));
 		Prefs.SetAnimalStatus("dog", true);
+		Prefs.SetAnimalStatus("cat", false);
+		Assert.Equal(1, Prefs.totalAnimalsUnlocked);
 		Host.Do("click OpenBestiary");
 		Host.Do("wait 3");
 		var book = UnityEngine.Object.FindObjectOfType<TCBestiary>();

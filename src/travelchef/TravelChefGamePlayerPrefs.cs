@@ -785,9 +785,9 @@ namespace com.lantavik.travelchef
             set
             {
                 ListWrite("animals-unlocked", value);
-                // Kept in sync on every write by counting keys. Entries stored with false also
-                // count, because SetAnimalStatus keeps a key for locked animals too.
-                totalAnimalsUnlocked = value.keys.Count;
+                // Kept in sync on every write by counting the entries stored with true;
+                // SetAnimalStatus keeps a key for locked animals too.
+                totalAnimalsUnlocked = value.boolValues.FindAll(unlocked => unlocked).Count;
                 if(debugPlayerPrefs)
                 {
                     gameManager.DebugLog("animals-unlocked write "+value.ToJson());
