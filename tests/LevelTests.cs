@@ -306,6 +306,19 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void ItemsSpinningEitherWayStillMove_TheRunWaits()
+	{
+		Open("1-1");
+		Host.Do("call PlayControls GamePlayManagerTools.PlaySimulation");
+		Host.Do("wait 1.5");
+		Find("Food").GetComponent<Rigidbody2D>().angularVelocity = -100;   // clockwise, in place
+		Host.Do("call " + Produced() + " TCGameItem.DisableRigidbody");
+		Host.Do("wait 6");
+		Assert.False(Gpm.simulationCompleted);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
 	public void Producer_MakesItsQueuedFoodInTheSimulation_CannonProducesWhatItAte_IgnoresItsOwnFood()
 	{
 		Open("1-1");

@@ -252,12 +252,12 @@ namespace com.lantavik.travelchef
             {
                 if( ( rigidbody2D != null ) && rigidbody2D.simulated )
                 {
-                    // Angular velocity is in degrees per second and linear velocity is in world
-                    // units per second.
+                    // Angular velocity is in degrees per second, either way round, and linear
+                    // velocity is in world units per second.
                     float angularMoveThresh = 25f;
                     float linearMoveThresh = 0.25f;
 
-                    if( ( rigidbody2D.angularVelocity >= angularMoveThresh ) || ( rigidbody2D.velocity.magnitude > linearMoveThresh ) )
+                    if( ( Mathf.Abs( rigidbody2D.angularVelocity ) >= angularMoveThresh ) || ( rigidbody2D.velocity.magnitude > linearMoveThresh ) )
                     {
                         return ( true );
                     }
