@@ -289,6 +289,18 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void DrawerWithError_ATapThenALine_ChargesOnlyTheLine()
+	{
+		Open("1-1");
+		Gpm.drawerManager.drawerPrefab = Engine.Prefab("DrawerWithError", typeof(DrawerPolygonWithError)).GetComponent<Drawer>();
+		Host.Do("call GamePlay/DrawerManager DrawerManager.ResetAllDrawers");
+		Host.Do("draw -2,2 -2,2");          // a tap: one point, so the line is cleared
+		Host.Do("draw 0,2 1,2 1,2");
+		Assert.Equal(1f, Gpm.drawerManager.totalInkUsed, 3);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
 	public void InkOver_EndsTheFirstLine_StartsTheSimulation_TimeScaleRamps()
 	{
 		Open("1-1");

@@ -87,6 +87,7 @@ namespace com.lantavik.travelchef
 
             lineEnded = false;
             totalInk = 0;
+            lastPoint = Vector2.negativeInfinity;
         }
 
         void OnDrawGizmos()
@@ -402,8 +403,8 @@ namespace com.lantavik.travelchef
 
         private void UpdateInk(Vector2 newPoint)
         {
-            // Unlike DrawerPolygon, this also runs for the first point, where lastPoint may still
-            // be negative infinity or the end of an earlier line.
+            // The first point of a line finds lastPoint at negative infinity (clearing the line
+            // forgets its last point), so it costs nothing.
             if (GetDistanceFromLastPoint(newPoint) > 0 || points.Count==0)
             {
                 float difference = Vector2.Distance(newPoint, lastPoint);
