@@ -113,6 +113,7 @@ public class LevelTests
 		Host.Do("click TraceTutorial");
 		Host.Do("wait 2");
 		Assert.Equal(2, Gpm.drawerManager.totalLinesUsed);
+		Assert.Equal(2, Host.Log.Count(l => l.Contains("Line start")));
 		Assert.True(Gpm.isPlayingSimulation);
 
 		Host.Do("call PlayControls GamePlayManagerTools.CancelSimulation");

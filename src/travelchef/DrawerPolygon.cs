@@ -260,6 +260,10 @@ namespace com.lantavik.travelchef
         {
             Reset();
             lineStart = true;
+            if (onLineStart != null)
+            {
+                onLineStart.Invoke();
+            }
             foreach (Vector2 point in points)
             {
                 AddPoint(point);
