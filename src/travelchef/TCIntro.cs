@@ -31,10 +31,11 @@ namespace com.lantavik.travelchef
         {
             gameManager.audioManager.PlayThemeInChannel("introMusic", 0);
 
-            // EndIntro only starts a scene load, so the code below still runs in this frame.
+            // A viewed intro is skipped: the play scene opens and no intro scene plays.
             if (gameManager.GetPlayerPrefs().introViewed)
             {
                 EndIntro();
+                return;
             }
 
             ResetAnimators();
