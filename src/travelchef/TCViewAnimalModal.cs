@@ -32,10 +32,11 @@ namespace com.lantavik.travelchef
             Reset();
             background.sprite = animalConfig.world.animalPhotoBG;
 
-            // A missing prefab is only logged. Instantiate is still called with it.
+            // A missing prefab is logged and the modal stays closed.
             if (animalConfig.animalObjectPrefab == null)
             {
                 Debug.LogError("Animal object missing for animal " + animalConfig.id);
+                return;
             }
             GameObject gameObject = GameObject.Instantiate(animalConfig.animalObjectPrefab,
                 new Vector3(animalContent.transform.position.x, animalContent.transform.position.y, 0),
