@@ -77,8 +77,8 @@ namespace com.lantavik.travelchef
 
 		public GenericModal GetModal(string modalName) {
 			foreach(GenericModal modal in modals) {
-				// Assumes no entry in the list is null, unlike Awake, which skips nulls.
-				if(modal.uid==modalName) {
+				// Null entries are skipped, as in Awake.
+				if(modal!=null && modal.uid==modalName) {
 					return modal;
 				}
 			}
