@@ -295,6 +295,11 @@ namespace com.lantavik.travelchef
             {
                 gameplayManager.RemoveGameItem( this );
             }
+
+            if( animatorTools != null )
+            {
+                animatorTools.onClipChange -= OnAnimatorClipChange;
+            }
         }
 
         public void OnGameStart()
