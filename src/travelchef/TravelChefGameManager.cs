@@ -28,6 +28,7 @@ public class TravelChefGameManager : GameManager
 		UnityAction<string, UnityAction> modalsManagerOnSetCallback;
 		string modalName;
 		UnityAction modalOnClose;
+		bool modalsManagerLoading; // Modal Manager scene asked for, not set yet
 		#endregion
 		#region "initialization"
 		public ModalsManagerHandler(TravelChefGameManager gameManager)
@@ -39,7 +40,7 @@ public class TravelChefGameManager : GameManager
 		#region "privates"
 		/// <summary>
 		/// If the scene is not loaded yet, the stored callback fires later from SetModalsManager;
-		/// otherwise it fires right away.
+		/// otherwise it fires right away. A request while the scene loads loads it no second time.
 		/// </summary>
 		void LoadModalsManager(UnityAction<string, UnityAction> callback, string modalName, UnityAction onClose)
 		{
@@ -48,7 +49,11 @@ public class TravelChefGameManager : GameManager
 			modalOnClose = onClose;
 			if (modalsManager == null)
 			{
-				SceneManager.LoadSceneAsync(gameManager.modalsManagerSceneName, LoadSceneMode.Additive);	
+				if (!modalsManagerLoading)
+				{
+					modalsManagerLoading = true;
+					SceneManager.LoadSceneAsync(gameManager.modalsManagerSceneName, LoadSceneMode.Additive);
+				}
 			}
 			else
 			{
@@ -88,6 +93,7 @@ public class TravelChefGameManager : GameManager
 			// LoadModalsManager.
 			gameManager.DebugLog("Set ModalsManager < " + modalsManager.gameObject.name);
 			this.modalsManager = modalsManager;
+			modalsManagerLoading = false;
 			modalsManagerScene = modalsManager.gameObject.scene;
 
 			// last call after loading
