@@ -86,6 +86,7 @@ namespace com.lantavik.travelchef
             rigidbody2d.simulated = false;
 
             lineEnded = false;
+            lineStart = false;
             totalInk = 0;
             lastPoint = Vector2.negativeInfinity;
         }
