@@ -856,6 +856,8 @@ namespace com.lantavik.travelchef
                 return;
             }
 
+            // A call during the time-scale ramp takes over the running end, so it runs once.
+            StopCoroutine("EndSimulationCoroutine");
             StartCoroutine("EndSimulationCoroutine");
         }
 
