@@ -103,8 +103,9 @@ public class TCBestiaryPageAnimal : MonoBehaviour
     //
     public void OnPhotoClick()
     {
-        // Only unlocked animals open the view window, and only when the album has one.
-        if(animal.IsUnlocked() && bestiary.viewAnimalModal != null)
+        // Only unlocked animals open the view window, and only when the album has one; an empty
+        // slot opens nothing.
+        if(animal != null && animal.IsUnlocked() && bestiary.viewAnimalModal != null)
         {
             bestiary.viewAnimalModal.OpenModalAnimal(animal);
         }
