@@ -216,13 +216,17 @@ namespace com.lantavik.travelchef
         }
 
         /// <summary>
-        /// Rebuilds a stored line and forces it to end. On the forced path only onLineStart is
-        /// raised, not onLineEnded.
+        /// Rebuilds a stored line, raising onLineStart, and forces it to end. On the forced path
+        /// only onLineStart is raised, not onLineEnded.
         /// </summary>
         public override void DrawPoints(Vector2[] points)
         {
             Reset();
             lineStart = true;
+            if (onLineStart != null)
+            {
+                onLineStart.Invoke();
+            }
             foreach (Vector2 point in points)
             {
                 AddPoint(point);
