@@ -113,6 +113,7 @@ public class LevelTests
 		Host.Do("click TraceTutorial");
 		Host.Do("wait 2");
 		Assert.Equal(2, Gpm.drawerManager.totalLinesUsed);
+		Assert.Equal(2, Host.Log.Count(l => l.Contains("Line start")));
 		Assert.True(Gpm.isPlayingSimulation);
 
 		Host.Do("call PlayControls GamePlayManagerTools.CancelSimulation");
@@ -303,6 +304,18 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void DrawerWithError_ATapThenALine_ChargesOnlyTheLine()
+	{
+		Open("1-1");
+		Gpm.drawerManager.drawerPrefab = Engine.Prefab("DrawerWithError", typeof(DrawerPolygonWithError)).GetComponent<Drawer>();
+		Host.Do("call GamePlay/DrawerManager DrawerManager.ResetAllDrawers");
+		Host.Do("draw -2,2 -2,2");          // a tap: one point, so the line is cleared
+		Host.Do("draw 0,2 1,2 1,2");
+		Assert.Equal(1f, Gpm.drawerManager.totalInkUsed, 3);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
 	public void InkOver_EndsTheFirstLine_StartsTheSimulation_TimeScaleRamps()
 	{
 		Open("1-1");
@@ -316,6 +329,19 @@ public class LevelTests
 		for (int i = 0; i < 30; i++) { Host.Do("frames 1"); scales.Add(Time.timeScale); }
 		Assert.Equal(new[] { 0.2f, 0.4f, 0.6f, 0.8f, 1f }, scales.Where(s => s > 0).Select(s => (float)System.Math.Round(s, 2)).Distinct().ToArray());
 		Assert.Equal(11, Prefs.playerTotalInkUsed);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void ItemsSpinningEitherWayStillMove_TheRunWaits()
+	{
+		Open("1-1");
+		Host.Do("call PlayControls GamePlayManagerTools.PlaySimulation");
+		Host.Do("wait 1.5");
+		Find("Food").GetComponent<Rigidbody2D>().angularVelocity = -100;   // clockwise, in place
+		Host.Do("call " + Produced() + " TCGameItem.DisableRigidbody");
+		Host.Do("wait 6");
+		Assert.False(Gpm.simulationCompleted);
 		Assert.Empty(Engine.exceptions);
 	}
 

@@ -60,6 +60,7 @@ public class WorldModalTests
 		Host.Do("wait 1");
 		Assert.Equal(Scenes.World, ActiveScene());
 		Host.Do("click Level3");
+		Host.Do("click Level3");   // a second tap: the level still opens once
 		Host.Do("wait 3");
 		Assert.True(Gm.modalViewedVideo.modal.isOpen);
 		Assert.Equal(1, Prefs.PlayerTotalSupplyBoxes);
@@ -94,6 +95,7 @@ public class WorldModalTests
 		Assert.Equal(locked, Map.currentWorld.isLocked);
 		Assert.Equal(!locked, Map.currentWorld.isOpen);
 		Assert.Equal(locked ? -1 : 1, PlayerPrefs.GetInt("currentWorldIdx", -1));
+		Assert.Equal(stars < 3, Config.Worlds()[1].IsLocked());   // IsLocked weighs the stars alone
 	}
 
 	[Fact]
@@ -101,6 +103,8 @@ public class WorldModalTests
 	{
 		Open(Scenes.World, ("currentWorldIdx", 1), ("playerNewAnimals", 2));
 		Prefs.SetAnimalStatus("dog", true);
+		Prefs.SetAnimalStatus("cat", false);
+		Assert.Equal(1, Prefs.totalAnimalsUnlocked);
 		Host.Do("click OpenBestiary");
 		Host.Do("wait 3");
 		var book = UnityEngine.Object.FindObjectOfType<TCBestiary>();
@@ -305,9 +309,12 @@ public class WorldModalTests
 		Host.Do("click OpenAchievements");
 		Host.Do("wait 1");
 		Assert.True(TravelChefModalsManager.instance.GetModal("achievements").isOpen);
+		bool overClosed = false;
+		Find<TravelChefGameManagerTools>("Menu").OpenModal("settings", () => overClosed = true);   // a modal over the open one
 		Host.Do("call ModalsManager TravelChefModalsManagerTools.Close");
 		Host.Do("wait 1");
 		Assert.False(Loaded(Scenes.Modals));
+		Assert.True(overClosed);
 		Assert.Empty(Engine.exceptions);
 	}
 

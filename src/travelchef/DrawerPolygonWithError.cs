@@ -86,7 +86,9 @@ namespace com.lantavik.travelchef
             rigidbody2d.simulated = false;
 
             lineEnded = false;
+            lineStart = false;
             totalInk = 0;
+            lastPoint = Vector2.negativeInfinity;
         }
 
         void OnDrawGizmos()
@@ -214,13 +216,17 @@ namespace com.lantavik.travelchef
         }
 
         /// <summary>
-        /// Rebuilds a stored line and forces it to end. On the forced path only onLineStart is
-        /// raised, not onLineEnded.
+        /// Rebuilds a stored line, raising onLineStart, and forces it to end. On the forced path
+        /// only onLineStart is raised, not onLineEnded.
         /// </summary>
         public override void DrawPoints(Vector2[] points)
         {
             Reset();
             lineStart = true;
+            if (onLineStart != null)
+            {
+                onLineStart.Invoke();
+            }
             foreach (Vector2 point in points)
             {
                 AddPoint(point);
@@ -402,8 +408,8 @@ namespace com.lantavik.travelchef
 
         private void UpdateInk(Vector2 newPoint)
         {
-            // Unlike DrawerPolygon, this also runs for the first point, where lastPoint may still
-            // be negative infinity or the end of an earlier line.
+            // The first point of a line finds lastPoint at negative infinity (clearing the line
+            // forgets its last point), so it costs nothing.
             if (GetDistanceFromLastPoint(newPoint) > 0 || points.Count==0)
             {
                 float difference = Vector2.Distance(newPoint, lastPoint);
