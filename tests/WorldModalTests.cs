@@ -95,7 +95,9 @@ public class WorldModalTests
 		Assert.Equal(locked, Map.currentWorld.isLocked);
 		Assert.Equal(!locked, Map.currentWorld.isOpen);
 		Assert.Equal(locked ? -1 : 1, PlayerPrefs.GetInt("currentWorldIdx", -1));
-		Assert.Equal(stars < 3, Config.Worlds()[1].IsLocked());   // IsLocked weighs the stars alone
+		Assert.True(Config.Worlds()[1].IsLocked());   // IsLocked weighs the world's own stars alone
+		Prefs.SetPlayerStarsForWorldLevel(2, 1, 3);
+		Assert.False(Config.Worlds()[1].IsLocked());
 	}
 
 	[Fact]

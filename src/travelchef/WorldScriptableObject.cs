@@ -74,12 +74,12 @@ namespace com.lantavik.travelchef
 		#region SECTIONS
 		/// <summary>
 		/// Needs a live TravelChefGameManager, because the result of GameManager() is used without
-		/// a check. Locked while the player's total stars are below requiredStars, as on the
-		/// world map.
+		/// a check. Locked while the saved stars for this world, looked up by number, are below
+		/// requiredStars.
 		/// </summary>
 		public bool IsLocked()
 		{
-			int stars = GameManager().GetPlayerPrefs().playerTotalStars;
+			int stars = GameManager().GetPlayerPrefs().GetPlayerStarsForWorld(number);
 			return stars < requiredStars;
 		}
 		#endregion
