@@ -1,6 +1,5 @@
 namespace Facebook.Unity.Example
 {
-    using System;
     using System.Collections.Generic;
 
     class AppEvents : MenuBase
@@ -12,7 +11,7 @@ namespace Facebook.Unity.Example
                 this.Status = "Logged FB.AppEvent";
                 // The null value argument logs the event with no numeric amount. The dictionary
                 // attaches one description parameter.
-                FB.LogAppEvent("fb_mobile_achievement_unlocked", (Single?)default(Single?), (Dictionary<string, object>)new Dictionary<string, object>() { {"fb_description", "Clicked 'Log AppEvent' button"}});
+                FB.LogAppEvent("fb_mobile_achievement_unlocked", null, new Dictionary<string, object>() { {"fb_description", "Clicked 'Log AppEvent' button"}});
                 LogView.AddLog("You may see results showing up at https://www.facebook.com/analytics/" + FB.AppId);
             }
         }
