@@ -274,12 +274,12 @@ namespace com.lantavik.tools
                 yield return new WaitForSecondsRealtime(0.25f);
 
                 currentScene = SceneManager.GetSceneByName(currentSceneName);
-                int sceneIdx = 0;
+                int polls = 0;
                 // Waits at most 10000 polls of 0.05 s, about 500 s, before giving up on this pass.
-                while (!currentScene.isLoaded && sceneIdx < 10000)
+                while (!currentScene.isLoaded && polls < 10000)
                 {
                     yield return new WaitForSecondsRealtime(0.05f);
-                    sceneIdx++;
+                    polls++;
                 }
 
                 if (currentScene.isLoaded && currentScene.IsValid())
