@@ -256,8 +256,6 @@ namespace com.lantavik.gamemgmt
             {
                 if (interstitial != null && interstitial.IsLoaded())
                 {
-                    float scale = Time.timeScale;
-
                     interstitial.OnAdClosed += (sender, e) => {
                         DebugMsg("Admob Interstitial ad DID CLOSE");
 
@@ -417,8 +415,6 @@ namespace com.lantavik.gamemgmt
 
             if (rewardedVideoAvailable)
             {
-                float scale = Time.timeScale;
-
                 // Availability is cleared before showing, so a second show call goes to callbackKO
                 // until the reload after close.
                 rewardedVideoAvailable = false;
