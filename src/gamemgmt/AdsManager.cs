@@ -29,7 +29,7 @@ namespace com.lantavik.gamemgmt
         public com.lantavik.gamemgmt.Admob admob;
         public com.lantavik.ui.StaticAdModal staticAdModal;
         /// <summary>
-        /// Never set in the code shown here; it is kept out of serialization so it always starts
+        /// Never set by the game; it is kept out of serialization so it always starts
         /// false.
         /// </summary>
         [System.NonSerialized] public bool lechuckVideoRewardAvailable = false;
@@ -303,7 +303,7 @@ namespace com.lantavik.gamemgmt
                 admob.ShowInterstitial(force, callbackOK, callbackKO_Interstitial);
             };
 
-            // Worked number: with adPeriod 180, a second request 100 s after the last recorded
+            // For example, with adPeriod 180, a second request 100 s after the last recorded
             // "show_ads" takes the else branch.
             if (force || com.lantavik.tools.CUtils.IsActionAvailable("show_ads", adPeriod))
             {
