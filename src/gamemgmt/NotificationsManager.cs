@@ -19,7 +19,7 @@ namespace com.lantavik.gamemgmt
         public List<AchievementItem> achievementsQueue;
 
         /// <summary>
-        /// Not assigned in the shown code.
+        /// Never assigned.
         /// </summary>
         private Semaphore bootSemaphore;
 
