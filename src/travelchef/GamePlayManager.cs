@@ -220,7 +220,7 @@ namespace com.lantavik.travelchef
             drawerManager.inkColor = levelConfig.world.gameplayInkColor;
 
             // Booster amount
-            inkBoosterAmount = (float)levelConfig.maxInk * (float)levelConfig.inkBoosterPercent / 100;
+            inkBoosterAmount = levelConfig.maxInk * levelConfig.inkBoosterPercent / 100;
 
             // Listeners. To launch simulation (Play button), change booster amounts and disable/enable boosters
             drawerManager.onEvaluateInk += OnDrawManagerEvaluateInk;
