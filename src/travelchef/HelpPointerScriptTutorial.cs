@@ -253,12 +253,7 @@ namespace com.lantavik.travelchef
 							positions.Add(point.position);
 						}
 
-						bool magnifierPosition = false;
-						if (showMagnifierTutorial)
-						{
-							magnifierPosition = true;
-						}
-						yield return gamePlayBoot.helpPointer.MultiDragTo(0, positions.ToArray(), 0.2f, 1, 0.5f, magnifierPosition);
+						yield return gamePlayBoot.helpPointer.MultiDragTo(0, positions.ToArray(), 0.2f, 1, 0.5f, showMagnifierTutorial);
 					}
 
 					if (line2PointsTransform != null && line2PointsTransform.childCount > 1)
@@ -316,7 +311,7 @@ namespace com.lantavik.travelchef
 		protected override IEnumerator EnablePlayButtonCoroutine()
 		{
 			// Points at the play button only while a tutorial has started and not been hidden.
-			if (isActive && showPlayButton && playButtonTransform != null && playButtonTransform != null)
+			if (isActive && showPlayButton && playButtonTransform != null)
 			{
 				gamePlayBoot.helpPointer.PointerReset();
 				yield return gamePlayBoot.helpPointer.DragTo(0.1f, playButtonTransform.position, playButtonTransform.position, 0.1f, 30);
