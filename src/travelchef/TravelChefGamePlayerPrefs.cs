@@ -798,7 +798,6 @@ namespace com.lantavik.travelchef
         
         public bool IsAnimalUnlocked(string animalId)
         {
-            var animalsUnlocked = this.animalsUnlocked;
             return animalsUnlocked.GetBoolValue(animalId);
         }
         
@@ -903,8 +902,7 @@ namespace com.lantavik.travelchef
         {
             get
             {
-                var value = PlayerPrefs.GetInt("introViewed", 0);
-                return value==1;
+                return PlayerPrefs.GetInt("introViewed", 0)==1;
             }
             set
             {
@@ -941,7 +939,6 @@ namespace com.lantavik.travelchef
         
         public bool IsVersionRated(string version)
         {
-            var userRatedVersions = this.userRatedVersions;
             return userRatedVersions.GetBoolValue(version);
         }
         
