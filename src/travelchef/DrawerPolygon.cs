@@ -455,8 +455,7 @@ namespace com.lantavik.travelchef
             // Until a first point is added, the distance is 0.
             if (lastPoint.x != Vector2.negativeInfinity.x && lastPoint.y != Vector2.negativeInfinity.y)
             {
-                float distance = Vector2.Distance(newPoint, lastPoint);
-                return distance;
+                return Vector2.Distance(newPoint, lastPoint);
             }
 
             return 0f;

@@ -399,8 +399,7 @@ namespace com.lantavik.travelchef
             // Gives 0 before any point has been inked.
             if (lastPoint.x != Vector2.negativeInfinity.x && lastPoint.y != Vector2.negativeInfinity.y)
             {
-                float distance = Vector2.Distance(newPoint, lastPoint);
-                return distance;
+                return Vector2.Distance(newPoint, lastPoint);
             }
 
             return 0f;
