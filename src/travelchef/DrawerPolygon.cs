@@ -387,15 +387,15 @@ namespace com.lantavik.travelchef
                 #region fill 0 on pointsDirections
                 // Fills zero normals with the last nonzero one; the first point has none of its
                 // own.
-                Vector2 vAux = pointsDirections[0];
+                Vector2 lastDirection = pointsDirections[0];
                 for (int i = 0; i < points.Count; i++)
                 {
                     if (pointsDirections[i] == Vector2.zero)
                     {
-                        pointsDirections[i] = vAux;
+                        pointsDirections[i] = lastDirection;
                     }
 
-                    vAux = pointsDirections[i];
+                    lastDirection = pointsDirections[i];
                 }
                 #endregion
 

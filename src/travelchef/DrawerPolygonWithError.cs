@@ -332,15 +332,15 @@ namespace com.lantavik.travelchef
                 }
                 #region fill 0 on pointsDirections
                 // Copies the last nonzero normal into any zero ones.
-                Vector2 vAux = pointsDirections[0];
+                Vector2 lastDirection = pointsDirections[0];
                 for (int i = 0; i < points.Count; i++)
                 {
                     if (pointsDirections[i] == Vector2.zero)
                     {
-                        pointsDirections[i] = vAux;
+                        pointsDirections[i] = lastDirection;
                     }
 
-                    vAux = pointsDirections[i];
+                    lastDirection = pointsDirections[i];
                 }
                 #endregion
 
