@@ -387,15 +387,15 @@ namespace com.lantavik.travelchef
                 #region fill 0 on pointsDirections
                 // Fills zero normals with the last nonzero one; the first point has none of its
                 // own.
-                Vector2 vAux = pointsDirections[0];
+                Vector2 lastDirection = pointsDirections[0];
                 for (int i = 0; i < points.Count; i++)
                 {
                     if (pointsDirections[i] == Vector2.zero)
                     {
-                        pointsDirections[i] = vAux;
+                        pointsDirections[i] = lastDirection;
                     }
 
-                    vAux = pointsDirections[i];
+                    lastDirection = pointsDirections[i];
                 }
                 #endregion
 
@@ -455,8 +455,7 @@ namespace com.lantavik.travelchef
             // Until a first point is added, the distance is 0.
             if (lastPoint.x != Vector2.negativeInfinity.x && lastPoint.y != Vector2.negativeInfinity.y)
             {
-                float distance = Vector2.Distance(newPoint, lastPoint);
-                return distance;
+                return Vector2.Distance(newPoint, lastPoint);
             }
 
             return 0f;
