@@ -120,12 +120,12 @@ namespace com.lantavik.travelchef
                 modal.DoModalOpen();
             }
 
-            Firebase.Analytics.Parameter[] LetterParameters = {
+            Firebase.Analytics.Parameter[] parameters = {
               new Firebase.Analytics.Parameter("freeBox", showButton ? "yes" : "no"),
               new Firebase.Analytics.Parameter("currentScene", gameManager.loaderManager.currentSceneName)
             };
 
-            Firebase.Analytics.FirebaseAnalytics.LogEvent("player_get_supply_box", LetterParameters);
+            Firebase.Analytics.FirebaseAnalytics.LogEvent("player_get_supply_box", parameters);
         }
 
         private void AddSupplyBox()
