@@ -38,15 +38,15 @@ namespace com.lantavik.travelchef
                 Debug.LogError("Animal object missing for animal " + animalConfig.id);
                 return;
             }
-            GameObject gameObject = GameObject.Instantiate(animalConfig.animalObjectPrefab,
+            GameObject animalObject = GameObject.Instantiate(animalConfig.animalObjectPrefab,
                 new Vector3(animalContent.transform.position.x, animalContent.transform.position.y, 0),
                 Quaternion.identity);
-            gameObject.transform.SetParent(animalContent.transform, true);
+            animalObject.transform.SetParent(animalContent.transform, true);
             // The scale of 120 turns the prefab's world-unit sprites into UI-canvas size.
-            gameObject.transform.localScale = new Vector3(120, 120, 120);
+            animalObject.transform.localScale = new Vector3(120, 120, 120);
             animalContent.gameObject.SetActive(true);
 
-            SetAnimalParts(gameObject);
+            SetAnimalParts(animalObject);
 
             if (modal != null)
             {
