@@ -5,8 +5,7 @@ using com.lantavik.tools;
 namespace com.lantavik.travelchef
 {
     /// <summary>
-    /// Start screen; both store buttons start hidden, and the fields below the header are not used
-    /// by the code shown.
+    /// Start screen; both store buttons start hidden, and the fields under DO NOT SET are not used.
     /// </summary>
     public class TCPlayScene : MonoBehaviour
     {
