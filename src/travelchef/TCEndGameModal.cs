@@ -308,7 +308,7 @@ namespace com.lantavik.travelchef
         }
 
         /// <summary>
-        /// Called per star, probably from an animation; the sound plays only for stars earned, e.g.
+        /// Called per star by an animation event; the sound plays only for stars earned, e.g.
         /// with 2 stars, stars 1 and 2 play and 3 stays silent.
         /// </summary>
         public void OnStarShow(int starNumber)
