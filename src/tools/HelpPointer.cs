@@ -72,7 +72,6 @@ namespace com.lantavik.tools
             // Stopping coroutines first keeps a running drag from moving or re-showing the hand
             // after the reset below.
             StopAllCoroutines();
-            StopAllCoroutines();
             transform.localPosition = originalPosition;
             transform.localScale = originalScale;
             container.SetActive(false);
