@@ -26,7 +26,7 @@ namespace ExampleHost
 			root.GetComponent<com.lantavik.ui.Readme>().readme = "Stand-alone scripts: camera/ball/rotator, recorder, Animation2D, swipe, auto-hide, LeChuck, Facebook example menus.";
 			var probe = root.GetComponent<SandboxProbe>();
 
-			// 18: the camera follows the ball (rolled by the probe, standing in for the player's physics); a pickup turns.
+			// The camera follows the ball (rolled by the probe, standing in for the player's physics); a pickup turns.
 			var ball = B.Sprite("Ball", null).gameObject;
 			ball.transform.position = new Vector3(0, 0.5f, 0);
 			var cam = B.Obj("Main Camera", null, typeof(Camera), typeof(CameraController));
@@ -35,14 +35,14 @@ namespace ExampleHost
 			cam.GetComponent<CameraController>().Ball = ball;
 			B.Sprite("Pickup", null).gameObject.AddComponent<Rotator>();
 
-			// 19: a recording camera with a small target (its frames are that size).
+			// A recording camera with a small target (its frames are that size).
 			var rec = B.Obj("Recorder", null, typeof(Camera));
 			var recCam = rec.GetComponent<Camera>();
 			recCam.targetTexture = new RenderTexture(64, 48, 24);
 			recCam.backgroundColor = new Color(1f, 0.5f, 0f, 1f);
 			B.Add<ScreenRecorder2>(rec, r => { r.folder = ShotsFolder; r.maxFrames = 5; r.transparentBackground = false; });
 
-			// 20: frame animations on a sprite (with a manager) and on a UI image.
+			// Frame animations on a sprite (with a manager) and on a UI image.
 			var anim = B.Sprite("Anim", null).gameObject;
 			Animation2D(anim, "idle", 4, a => { a.doLoop = true; a.loopWaitTime = 0.5f; });
 			Animation2D(anim, "walk", 4, a => { a.doLoop = true; a.doReverse = true; });
@@ -52,7 +52,7 @@ namespace ExampleHost
 			var canvas = B.UI("Canvas");
 			Animation2D(B.Image("AnimImage", canvas.transform).gameObject, "blink", 3, a => { a.doLoop = true; a.playOnAwake = true; });
 
-			// 21: swipes, each direction's event logged by the probe.
+			// Swipes, each direction's event logged by the probe.
 			B.Add<SwipeHelper>(B.Obj("Swipe"), s =>
 			{
 				s.debug = true;
@@ -60,14 +60,14 @@ namespace ExampleHost
 					((UnityEngine.Events.UnityEvent)typeof(SwipeHelper).GetField("onMovement" + d).GetValue(s)).AddPersistentListener(probe, "Swiped", d);
 			});
 
-			// 22: placeholders hidden at start.
+			// Placeholders hidden at start.
 			B.Image("HideImage", canvas.transform).gameObject.AddComponent<AutoHideImage>();
 			B.Sprite("HideSprite", null).gameObject.AddComponent<AutoHideSprite>();
 
-			// 23: its Start turns the API's debug flags on.
+			// InitLeChuckAPI: its Start turns the API's debug flags on.
 			B.Obj("LeChuck", null, typeof(InitLeChuckAPI));
 
-			// 24: the Facebook example menus (internal classes of the game), one object each.
+			// The Facebook example menus (internal classes of the game), one object each.
 			foreach (string menu in new[] { "AccessTokenMenu", "AppEvents", "AppLinks", "Pay" })
 				B.Obj(menu, null, typeof(InitLeChuckAPI).Assembly.GetType("Facebook.Unity.Example." + menu, true));
 		}

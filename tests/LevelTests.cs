@@ -47,7 +47,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void Job6_PlayLevel_FeedsTheAnimal_StoresProgress_NextOpensWorldMap()
+	public void PlayLevel_FeedsTheAnimal_StoresProgress_NextOpensWorldMap()
 	{
 		Open("1-2");
 		Host.Do("draw -2,2 -1,2 0,2 0,2");
@@ -88,7 +88,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void Job7_SupplyBoxClue_HandShowsTheLines_TraceTutorialPlays_HelpReloadUsesABox()
+	public void SupplyBoxClue_HandShowsTheLines_TraceTutorialPlays_HelpReloadUsesABox()
 	{
 		Open("1-2", boxes: 2);
 		Host.Do("click SupplyBoxButton");

@@ -30,7 +30,7 @@ public class WorldModalTests
 	static WorldSelectionManager Map => UnityEngine.Object.FindObjectOfType<WorldSelectionManager>();
 
 	[Fact]
-	public void Job5_WorldMap_LockedWorldShut_LevelItems_BoxLevelOpensVideoModalFirst_LevelBackReopensWorld()
+	public void WorldMap_LockedWorldShut_LevelItems_BoxLevelOpensVideoModalFirst_LevelBackReopensWorld()
 	{
 		Open(Scenes.World);
 		var world = Config.Worlds()[0];
@@ -101,7 +101,7 @@ public class WorldModalTests
 	}
 
 	[Fact]
-	public void Job8_Bestiary_TurnsToCurrentWorld_LockedAndUnlocked_CounterCleared_PhotoOpensViewAnimal()
+	public void Bestiary_TurnsToCurrentWorld_LockedAndUnlocked_CounterCleared_PhotoOpensViewAnimal()
 	{
 		Open(Scenes.World, ("currentWorldIdx", 1), ("playerNewAnimals", 2));
 		Prefs.SetAnimalStatus("dog", true);
@@ -147,7 +147,7 @@ public class WorldModalTests
 	}
 
 	[Fact]
-	public void Job9_Achievements_UnlockOnStats_NotifyEachOnce_FourAPage_ReloadedNextStart_Reset()
+	public void Achievements_UnlockOnStats_NotifyEachOnce_FourAPage_ReloadedNextStart_Reset()
 	{
 		string file = Open(Scenes.World);
 		Prefs.playerTotalStars = 3;
@@ -223,7 +223,7 @@ public class WorldModalTests
 	}
 
 	[Fact]
-	public void Job10_Settings_InitializeReflectsStored_TogglesChangeThem_MusicReachesAudioManager()
+	public void Settings_InitializeReflectsStored_TogglesChangeThem_MusicReachesAudioManager()
 	{
 		Open(Scenes.World, ("soundsSetting", 0));
 		Host.Do("click OpenSettings");
@@ -245,7 +245,7 @@ public class WorldModalTests
 	}
 
 	[Fact]
-	public void Job11_RateMe_ShownTwoSecondsIntoTheMap_NoCountsADecline_YesStoresVersionAndOpensStore()
+	public void RateMe_ShownTwoSecondsIntoTheMap_NoCountsADecline_YesStoresVersionAndOpensStore()
 	{
 		var file = TempPrefs.New(("bestWorld", 2), ("totalAppOpens", 2));
 		Host.OpenInEditor(Scenes.World, file);
@@ -291,7 +291,7 @@ public class WorldModalTests
 	}
 
 	[Fact]
-	public void Job12_ModalByName_LoadsModalsSceneAdditively_CloseUnloadsItAndRunsCloseAction()
+	public void ModalByName_LoadsModalsSceneAdditively_CloseUnloadsItAndRunsCloseAction()
 	{
 		Open(Scenes.World);
 		bool closed = false;
@@ -373,7 +373,7 @@ public class WorldModalTests
 	}
 
 	[Fact]
-	public void Job13_BackKey_LevelToOpenWorld_CloseWorld_Play_Intro_Quit_ModalClosesOnEscape()
+	public void BackKey_LevelToOpenWorld_CloseWorld_Play_Intro_Quit_ModalClosesOnEscape()
 	{
 		Open(LevelScene.SceneName(1, 1), ("introViewed", 1));
 		Host.Do("key escape");
@@ -400,7 +400,7 @@ public class WorldModalTests
 	}
 
 	[Fact]
-	public void Job14_CheatMenu_DebugBuildOnly_PausesDrawing_TutorialFrameRateAndScale()
+	public void CheatMenu_DebugBuildOnly_PausesDrawing_TutorialFrameRateAndScale()
 	{
 		Open(LevelScene.SceneName(1, 2));
 		var cheat = UnityEngine.Object.FindObjectOfType<TCCheatGameModal>();
